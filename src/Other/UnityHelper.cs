@@ -1,0 +1,48 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Other
+{
+    /// <summary>
+    /// Tracks coroutines started through it, so StopAllRoutine stops only those and not others on
+    /// this object.
+    /// </summary>
+    public class UnityHelper : MonoBehaviour
+    {
+        private List<Coroutine> _list = new List<Coroutine>();
+
+        public Coroutine StartRoutine(IEnumerator routine)
+        {
+            var r = StartCoroutine(routine);
+            _list.Add(r);
+            return r;
+        }
+
+        public void StopRoutine(Coroutine routine)
+        {
+            StopCoroutine(routine);
+            // Drops the handle so StopAllRoutine does not stop it again.
+            _list.Remove(routine);
+        }
+
+        public void StopAllRoutine()
+        {
+            foreach (var routine in _list)
+            {
+                if (routine != null)
+                {
+                    StopCoroutine(routine);
+                }
+            }
+
+            _list.Clear();
+        }
+
+        public IEnumerator Do()
+        {
+            // Yields until the next fixed update.
+            yield return new WaitForFixedUpdate();
+        }
+    }
+}

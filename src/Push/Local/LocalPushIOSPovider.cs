@@ -1,0 +1,50 @@
+using UnityEngine;
+
+namespace Push.Local
+{
+    /// <summary>
+    /// Every method is empty except one; the int overload maps every id to a single fixed enum
+    /// value.
+    /// </summary>
+    public class LocalPushIOSPovider : ILocalPush
+    {
+        public LocalPushIOSPovider()
+        {
+            Initialize();
+        }
+
+        public void SendPush(LocalPushIDs id, string title, string message, long delay)
+        {
+        }
+
+        public void SendPush(int id, string title, string message, long delay)
+        {
+            // All int ids collapse to LocalPushIDs.YellowVsPlant.
+            SendPush(LocalPushIDs.YellowVsPlant, title, message, delay);
+        }
+
+        public void SendRepeatPush(LocalPushIDs id, string title, string message, long startDelay, long repeatDelay)
+        {
+        }
+
+        public void SendPushInHour(LocalPushIDs id, string title, string message, int hour)
+        {
+        }
+
+        public void CancelPush(LocalPushIDs id)
+        {
+        }
+
+        public void CancelPush(int id)
+        {
+        }
+
+        public void CancelAllPush()
+        {
+        }
+        
+        public void Initialize()
+        {
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using Zenject;
+
+namespace Quests.Signals
+{
+    /// <summary>
+    /// Each quest signal carries the quest uid; QuestStepStart also carries a step number.
+    /// </summary>
+    public class QuestAwake : Signal<string, QuestAwake> { }
+    public class QuestStart : Signal<string, QuestStart> { }
+    public class QuestFinish : Signal<string, QuestFinish> { }
+    public class QuestDone : Signal<string, QuestDone> { }
+    public class QuestChange : Signal<string, QuestChange> { }
+    public class QuestStepStart : Signal<string, int, QuestStepStart> { }
+
+    /// <summary>
+    /// Groups the quest signals so listeners take one dependency instead of six.
+    /// </summary>
+    public class QuestSignals
+    {
+        public readonly QuestAwake Awake;
+        public readonly QuestStart Start;
+        public readonly QuestFinish Finish;
+        public readonly QuestDone Done;
+        public readonly QuestChange Change;
+        public readonly QuestStepStart QuestStepStart;
+
+        public QuestSignals(
+            QuestAwake awake, 
+            QuestStart start,
+            QuestFinish finish, 
+            QuestDone done,
+            QuestChange change,
+            QuestStepStart questStepStart)
+        {
+            Awake = awake;
+            Start = start;
+            Finish = finish;
+            Done = done;
+            Change = change;
+            QuestStepStart = questStepStart;
+        }
+    }
+}
