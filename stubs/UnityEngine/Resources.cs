@@ -1,0 +1,309 @@
+// Stand-in for UnityEngine.Resources and Unity's serializer (Unity is not rebuilt): assets are JSON files in
+// Resources/ next to the running assembly, read with Newtonsoft.Json into public and [SerializeField] fields;
+// new components get blank objects in their null serialized fields, as a prefab's wiring would give them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        private static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
+
+        private static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        internal static void ClearCache()
+        {
+            _cache.Clear();
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return (T)Load(path, typeof(T));
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            var key = systemTypeInstance.FullName + ":" + path;
+            if (_cache.TryGetValue(key, out var cached) && cached) return cached;
+            var file = Path.Combine(Root, path + ".json");
+            if (!File.Exists(file)) return null;
+            var result = Serializer.Read(File.ReadAllText(file), systemTypeInstance, Path.GetFileName(path));
+            if (result != null && !systemTypeInstance.IsInstanceOfType(result)) return null;
+            _cache[key] = result;
+            return result;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            return LoadAll(path, typeof(T)).Cast<T>().ToArray();
+        }
+
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            var folder = Path.Combine(Root, path);
+            if (!Directory.Exists(folder)) return new Object[0];
+            var prefix = string.IsNullOrEmpty(path) ? string.Empty : path.TrimEnd('/') + "/";
+            return Directory.GetFiles(folder, "*.json")
+                .OrderBy(f => f, StringComparer.Ordinal)
+                .Select(f => Load(prefix + Path.GetFileNameWithoutExtension(f), systemTypeInstance))
+                .Where(o => o != null)
+                .ToArray();
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+        }
+    }
+
+    internal static class Serializer
+    {
+        private const int MaxDepth = 4;
+
+        [ThreadStatic] private static int _depth;
+
+        private static readonly JsonSerializerSettings _settings = new JsonSerializerSettings
+        {
+            ContractResolver = new UnityContractResolver(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            Converters = { new UnityObjectConverter() }
+        };
+
+        private static readonly HashSet<Type> _engineBases = new HashSet<Type>
+        {
+            typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(ScriptableObject), typeof(Transform), typeof(object)
+        };
+
+        internal static bool IsSerialized(FieldInfo f)
+        {
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
+            if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
+            return f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true);
+        }
+
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (var t = type; t != null && !_engineBases.Contains(t); t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (IsSerialized(f)) yield return f;
+                }
+            }
+        }
+
+        internal static Object Read(string json, Type type, string name)
+        {
+            var serializer = JsonSerializer.Create(_settings);
+            using (var reader = new JsonTextReader(new StringReader(json)))
+            {
+                var result = (Object)serializer.Deserialize(reader, type == typeof(Object) ? typeof(ScriptableObject) : type);
+                if (result != null && string.IsNullOrEmpty(result._name)) result.name = name;
+                if (result is ScriptableObject so) so.name = name;
+                return result;
+            }
+        }
+
+        /// <summary>Unity's defaults for a new object: empty strings, arrays and lists, new plain serializable
+        /// objects, and (for components, given owner) blank Unity objects as children of the owner.</summary>
+        internal static void FillDefaults(object target, GameObject owner)
+        {
+            if (_depth > MaxDepth) return;
+            _depth++;
+            try
+            {
+                foreach (var f in SerializedFields(target.GetType()))
+                {
+                    if (f.GetCustomAttributes(true).Any(a => a.GetType().Name.StartsWith("Inject"))) continue;
+                    var value = f.GetValue(target);
+                    if (value is Object o ? !ReferenceEquals(o, null) : value != null)
+                    {
+                        if (IsPlainSerializable(f.FieldType) && !(value is Object) && !f.FieldType.IsValueType) FillDefaults(value, owner);
+                        continue;
+                    }
+
+                    var blank = Blank(f, owner);
+                    if (blank != null) f.SetValue(target, blank);
+                }
+            }
+            finally
+            {
+                _depth--;
+            }
+        }
+
+        private static object Blank(FieldInfo field, GameObject owner)
+        {
+            var type = field.FieldType;
+            if (type == typeof(string)) return string.Empty;
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (typeof(Object).IsAssignableFrom(type)) return owner == null ? null : BlankObject(type, field.Name, owner);
+            if (IsPlainSerializable(type))
+            {
+                var instance = Activator.CreateInstance(type, true);
+                FillDefaults(instance, owner);
+                return instance;
+            }
+
+            return null;
+        }
+
+        private static bool IsPlainSerializable(Type type)
+        {
+            if (!type.IsClass || type.IsAbstract || type.IsArray || type == typeof(string) || typeof(Object).IsAssignableFrom(type)) return false;
+            if (typeof(Delegate).IsAssignableFrom(type) || type.ContainsGenericParameters) return false;
+            if (type.Namespace != null && type.Namespace.StartsWith("System")) return false;
+            if (!type.IsDefined(typeof(SerializableAttribute), false)) return false;
+            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+        }
+
+        private static Object BlankObject(Type type, string name, GameObject owner)
+        {
+            if (type.IsAbstract || type == typeof(Object) || type == typeof(Component)) return null;
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var child = new GameObject(name, owner._isAsset);
+                child.transform._parent = owner.transform;
+                owner.transform._children.Add(child.transform);
+                if (type == typeof(GameObject)) return child;
+                if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
+                return child.AddComponent(type);
+            }
+
+            if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
+            var blank = (Object)Activator.CreateInstance(type, true);
+            blank.name = name;
+            return blank;
+        }
+
+        private class UnityContractResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                if (typeof(Object).IsAssignableFrom(objectType) || objectType.IsDefined(typeof(SerializableAttribute), false) && objectType.IsValueType
+                    && objectType.Namespace == "UnityEngine")
+                {
+                    return SerializedFields(objectType).Cast<MemberInfo>().ToList();
+                }
+
+                var members = base.GetSerializableMembers(objectType);
+                foreach (var f in SerializedFields(objectType))
+                {
+                    if (!members.Contains(f)) members.Add(f);
+                }
+
+                return members;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var property = base.CreateProperty(member, memberSerialization);
+                if (member is FieldInfo)
+                {
+                    property.Readable = true;
+                    property.Writable = true;
+                }
+
+                return property;
+            }
+        }
+
+        // Unity-object values in JSON: a string is a blank asset of that name; an object fills a new asset of
+        // the field's type or of the type named by its "$type" (full or short name).
+        private class UnityObjectConverter : JsonConverter
+        {
+            public override bool CanWrite => false;
+
+            public override bool CanConvert(Type objectType)
+            {
+                return typeof(Object).IsAssignableFrom(objectType);
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.Null) return null;
+                if (reader.TokenType == JsonToken.String) return Asset(objectType, (string)reader.Value);
+                var json = JObject.Load(reader);
+                var type = objectType;
+                if (json.TryGetValue("$type", out var typeName))
+                {
+                    type = FindType((string)typeName) ?? objectType;
+                    json.Remove("$type");
+                }
+
+                var name = (string)json["name"];
+                var asset = Asset(type, name ?? type.Name);
+                if (asset is GameObject) return asset;
+                var target = asset is Component c && !(c is Transform) ? (object)c : asset;
+                using (var sub = json.CreateReader())
+                {
+                    serializer.Populate(sub, target);
+                }
+
+                if (asset is ScriptableObject so) so.SendCreated();
+                return asset;
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                throw new NotSupportedException();
+            }
+
+            private static Object Asset(Type type, string name)
+            {
+                if (type.IsAbstract || type == typeof(Object)) return null;
+                if (type == typeof(GameObject)) return new GameObject(name, true);
+                if (typeof(Component).IsAssignableFrom(type))
+                {
+                    var go = new GameObject(name, true);
+                    return typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
+                }
+
+                if (typeof(ScriptableObject).IsAssignableFrom(type))
+                {
+                    var so = ScriptableObject.CreateInstance(type, false);
+                    so.name = name;
+                    return so;
+                }
+
+                var blank = (Object)Activator.CreateInstance(type, true);
+                blank.name = name;
+                return blank;
+            }
+
+            private static Type FindType(string name)
+            {
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type[] types;
+                    try
+                    {
+                        types = assembly.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        types = e.Types.Where(t => t != null).ToArray();
+                    }
+
+                    var found = types.FirstOrDefault(t => t.FullName == name) ?? types.FirstOrDefault(t => t.Name == name);
+                    if (found != null) return found;
+                }
+
+                return null;
+            }
+        }
+    }
+}
