@@ -1,7 +1,7 @@
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 using Host;
 using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Raft.Tests
 {
