@@ -8,7 +8,6 @@ using Adrvertise;
 using Advertising;
 using Advertising.Enums;
 using DefaultNamespace;
-using DefaultNamespace.Helpers;
 using Spreadsheets.Stepables;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -289,13 +288,13 @@ namespace DefaultNamespace
         
         public class Transitions
         {
-            public readonly Acme.Gui.Signals.OpenSignal<Survival.Windows.AlertAttentionPopupManager, string> Alert;
-            public readonly Acme.Gui.Signals.OpenSignal<Survival.Windows.NoAdvManager> DisableAdv;
+            public readonly Acme.Gui.Signals.OpenSignal<global::Survival.Windows.AlertAttentionPopupManager, string> Alert;
+            public readonly Acme.Gui.Signals.OpenSignal<global::Survival.Windows.NoAdvManager> DisableAdv;
             public readonly Acme.Gui.Signals.OpenSignal<Survival.Windows.VideoUnavailablePopup> VideoUnavailable;
             public Transitions(WindowsController windows)
             {
-                Alert = windows.Window<Survival.Windows.AlertAttentionPopupManager, string>();
-                DisableAdv = windows.Window<Survival.Windows.NoAdvManager>();
+                Alert = windows.Window<global::Survival.Windows.AlertAttentionPopupManager, string>();
+                DisableAdv = windows.Window<global::Survival.Windows.NoAdvManager>();
                 VideoUnavailable = windows.Window<Survival.Windows.VideoUnavailablePopup>();
             }
         }

@@ -1,4 +1,3 @@
-using DefaultNamespace.Helpers;
 using UnityEngine;
 
 namespace DefaultNamespace

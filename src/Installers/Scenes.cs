@@ -1,3 +1,4 @@
+using ItemsPurchase;
 using UnityEngine;
 using Zenject;
 
@@ -12,7 +13,12 @@ namespace Installers
         public static void Register()
         {
             ProjectContext.Register(() => new IInstaller[] { Mono<ProjectInstaller>() });
-            SceneContext.Register("Game", () => new IInstaller[] { Mono<GameInstaller>() });
+            SceneContext.Register("Game", () => new IInstaller[]
+            {
+                Mono<GameInstaller>(),
+                Mono<ItemsPurchaseInstaller>(),
+                Resources.Load<LocalPushSettingsInstaller>("LocalPushSettings")
+            });
         }
 
         private static T Mono<T>() where T : MonoInstaller

@@ -12,7 +12,7 @@ using Survival.Signals;
 using Survival.Windows;
 using Things.Models;
 using Zenject;
-using static ItemsPurchase.Signals;
+using ItemsPurchase.Signals;
 
 namespace ItemsPurchase
 {
@@ -174,7 +174,7 @@ namespace ItemsPurchase
             {
                 // Any result other than Completed grants nothing and leaves the window's action
                 // unrun.
-                if (result != Advertising.Enums.Result.Completed) return;
+                if (result != Advertising.Enums.Result.Success) return;
                 
                 if (forStatus)
                 {

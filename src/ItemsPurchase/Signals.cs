@@ -3,7 +3,7 @@ using static ItemsPurchase.ItemsPurchaseManager;
 
 namespace ItemsPurchase
 {
-    public class Signals
+    namespace Signals
     {
         /// <summary>
         /// Carries an IngredientData to ItemsPurchaseManager.OnTryRemove.

@@ -1,4 +1,4 @@
-// Replacement for the maker's helpers (Acme.Helpers): extension methods that show/hide objects and wire buttons.
+// Replacement for the maker's helpers (Acme.Helpers): extension methods that show/hide objects, clear children and wire buttons.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,6 +35,14 @@ namespace Acme.Helpers
         public static void UnlistenAll(this Button button)
         {
             button.onClick.RemoveAllListeners();
+        }
+
+        public static void DestroyChildren(this Transform transform)
+        {
+            for (var i = transform.childCount - 1; i >= 0; i--)
+            {
+                UnityEngine.Object.Destroy(transform.GetChild(i).gameObject);
+            }
         }
     }
 }

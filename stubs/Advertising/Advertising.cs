@@ -5,17 +5,12 @@ using System;
 
 namespace Advertising.Enums
 {
-    /// The outcome of a video. The game's callers name "watched to the end" Success, Complete, Completed,
-    /// Finished or Ok: one value here.
+    /// The outcome of a video: Success when it was watched to the end.
     public enum Result
     {
         Success,
         NoAdvertise,
-        NoInternet,
-        Complete = Success,
-        Completed = Success,
-        Finished = Success,
-        Ok = Success
+        NoInternet
     }
 }
 

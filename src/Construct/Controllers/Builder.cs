@@ -5,7 +5,6 @@ using Acme.Helpers;
 using Construct.Intereface;
 using Construct.Model;
 using Installers;
-using Setting.ScriptableObject;
 using Survival.Components;
 using Survival.Controllers;
 using Survival.GlobalMap;

@@ -2,7 +2,6 @@ using System;
 using Acme.Gui.Abstractions;
 using DefaultNamespace.RatingRaft;
 using Other.UISupport;
-using Survival.Controllers.UI;
 using Survival.Views;
 using Survival.Widgets.UI.Button;
 using UnityEngine;

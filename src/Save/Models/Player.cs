@@ -47,6 +47,19 @@ namespace Save.Models
         public float AdvTimer;
         public float Timer;
         public int Step;
+        public int Max = 100;
+
+        public bool IsMaximum => Value >= Max;
+
+        public void SetValue(int value)
+        {
+            Value = Mathf.Clamp(value, 0, Max);
+        }
+
+        public void Change(int delta)
+        {
+            SetValue(Value + delta);
+        }
     }
 
     [System.Serializable]

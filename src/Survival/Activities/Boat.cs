@@ -2,7 +2,6 @@ using System;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Setting.Models;
-using Statistics.Components;
 using Survival.Components;
 using Survival.Controllers;
 using Survival.Helpers;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Containers.Controllers;
 using Containers.Models;
-using Construct.Conditions;
 using Construct.Model;
 using DamageSystem;
-using DamageSystem.Processors;
 using Setting.Models;
 using Survival.Controllers;
 using Survival.Models;
@@ -15,14 +13,12 @@ using Survival.Weapon.Models;
 using Survival.Windows;
 using UnityEngine;
 using Construct.Replace.Signals;
-using Res;
 using Setting;
 using Acme.Gui;
 using Acme.Gui.Controllers;
 using Installers;
 using Statistics.Signals;
 using Acme.Utils;
-using Containers.Marketplace.Signals;
 
 namespace Survival.Activities
 {
@@ -51,7 +47,7 @@ namespace Survival.Activities
         readonly DamageManager _damageManager;
         
 
-        Construction _construction;
+        Construct.Construction _construction;
         bool _use;
         bool _isCheck;
         string _icon = string.Empty;

@@ -1,7 +1,6 @@
 using Acme.Analytics.Events;
 using Acme.Cloud.DataService.Interfaces;
 using Save.Models;
-using Survival.Bases;
 using Survival.Models;
 using Things.Models;
 using Zenject;

@@ -10,11 +10,10 @@ using Survival.GlobalMap.Data;
 using Survival.GlobalMap.MapView.MapGenerator;
 using Survival.Helpers;
 using Survival.Islands.Data;
-using Survival.Islands.Data.Drop;
-using Survival.Islands.Data.Enemies;
 using UnityEngine;
 using Zenject;
 using Object = UnityEngine.Object;
+using Index = Survival.Islands.Data.Index;
 
 namespace Survival.Islands
 {

@@ -37,7 +37,7 @@ namespace Survival.Windows
         private Action _onExtend;
         private Action _onNotExtend;
 
-        public NotEnoughSpacePopupManager(UINotEnoughSpacePopup view, OnBack onBack, [Inject(Id = "backpack")]
+        public NotEnoughSpacePopupManager(UINotEnoughSpacePopup view, OnBack onBack, [Inject(Id = "Backpack")]
             IStorage inventory, ExtendableBackpackSettings settings, InventoryNext inventoryNext,
             LocalizationManager localization, Transitions transitions, AdvertiseShow advertiseShow,
             DublonSignals dublonSignals) : base(view)

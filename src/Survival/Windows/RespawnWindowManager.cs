@@ -190,7 +190,7 @@ namespace Survival.Windows
         {
             switch (result)
             {
-                case Result.Ok:
+                case Result.Success:
                     _view.DisableButton(ButtonWithCost.CostType.Video);
                     _player.RespawnType = RespawnType.Video;
                     SavePlayer();

@@ -1,11 +1,15 @@
 // Replacement for the maker's cloud save (Acme.Cloud.DataService): the game's save entries (bool, int, long, float,
 // objects as JSON) kept in the JSON file <Application.persistentDataPath>/DataService.json (RAFT_DATA).
 // The file is read when the service is made; Save() writes it.
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.IO;
 using Acme.Cloud.DataService.Interfaces;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 using UnityEngine;
 
 namespace Acme.Cloud.DataService.Interfaces
@@ -94,12 +98,42 @@ namespace Acme.Cloud.DataService
         private T Get<T>(string key)
         {
             if (!_entries.TryGetValue(key, out var token) || token == null || token.Type == JTokenType.Null) return default;
-            return token.ToObject<T>();
+            return token.ToObject<T>(Json);
         }
 
         private void Set(string key, object value)
         {
-            _entries[key] = value == null ? JValue.CreateNull() : JToken.FromObject(value);
+            _entries[key] = value == null ? JValue.CreateNull() : JToken.FromObject(value, Json);
+        }
+
+        private static readonly JsonSerializer Json = JsonSerializer.Create(new JsonSerializerSettings
+        {
+            ContractResolver = new FieldsResolver()
+        });
+
+        /// Saves objects as Unity does: their public and [SerializeField] fields, not their properties.
+        private class FieldsResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type type)
+            {
+                var fields = new List<MemberInfo>();
+                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                {
+                    fields.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
+                            && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))));
+                }
+
+                return fields;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var property = base.CreateProperty(member, memberSerialization);
+                property.Readable = true;
+                property.Writable = true;
+                return property;
+            }
         }
     }
 }

@@ -6,7 +6,6 @@ using Containers.Controllers;
 using Containers.Models;
 using InteractableInterface.Signals;
 using InteractableInterface.StandartView;
-using Localization;
 using Survival.Widgets;
 using Things.Models;
 using UnityEngine;

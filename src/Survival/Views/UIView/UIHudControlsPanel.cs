@@ -98,6 +98,25 @@ namespace Survival.Views.UIView
             _aim.SetAsLastSibling();
         }
 
+        public void Listen(JoysPlayer player, Action onPause, Action onMap, Action onBackpack, Action onCrafting,
+            Action onAction, Action<bool, UnityEngine.EventSystems.PointerEventData> onPress, Action onDubli,
+            Action onHome, Action onReplace, Action onExitGame)
+        {
+            LookTouchpad = _joystickLook.GetComponent<UITouchpad>() ?? _joystickLook.AddComponent<UITouchpad>();
+            MoveTouchpad = _joystickMove.GetComponent<UIStick>() ?? _joystickMove.AddComponent<UIStick>();
+            _onBackpack = onBackpack;
+            _exitGame = onExitGame;
+
+            _pauseButton.Listen(onPause);
+            _mapButton.Listen(onMap);
+            _homeButton.Listen(onHome);
+            _backpackButton.Listen(onBackpack);
+            _craftingButton.Listen(onCrafting);
+            _actionButton.Listen(onAction);
+            _replaceButton.Listen(onReplace);
+            _buttonDubli.Listen(onDubli);
+        }
+
         public void ShowSwimAnchor(bool show)
         {
             _anchorSwim.Show(show);

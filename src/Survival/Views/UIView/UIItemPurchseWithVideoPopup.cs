@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Survival.Widgets.UI.Button;
 using Things;
-using Things.Descriptions;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;

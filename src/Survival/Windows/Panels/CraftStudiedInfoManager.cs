@@ -264,7 +264,7 @@ namespace Survival.Windows.Panels
 
         private void OnVideoShow(Result result)
         {
-            if (result != Result.Finished)
+            if (result != Result.Success)
             {
                 return;
             }

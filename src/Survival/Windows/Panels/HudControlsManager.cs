@@ -586,7 +586,7 @@ namespace Survival.Windows.Panels
         {
             // A skipped or failed video closes the chest popup but keeps the bonus running until
             // its timeout.
-            if (result != Result.Finished)
+            if (result != Result.Success)
             {
                 _view.DublonClose();
                 return;

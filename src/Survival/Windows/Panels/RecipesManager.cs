@@ -19,7 +19,7 @@ namespace Survival.Windows.Panels {
         
         private readonly List<Recipe> _recipes;
         
-        private IObserver<bool> _isCrafting;
+        private Observer.Interfaces.IObserver<bool> _isCrafting;
 
         /// <summary>
         /// -1 means no pending focus. A value set by FocusOnRecipie is used once on the next

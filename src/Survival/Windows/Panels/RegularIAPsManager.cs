@@ -60,8 +60,8 @@ namespace Survival.Windows.Panels {
         private float _saveTimer;
         private int _videoShowCount;
         
-        private IObserver<bool> _tutorialDone;
-        private IObserver<Position> _playerPosition;
+        private Observer.Interfaces.IObserver<bool> _tutorialDone;
+        private Observer.Interfaces.IObserver<Position> _playerPosition;
 
         public RegularIAPsManager(
             UIRegularIAPsPanel view,
@@ -117,7 +117,7 @@ namespace Survival.Windows.Panels {
         public void OnVideo() => _advertise.ShowVideo("bank", OnComplete);
 
         private void OnComplete(Advertising.Enums.Result advertiseResult) {
-            if (advertiseResult != Advertising.Enums.Result.Finished) return;
+            if (advertiseResult != Advertising.Enums.Result.Success) return;
 
             // Watching a video spends a full charge, taking the timer from 120 back to 0.
             _timer -= VIDEO_TIME_FULL_RESTORE;

@@ -9,22 +9,18 @@ using Containers.Controllers;
 using DefaultNamespace;
 using DefaultNamespace.Survival.StopTraining;
 using DG.Tweening;
-using Drawers;
 using InteractableInterface.Signals;
 using Quests;
 using Quests.Signals;
 using Regions.Managers;
-using Regions.Signals;
 using Spreadsheets.Stepables;
 using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.Interfaces;
-using Survival.Managers;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Views.UIPanels;
 using Things.Enums;
-using Things.Interfaces;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using Zenject;
@@ -468,7 +464,7 @@ namespace Survival.Windows.Panels
         {
             string storageName;
             int consume;
-            Status status;
+            Save.Models.Status status;
             if (cell.Thing.Kind == ThingClass.Food)
             {
                 storageName = "FoodStorage";

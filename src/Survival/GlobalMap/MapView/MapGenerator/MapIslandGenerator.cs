@@ -7,6 +7,7 @@ using Survival.GlobalMap.MapView.Other;
 using Survival.Islands.Data;
 using UnityEngine;
 using Zenject;
+using Index = Survival.Islands.Data.Index;
 
 namespace Survival.GlobalMap.MapView.MapGenerator
 {

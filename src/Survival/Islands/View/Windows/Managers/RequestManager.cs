@@ -4,7 +4,7 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using DefaultNamespace.Survival.Islands;
-using DefaultNamespace.Survival.Islands.IslandCheckConditions;
+using static DefaultNamespace.Survival.Islands.IslandCheckConditions;
 using DefaultNamespace.Survival.Islands.View.Windows.View;
 using Survival.Islands.Data;
 using Things.Models;

@@ -8,10 +8,8 @@ using Acme.Localization.Controllers;
 using DefaultNamespace.Survival.Islands;
 using DefaultNamespace.Survival.Islands.View.Windows.View;
 using ItemsPurchase;
-using ItemsPurchase.Models;
 using ItemsPurchase.Signals;
 using ModestTree;
-using SimpleUI;
 using Survival.Ai.Enemy;
 using Survival.Ai.Enemy.Interfaces;
 using Survival.Controllers;
@@ -19,9 +17,7 @@ using Survival.Islands.Data;
 using Survival.Islands.View.Windows.View;
 using Survival.Models;
 using Survival.Windows.Panels;
-using Things.Managers;
 using UnityEngine;
-using Utils;
 
 namespace Survival.Islands.View.Windows.Managers
 {

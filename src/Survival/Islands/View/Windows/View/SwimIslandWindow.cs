@@ -170,7 +170,7 @@ namespace Survival.Islands.View.Windows.View
         /// </summary>
         private void OnComleteVideo(Advertising.Enums.Result result)
         {
-            if (result != Advertising.Enums.Result.Complete)
+            if (result != Advertising.Enums.Result.Success)
                 return;
             _analyticsRaft.OnIslandSpeedup("video");
             Close();

@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using Acme.Gui.Abstractions;
+using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
+using Acme.Localization.Controllers;
+using Quests.UI;
+
+namespace Quests
+{
+    /// <summary>
+    /// Window with the quests in progress and each visible step's progress. The argument runs when
+    /// the window closes.
+    /// </summary>
+    public class QuestsManager : AbstractWindowManager, IOpen<Action>
+    {
+        private readonly UIQuestsWindow _view;
+        private readonly QuestManager _quests;
+        private readonly LocalizationManager _localization;
+        private readonly OnBack _onBack;
+
+        private Action _onClose = () => { };
+
+        public QuestsManager(UIQuestsWindow view, QuestManager quests, LocalizationManager localization, OnBack onBack)
+            : base(view)
+        {
+            _view = view;
+            _quests = quests;
+            _localization = localization;
+            _onBack = onBack;
+        }
+
+        public void Open(Action onClose)
+        {
+            _onClose = onClose;
+
+            var lines = _quests.Started
+                .Select(entry => _quests.GetQuestProgress(entry.Uid))
+                .Select(progress => _localization.Get(progress.Uid, "Name") + ": " + string.Join(", ",
+                    progress.Steps.Select(s => string.Format("{0} {1}/{2}", _localization.Get(s.Key, "Name"), s.Now, s.Need))));
+
+            _view.Set(_localization.Get("Quests", "Header"), string.Join("\n", lines));
+        }
+
+        public override void Listen()
+        {
+            _view.Listen(OnClose);
+        }
+
+        private void OnClose()
+        {
+            _onBack.Fire();
+            _onClose();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using Survival.Controllers;
+using UnityEngine;
+
+namespace Save.Models
+{
+    /// <summary>
+    /// The ways back to life after death and the coins each one costs.
+    /// </summary>
+    [CreateAssetMenu(menuName = "Save/StatusesSettings", fileName = "StatusesSettings")]
+    public class StatusesSettings : ScriptableObject
+    {
+        [Serializable]
+        public class RespawnSetting
+        {
+            public RespawnType Type;
+            public int DublonCost;
+        }
+
+        public RespawnSetting[] RespawnsSettings;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Setting.Models
+{
+    /// <summary>
+    /// Casts the rays of the boat activity.
+    /// </summary>
+    public class Caster
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Acme.Gui.Interfaces;
+
+namespace Survival.Interfaces
+{
+    /// <summary>
+    /// A quest panel: shown in the quests window.
+    /// </summary>
+    public interface IQuest : IPanel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Survival.Models
+{
+    /// <summary>
+    /// Graphics options the builder is given.
+    /// </summary>
+    public class GraphicsSetting
+    {
+    }
+}

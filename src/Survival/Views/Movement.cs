@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Survival.Views
+{
+    /// <summary>
+    /// The player's body: moves by a local velocity, stands on the deck plane, turns the body for
+    /// yaw and the camera for pitch, and climbs while it touches a ladder.
+    /// </summary>
+    public class Movement : MonoBehaviour
+    {
+        [SerializeField]
+        private Transform _camera;
+        [SerializeField]
+        private AudioSource _audio;
+        [SerializeField]
+        private float _groundLevel;
+        [SerializeField]
+        private float _waterLevel = -1f;
+
+        private readonly List<GameObject> _ladders = new List<GameObject>();
+        private float _yaw;
+        private float _pitch;
+
+        public Vector3 Position => transform.position;
+
+        public Vector3 Velocity { get; private set; }
+
+        public bool Grounded { get; private set; }
+
+        public float GroundDistance => transform.position.y - _groundLevel;
+
+        public bool UseLadder => _ladders.Count > 0;
+
+        /// <summary>
+        /// x is sideways, z is straight ahead (both turned by the body's yaw) and y is up. Landing
+        /// on the deck zeroes the fall speed in the caller's velocity.
+        /// </summary>
+        public void Move(ref Vector3 velocity)
+        {
+            var rotation = Quaternion.Euler(0, _yaw, 0);
+            Velocity = rotation * velocity;
+            var position = transform.position + Velocity * Time.deltaTime;
+            Grounded = position.y <= _groundLevel;
+            if (Grounded)
+            {
+                position.y = _groundLevel;
+                if (velocity.y < 0)
+                    velocity.y = 0;
+            }
+
+            transform.position = position;
+        }
+
+        public bool IsSwimming()
+        {
+            return transform.position.y < _waterLevel && !UseLadder;
+        }
+
+        /// <summary>
+        /// Turns the body by the given degrees, at most clamp degrees a call.
+        /// </summary>
+        public void Yaw(float degrees, float clamp)
+        {
+            _yaw += Mathf.Clamp(degrees, -clamp, clamp);
+            transform.rotation = Quaternion.Euler(0, _yaw, 0);
+        }
+
+        /// <summary>
+        /// Tilts the camera, keeping it within clamp degrees up or down.
+        /// </summary>
+        public void Pitch(float degrees, float clamp)
+        {
+            _pitch = Mathf.Clamp(_pitch + degrees, -clamp, clamp);
+            _camera.localRotation = Quaternion.Euler(_pitch, 0, 0);
+        }
+
+        public void LookAt(Vector3 target)
+        {
+            var direction = target - _camera.position;
+            var flat = new Vector2(direction.x, direction.z).magnitude;
+            _yaw = Mathf.Atan2(direction.x, direction.z) * Mathf.Rad2Deg;
+            _pitch = -Mathf.Atan2(direction.y, flat) * Mathf.Rad2Deg;
+            transform.rotation = Quaternion.Euler(0, _yaw, 0);
+            _camera.localRotation = Quaternion.Euler(_pitch, 0, 0);
+        }
+
+        public void SetPosition(Vector3 position)
+        {
+            transform.position = position;
+            Velocity = Vector3.zero;
+        }
+
+        public void Play(AudioClip clip)
+        {
+            _audio.clip = clip;
+            _audio.Play();
+        }
+
+        public void EnterLadder(GameObject ladder)
+        {
+            if (!_ladders.Contains(ladder))
+                _ladders.Add(ladder);
+        }
+
+        public void ExitLadder(GameObject ladder)
+        {
+            _ladders.Remove(ladder);
+        }
+    }
+}
