@@ -16,6 +16,12 @@ namespace Installers
             SceneContext.Register("Game", () => new IInstaller[]
             {
                 Mono<GameInstaller>(),
+                Mono<HudInstaller>(),
+                Mono<QuestsInstaller>(),
+                Mono<CraftingInstaller>(),
+                Mono<ShopInstaller>(),
+                Mono<IslandsInstaller>(),
+                Mono<InteractionInstaller>(),
                 Mono<ItemsPurchaseInstaller>(),
                 Resources.Load<LocalPushSettingsInstaller>("LocalPushSettings")
             });

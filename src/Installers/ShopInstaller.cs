@@ -1,0 +1,14 @@
+using Zenject;
+
+namespace Installers
+{
+    /// <summary>
+    /// Binds the managers, views and data of coins, purchases, ads, boxes, storage, death and respawn.
+    /// </summary>
+    public class ShopInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+        }
+    }
+}
