@@ -69,7 +69,11 @@ namespace Host
             Engine.Reset();
         }
 
-        /// <summary>Presses the button held in a field of an open view: "View.field".</summary>
+        /// <summary>
+        /// Presses the button held in a field of an open view: "View.field", "View.field[i]" (the i-th of a list)
+        /// or a path through the view's parts, "View.field[i].field"; or taps a placed object of the world,
+        /// "Component.object" (the component on the object of that name).
+        /// </summary>
         public void Tap(string target)
         {
             var dot = target.IndexOf('.');
@@ -79,14 +83,20 @@ namespace Host
             }
 
             var viewName = target.Substring(0, dot);
-            var fieldName = target.Substring(dot + 1);
             var view = Views().LastOrDefault(v => v.GetType().Name == viewName);
             if (view == null)
             {
-                throw new ArgumentException(viewName + " is not open");
+                TapWorld(viewName, target.Substring(dot + 1));
+                Frame();
+                return;
             }
 
-            var value = FieldsOf(view).Where(f => f.Name == fieldName).Select(f => f.GetValue(view)).FirstOrDefault();
+            object value = view;
+            foreach (var part in target.Substring(dot + 1).Split('.'))
+            {
+                value = Part(value, part);
+            }
+
             var button = ButtonIn(value);
             if (button == null)
             {
@@ -95,6 +105,32 @@ namespace Host
 
             button.onClick.Invoke();
             Frame();
+        }
+
+        private static object Part(object value, string part)
+        {
+            var bracket = part.IndexOf('[');
+            var name = bracket < 0 ? part : part.Substring(0, bracket);
+            value = value == null ? null : FieldsOf(value).Where(f => f.Name == name).Select(f => f.GetValue(value)).FirstOrDefault();
+            if (bracket < 0)
+            {
+                return value;
+            }
+
+            var index = int.Parse(part.Substring(bracket + 1).TrimEnd(']'), System.Globalization.CultureInfo.InvariantCulture);
+            return value is IList list && index < list.Count ? list[index] : null;
+        }
+
+        private static void TapWorld(string componentName, string objectName)
+        {
+            var target = Engine.Behaviours.FirstOrDefault(b => b.GetType().Name == componentName && b.gameObject.activeInHierarchy
+                && (b.gameObject.name == objectName || b.gameObject.name == objectName + "(Clone)"));
+            if (!(target is UnityEngine.EventSystems.IPointerClickHandler handler))
+            {
+                throw new ArgumentException(componentName + "." + objectName + " is not open nor in the world");
+            }
+
+            handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
         }
 
         /// <summary>The open windows (bottom to top) and the HUD, with the texts and buttons they show.</summary>
@@ -134,6 +170,10 @@ namespace Host
             foreach (var manager in windows != null ? windows.Opened : Enumerable.Empty<Acme.Gui.Abstractions.AbstractWindowManager>())
             {
                 yield return manager.View;
+                foreach (var panel in manager.View.GetComponentsInChildren<Acme.Gui.Abstractions.AbstractPanel>(false))
+                {
+                    yield return panel;
+                }
             }
         }
 
@@ -166,8 +206,17 @@ namespace Host
                     return label.gameObject.activeInHierarchy ? "\"" + label.text + "\"" : null;
                 case Button button:
                     return button.gameObject.activeInHierarchy ? (button.interactable ? "[button]" : "[button, off]") : null;
+                case Image image:
+                    return Shown(image) ? "<" + image.sprite.name + ">" : null;
                 case Component component when component.gameObject.activeInHierarchy:
-                    var texts = component.GetComponentsInChildren<Text>(false).Select(t => "\"" + t.text + "\"").ToArray();
+                    if (component.GetComponentInChildren<Acme.Gui.Abstractions.AbstractPanel>(false) != null)
+                    {
+                        return null; // the panels in it are shown on their own
+                    }
+
+                    var texts = component.GetComponentsInChildren<Graphic>(false)
+                        .Select(g => g is Text t ? "\"" + t.text + "\"" : g is Image i && Shown(i) ? "<" + i.sprite.name + ">" : null)
+                        .Where(t => t != null).ToArray();
                     var button2 = component.GetComponentInChildren<Button>(false);
                     if (texts.Length == 0 && button2 == null)
                     {
@@ -175,9 +224,18 @@ namespace Host
                     }
 
                     return string.Join(" ", texts) + (button2 != null ? " [button]" : string.Empty);
+                case IList list when !(value is string):
+                    var items = list.Cast<object>().Select((item, i) => (i, shown: Describe(item)))
+                        .Where(e => e.shown != null).Select(e => "[" + e.i + "] " + e.shown).ToArray();
+                    return items.Length == 0 ? null : string.Join(" | ", items);
                 default:
                     return null;
             }
+        }
+
+        private static bool Shown(Image image)
+        {
+            return image.gameObject.activeInHierarchy && image.enabled && image.sprite != null;
         }
     }
 }

@@ -1,3 +1,14 @@
+using Construct.Controllers;
+using Construct.Model;
+using DefaultNamespace.RatingRaft;
+using Survival.Activities;
+using Survival.Controllers;
+using Survival.GlobalMap;
+using Survival.Models;
+using Survival.Views.Panels;
+using Survival.Views.UIPanels;
+using Survival.Windows.Panels;
+using UnityEngine;
 using Zenject;
 
 namespace Installers
@@ -9,6 +20,38 @@ namespace Installers
     {
         public override void InstallBindings()
         {
+            Panel<CraftRecipesStudiedManager, UICraftRecipesStudiedPanel>();
+            Panel<CraftStudiedInfoManager, UICraftStudiedInfoPanel>();
+            Panel<HudBeltManager, UIHudBeltPanel>();
+
+            Container.Bind<Builder>().AsSingle();
+            Container.Bind<BuilderPreviewManager>().AsSingle();
+            Container.Bind<WoodChop>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<GraphicsSetting>().AsSingle();
+            Container.Bind<PlayerPositionManager>().AsSingle();
+            Container.Bind<RatingRaftManager>().AsSingle().NonLazy();
+
+            Container.Bind<AudioPlayer>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.BindInterfacesAndSelfTo<Build>().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<Axe>().AsSingle();
+
+            Container.BindInterfacesAndSelfTo<CraftingStart>().AsSingle();
+        }
+
+        /// <summary>
+        /// A panel and its view; the view starts hidden, as a detached panel is, until it is attached.
+        /// </summary>
+        private void Panel<TManager, TView>() where TView : Component
+        {
+            Container.BindInterfacesAndSelfTo<TManager>().AsSingle();
+            Container.Bind<TView>().FromMethod(c =>
+            {
+                var view = new GameObject(typeof(TView).Name);
+                view.SetActive(false);
+                view.AddComponent<TView>();
+                c.Container.InjectGameObject(view);
+                return view.GetComponent<TView>();
+            }).AsSingle();
         }
     }
 }

@@ -222,7 +222,8 @@ namespace UnityEngine
         }
 
         // Unity-object values in JSON: a string is a blank asset of that name; an object fills a new asset of
-        // the field's type or of the type named by its "$type" (full or short name).
+        // the field's type or of the type named by its "$type" (full or short name); a GameObject's "components"
+        // are added to it and filled the same way.
         private class UnityObjectConverter : JsonConverter
         {
             public override bool CanWrite => false;
@@ -246,7 +247,7 @@ namespace UnityEngine
 
                 var name = (string)json["name"];
                 var asset = Asset(type, name ?? type.Name);
-                if (asset is GameObject) return asset;
+                if (asset is GameObject prefab) return Prefab(prefab, json["components"] as JArray, serializer);
                 var target = asset is Component c && !(c is Transform) ? (object)c : asset;
                 using (var sub = json.CreateReader())
                 {
@@ -255,6 +256,23 @@ namespace UnityEngine
 
                 if (asset is ScriptableObject so) so.SendCreated();
                 return asset;
+            }
+
+            /// <summary>A prefab: {"name": ..., "components": [{"$type": ..., fields...}]}.</summary>
+            private static GameObject Prefab(GameObject prefab, JArray components, JsonSerializer serializer)
+            {
+                foreach (var entry in components ?? new JArray())
+                {
+                    var json = (JObject)entry;
+                    var component = prefab.AddComponent(FindType((string)json["$type"]));
+                    json.Remove("$type");
+                    using (var sub = json.CreateReader())
+                    {
+                        serializer.Populate(sub, component);
+                    }
+                }
+
+                return prefab;
             }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

@@ -95,6 +95,45 @@ namespace Survival.Views.Panels
         private Action _refresh;
         private Tween _disableTimer;
 
+        /// <summary>
+        /// The prefab's layout: the recipe and its states sit in the content, each state holds its own
+        /// texts and buttons, and there is a place for each of three ingredients.
+        /// </summary>
+        private void Awake()
+        {
+            if (_ingredients.Length == 0)
+            {
+                _ingredients = new UIUpgradableResultSlot[3];
+                _ingredientsHave = new Text[3];
+                for (var i = 0; i < 3; i++)
+                {
+                    _ingredients[i] = new GameObject("Ingredient" + i).AddComponent<UIUpgradableResultSlot>();
+                    _ingredientsHave[i] = new GameObject("Have" + i).AddComponent<Text>();
+                    Put(_content, _ingredients[i], _ingredientsHave[i]);
+                }
+            }
+
+            Put(_content, _name, _description, _icon, _requiredState, _levelState, _studyState, _progressState,
+                _craftState);
+            Put(_requiredState, _requiredText);
+            Put(_levelState, _levelText, _unlockCost, _unlockButton);
+            Put(_studyState, _studyTime, _studyButton);
+            Put(_progressState, _timeLeft, _speedUpCost, _videoSpeedUp, _speedUpGoldButton, _speedUpVideoButton);
+            Put(_craftState, _craftButton, _alreadyHave);
+            Put(_hint, _hintIcon, _hintAmount);
+            _content.SetActive(false);
+            _hint.SetActive(false);
+        }
+
+        private static void Put(GameObject parent, params UnityEngine.Object[] parts)
+        {
+            foreach (var part in parts)
+            {
+                var child = part is GameObject go ? go.transform : ((Component) part).transform;
+                child.SetParent(parent.transform, false);
+            }
+        }
+
         public void Listen(Action onCraft, Action onNotEnoughLevel, Action onStudy, Action onSpeedUpForGold,
             Action onSpeedUpForVideo, Action onStudyComplete, Action refresh)
         {

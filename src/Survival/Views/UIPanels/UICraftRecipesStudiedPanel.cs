@@ -21,6 +21,14 @@ namespace Survival.Views.UIPanels
         private readonly List<UIRecipeSlot> _slots = new List<UIRecipeSlot>();
         private Action<int> _onSlot;
 
+        /// <summary>
+        /// The slot prefab is a pattern, not a slot of the list.
+        /// </summary>
+        private void Awake()
+        {
+            _slotPrefab.gameObject.SetActive(false);
+        }
+
         public void SetRecipes(List<Recipe> recipes, PlayerJson player)
         {
             while (_slots.Count < recipes.Count)

@@ -405,7 +405,7 @@ namespace Survival.Windows.Panels
 
         public StudyTimers GetStudyTimer()
         {
-            if (_recipeIndex == -1)
+            if (_recipeIndexInProgress == -1)
                 return null;
 
             // The count check guards the index read below.
@@ -414,14 +414,14 @@ namespace Survival.Windows.Panels
                 return null;
             }
 
-            var ticks = _player.RecipeTimers[_recipeIndex] - DateTime.Now.Ticks;
+            var ticks = _player.RecipeTimers[_recipeIndexInProgress] - DateTime.Now.Ticks;
             var secsLeft = (int) (ticks / 10000000);
             if (secsLeft <= 0)
             {
                 return null;
             }
 
-            var recipe = _player.RecipeUids[_recipeIndex];
+            var recipe = _player.RecipeUids[_recipeIndexInProgress];
             var timer = new StudyTimers(recipe, secsLeft);
             return timer;
         }
