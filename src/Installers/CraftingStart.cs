@@ -1,12 +1,13 @@
+using System;
 using Construct.Controllers;
 using Zenject;
 
 namespace Installers
 {
     /// <summary>
-    /// Builds the saved raft once the player is loaded.
+    /// Builds the saved raft once the player is loaded, and saves it when the scene unloads.
     /// </summary>
-    public class CraftingStart : IInitializable
+    public class CraftingStart : IInitializable, IDisposable
     {
         private readonly Builder _builder;
 
@@ -18,6 +19,11 @@ namespace Installers
         public void Initialize()
         {
             _builder.Load();
+        }
+
+        public void Dispose()
+        {
+            _builder.Save();
         }
     }
 }

@@ -142,13 +142,12 @@ namespace Manufactures
             var i = 1;
             for (int j = 0; j < count; j++)
             {
-                // Each draw puts count times the amount into the output, so count draws add count
-                // squared times the amount. The same item drawn twice makes a duplicate analytics
-                // key, and Dictionary.Add throws on that.
+                // Each draw puts the drawn result's amount into the output, so count draws add
+                // count amounts in all.
                 var r = _random.Next(0, Recipe.Result.Length);
                 var ingredient = Recipe.Result[r];
                 var output = GetOutputOrEmpty(ingredient.Thing.Uid);
-                var delta = count * ingredient.Amount;
+                var delta = ingredient.Amount;
                 
                 // Assumes a cell exists; CalculateSteps returned at least 1, which means a
                 // matching or empty cell was found for every result.

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's scene components and assets (Unity is not rebuilt): Animator, AudioSource,
 // ParticleSystem, LineRenderer, renderers and colliders keep what is set on them; art (Sprite, AudioClip, Material,
-// Mesh, Texture) is a blank placeholder with a name; Camera.main always exists; Physics has no colliders (rays hit nothing).
+// Mesh, Texture) is a blank placeholder with a name; Camera.main always exists; Physics rays hit enabled box and sphere colliders (nothing else of physics).
 using System;
 using System.Collections.Generic;
 
@@ -374,12 +374,83 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, float maxDistance, int layerMask) { return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            return Raycast(ray, out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
+        }
 
+        /// <summary>The nearest enabled box or sphere collider on the layers of the mask that the ray meets
+        /// within maxDistance (triggers too, unless Ignore).</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
         {
             hitInfo = default;
-            return false;
+            var found = false;
+            foreach (var o in Engine.FindObjects(typeof(Collider)))
+            {
+                var collider = (Collider)o;
+                if (!collider.enabled || !collider.gameObject.activeInHierarchy || (layerMask & (1 << collider.gameObject.layer)) == 0
+                    || collider.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)
+                {
+                    continue;
+                }
+
+                var distance = Distance(collider, ray);
+                if (distance >= 0f && distance <= maxDistance && (!found || distance < hitInfo.distance))
+                {
+                    found = true;
+                    hitInfo = new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance) };
+                }
+            }
+
+            return found;
+        }
+
+        private static float Distance(Collider collider, Ray ray)
+        {
+            var t = collider.transform;
+            if (collider is SphereCollider sphere)
+            {
+                var s = t.lossyScale;
+                var radius = sphere.radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                var toCenter = t.TransformPoint(sphere.center) - ray.origin;
+                var along = Vector3.Dot(toCenter, ray.direction);
+                var miss = toCenter.sqrMagnitude - along * along - radius * radius;
+                return miss > 0f ? -1f : Mathf.Max(0f, along - Mathf.Sqrt(-miss));
+            }
+
+            if (!(collider is BoxCollider box))
+            {
+                return -1f;
+            }
+
+            // The slabs of the box in its own space, where the ray is stretched as the scale shrinks it.
+            var origin = t.InverseTransformPoint(ray.origin);
+            var direction = t.InverseTransformPoint(ray.origin + ray.direction) - origin;
+            var near = 0f;
+            var far = float.MaxValue;
+            for (var axis = 0; axis < 3; axis++)
+            {
+                var min = At(box.center, axis) - At(box.size, axis) * 0.5f;
+                var max = At(box.center, axis) + At(box.size, axis) * 0.5f;
+                if (Mathf.Abs(At(direction, axis)) < 1e-6f)
+                {
+                    if (At(origin, axis) < min || At(origin, axis) > max) return -1f;
+                    continue;
+                }
+
+                var t1 = (min - At(origin, axis)) / At(direction, axis);
+                var t2 = (max - At(origin, axis)) / At(direction, axis);
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+                if (near > far) return -1f;
+            }
+
+            return near;
+        }
+
+        private static float At(Vector3 v, int axis)
+        {
+            return axis == 0 ? v.x : axis == 1 ? v.y : v.z;
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }

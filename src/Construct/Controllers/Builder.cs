@@ -209,8 +209,8 @@ namespace Construct.Controllers
         }
 
         /// <summary>
-        /// Checks only the first station found with missing storage: it returns false right there
-        /// instead of going on to later stations.
+        /// Looks through the input storage of every placed station; a station without storage is
+        /// passed over.
         /// </summary>
         public bool IsItemInChest(string element)
         {
@@ -222,7 +222,7 @@ namespace Construct.Controllers
                 {
                     var station = _stationManager.FindInstance(stationcomponent.Uid);
                     if (station == null || station.StorageInput == null || station.StorageInput.Cells == null)
-                        return false;
+                        continue;
 
                     for (int i = 0; i < station.StorageInput.Cells.Length; i++)
                     {
