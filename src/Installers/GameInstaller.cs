@@ -101,7 +101,7 @@ namespace Installers
             Container.Bind<TextMessageSignals>().AsSingle();
             Container.Bind<Coordinates>().AsSingle();
             Container.Bind<Building>().AsSingle();
-            Container.Bind<StatisticsManager>().AsSingle();
+            Container.Bind<StatisticsManager>().AsSingle().NonLazy();
             Container.Bind<ObserverManager>().AsSingle();
             Container.Bind<DublonsManager>().AsSingle().NonLazy();
             Container.Bind<DublonSignals>().AsSingle();

@@ -4,13 +4,15 @@ using Acme.Cloud.DataService;
 using Acme.Gui.Controllers;
 using Acme.Localization.Controllers;
 using Acme.Market;
+using Acme.Merchant;
+using UnityEngine;
 using Zenject;
 
 namespace Installers
 {
     /// <summary>
     /// Binds the services that live across scenes: save data, analytics, texts, A/B test, market
-    /// and ads.
+    /// with the merchant's goods, and ads.
     /// </summary>
     public class ProjectInstaller : MonoInstaller
     {
@@ -21,6 +23,7 @@ namespace Installers
             Container.Bind<LocalizationManager>().AsSingle();
             Container.Bind<AbTestManager>().AsSingle();
             Container.Bind<MarketController>().AsSingle();
+            Container.BindInstance(Resources.Load<GoodsList>("GoodsList"));
             Container.Bind<AdvertiseManager>().AsSingle();
         }
     }
