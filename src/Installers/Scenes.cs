@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using ItemsPurchase;
+using Other.UISupport;
 using UnityEngine;
 using Zenject;
 
@@ -10,9 +13,11 @@ namespace Installers
     /// </summary>
     public static class Scenes
     {
+        private static bool _atlases;
+
         public static void Register()
         {
-            ProjectContext.Register(() => new IInstaller[] { Mono<ProjectInstaller>() });
+            ProjectContext.Register(() => new IInstaller[] { Mono<ProjectInstaller>() }.Concat(Atlases()));
             SceneContext.Register("Game", () => new IInstaller[]
             {
                 Mono<GameInstaller>(),
@@ -25,6 +30,21 @@ namespace Installers
                 Mono<ItemsPurchaseInstaller>(),
                 Resources.Load<LocalPushSettingsInstaller>("LocalPushSettings")
             });
+        }
+
+        /// <summary>
+        /// The sprite table (UIAtlases) is static and filled once per run of the app, as Unity's project
+        /// context does; the host and the tests may build the project context again in one process.
+        /// </summary>
+        private static IEnumerable<IInstaller> Atlases()
+        {
+            if (_atlases)
+            {
+                yield break;
+            }
+
+            _atlases = true;
+            yield return Resources.Load<UIAtlases>("Atlases");
         }
 
         private static T Mono<T>() where T : MonoInstaller
