@@ -15,7 +15,8 @@ namespace Host
 {
     /// <summary>
     /// Unity's part: builds the project and "Game" scene contexts from the game's installers, runs
-    /// frames at a fixed step of game time, presses buttons of open views and prints the screen.
+    /// frames at a fixed step of game time, presses buttons of open views (and of the panels in
+    /// them; "View.field[i]" for an array) and prints the screen.
     /// </summary>
     public class Game
     {
@@ -80,6 +81,14 @@ namespace Host
 
             var viewName = target.Substring(0, dot);
             var fieldName = target.Substring(dot + 1);
+            var index = -1;
+            var bracket = fieldName.IndexOf('[');
+            if (bracket > 0)
+            {
+                index = int.Parse(fieldName.Substring(bracket + 1).TrimEnd(']'));
+                fieldName = fieldName.Substring(0, bracket);
+            }
+
             var view = Views().LastOrDefault(v => v.GetType().Name == viewName);
             if (view == null)
             {
@@ -87,6 +96,11 @@ namespace Host
             }
 
             var value = FieldsOf(view).Where(f => f.Name == fieldName).Select(f => f.GetValue(view)).FirstOrDefault();
+            if (index >= 0)
+            {
+                value = value is IList list && index < list.Count ? list[index] : null;
+            }
+
             var button = ButtonIn(value);
             if (button == null)
             {
@@ -111,10 +125,15 @@ namespace Host
                 text.AppendLine("[" + view.GetType().Name + "]");
                 foreach (var field in FieldsOf(view))
                 {
-                    var shown = Describe(field.GetValue(view));
-                    if (shown != null)
+                    var value = field.GetValue(view);
+                    var items = value is IList list && !(value is string) ? list.Cast<object>().ToList() : new List<object> { value };
+                    for (var i = 0; i < items.Count; i++)
                     {
-                        text.AppendLine("  " + field.Name + ": " + shown);
+                        var shown = Describe(items[i]);
+                        if (shown != null)
+                        {
+                            text.AppendLine("  " + field.Name + (items[i] == value ? string.Empty : "[" + i + "]") + ": " + shown);
+                        }
                     }
                 }
             }
@@ -134,6 +153,10 @@ namespace Host
             foreach (var manager in windows != null ? windows.Opened : Enumerable.Empty<Acme.Gui.Abstractions.AbstractWindowManager>())
             {
                 yield return manager.View;
+                foreach (var panel in manager.View.GetComponentsInChildren<Acme.Gui.Abstractions.AbstractPanel>(false))
+                {
+                    yield return panel;
+                }
             }
         }
 

@@ -25,6 +25,11 @@ namespace Installers
                 Mono<ItemsPurchaseInstaller>(),
                 Resources.Load<LocalPushSettingsInstaller>("LocalPushSettings")
             });
+            SceneContext.Register("GameOver", () => new IInstaller[]
+            {
+                Mono<GameInstaller>(),
+                Mono<GameOverInstaller>()
+            });
         }
 
         private static T Mono<T>() where T : MonoInstaller

@@ -1,3 +1,5 @@
+using Boxes;
+using UnityEngine;
 using Zenject;
 
 namespace Installers
@@ -9,6 +11,9 @@ namespace Installers
     {
         public override void InstallBindings()
         {
+            Container.BindInstance(Resources.Load<BoxSettings>("BoxSettings"));
+
+            Container.BindInterfacesTo<ShopStart>().AsSingle();
         }
     }
 }

@@ -191,9 +191,8 @@ namespace ItemsPurchase
         {
             if (forStatus)
             {
-                // The coin cost comes from _cost, the ingredient total, and not from the local
-                // cost computed in OnTryRemoveStatus.
-                _dublonSignals.DublonDelayedSubtract.Fire(_cost, x => { OnEnoughDublonsForStatus(_deltaH, _deltaT, _iData.OnEnough);}, _iData.OnEnough, _placement);
+                // x takes the coins and then runs the request's action.
+                _dublonSignals.DublonDelayedSubtract.Fire(_cost, x => { OnEnoughDublonsForStatus(_deltaH, _deltaT, x);}, _iData.OnEnough, _placement);
             }
             else
             {
@@ -267,9 +266,23 @@ namespace ItemsPurchase
             }
             else
             {
-                // The window opens with forStatus false, so coin and video purchases go through
-                // the ingredient path using _deltas and _cost.
-                OpenWindowItemPurchase(false);
+                // The window shows the food and water that make up the shortfalls, and its coin
+                // and video purchases raise hunger and thirst before running the action.
+                var canned = _itemsDb.Get("QuestCanned");
+                var bottle = _itemsDb.Get("QuestBottle");
+                _iData = new IngredientData
+                {
+                    Ingredients = new[]
+                    {
+                        new Ingredient {Thing = canned.Uid, Amount = _deltaH, Item = canned},
+                        new Ingredient {Thing = bottle.Uid, Amount = _deltaT, Item = bottle}
+                    },
+                    OnEnough = onEnough,
+                    Placement = _placement
+                };
+                _deltas = new[] {_deltaH, _deltaT};
+                _cost = cost;
+                OpenWindowItemPurchase(true);
             }
         }
     
