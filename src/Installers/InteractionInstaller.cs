@@ -1,3 +1,4 @@
+using Push.Local;
 using Zenject;
 
 namespace Installers
@@ -9,6 +10,8 @@ namespace Installers
     {
         public override void InstallBindings()
         {
+            Container.Bind<LocalPushController>().AsSingle();
+            Container.Bind<LocalPushManager>().AsSingle();
         }
     }
 }

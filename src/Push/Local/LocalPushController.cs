@@ -3,8 +3,7 @@ using UnityEngine;
 namespace Push.Local
 {
     /// <summary>
-    /// Every public method here has an empty body, so scheduling and cancelling through this class
-    /// have no effect; _provider is created but never called.
+    /// Passes every scheduling and cancelling call on to the platform's provider.
     /// </summary>
     public class LocalPushController
     {
@@ -17,30 +16,37 @@ namespace Push.Local
 
         public void SendPush(LocalPushIDs id, string title, string message, long delay)
         {
+            _provider.SendPush(id, title, message, delay);
         }
 
         public void SendPush(int id, string title, string message, long delay)
         {
+            _provider.SendPush(id, title, message, delay);
         }
 
         public void SendRepeatPush(LocalPushIDs id, string title, string message, long startDelay, long repeatDelay)
         {
+            _provider.SendRepeatPush(id, title, message, startDelay, repeatDelay);
         }
 
         public void SendPushInHour(LocalPushIDs id, string title, string message, int hour)
         {
+            _provider.SendPushInHour(id, title, message, hour);
         }
 
         public void CancelPush(LocalPushIDs id)
         {
+            _provider.CancelPush(id);
         }
 
         public void CancelPush(int id)
         {
+            _provider.CancelPush(id);
         }
 
         public void CancelAllPush()
         {
+            _provider.CancelAllPush();
         }
     }
 }

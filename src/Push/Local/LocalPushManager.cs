@@ -68,9 +68,8 @@ namespace Push.Local
                 var random = new System.Random();
                 var randomInt = random.Next(_settings.PushCount);
                 
-                // The randomly chosen index is not used here; the push is sent with empty title
-                // and message.
-                _controller.SendPushInHour(id, String.Empty, String.Empty, hour);
+                _controller.SendPushInHour(id, Application.productName,
+                    _localizationManager.Get("LocalPush", randomInt.ToString()), hour);
             }
         }
 
