@@ -30,6 +30,11 @@ namespace Installers
                 Mono<ItemsPurchaseInstaller>(),
                 Resources.Load<LocalPushSettingsInstaller>("LocalPushSettings")
             });
+            SceneContext.Register("GameOver", () => new IInstaller[]
+            {
+                Mono<GameInstaller>(),
+                Mono<GameOverInstaller>()
+            });
         }
 
         /// <summary>
