@@ -15,7 +15,8 @@ namespace Host
 {
     /// <summary>
     /// Unity's part: builds the project and "Game" scene contexts from the game's installers, runs
-    /// frames at a fixed step of game time, presses buttons of open views and prints the screen.
+    /// frames at a fixed step of game time, presses buttons of open views (and of the panels in
+    /// them; "View.field[i]" for an array) and prints the screen.
     /// </summary>
     public class Game
     {
@@ -147,10 +148,15 @@ namespace Host
                 text.AppendLine("[" + view.GetType().Name + "]");
                 foreach (var field in FieldsOf(view))
                 {
-                    var shown = Describe(field.GetValue(view));
-                    if (shown != null)
+                    var value = field.GetValue(view);
+                    var items = value is IList list && !(value is string) ? list.Cast<object>().ToList() : new List<object> { value };
+                    for (var i = 0; i < items.Count; i++)
                     {
-                        text.AppendLine("  " + field.Name + ": " + shown);
+                        var shown = Describe(items[i]);
+                        if (shown != null)
+                        {
+                            text.AppendLine("  " + field.Name + (items[i] == value ? string.Empty : "[" + i + "]") + ": " + shown);
+                        }
                     }
                 }
             }
@@ -224,10 +230,6 @@ namespace Host
                     }
 
                     return string.Join(" ", texts) + (button2 != null ? " [button]" : string.Empty);
-                case IList list when !(value is string):
-                    var items = list.Cast<object>().Select((item, i) => (i, shown: Describe(item)))
-                        .Where(e => e.shown != null).Select(e => "[" + e.i + "] " + e.shown).ToArray();
-                    return items.Length == 0 ? null : string.Join(" | ", items);
                 default:
                     return null;
             }

@@ -96,21 +96,14 @@ namespace Survival.Views.Panels
         private Tween _disableTimer;
 
         /// <summary>
-        /// The prefab's layout: the recipe and its states sit in the content, each state holds its own
-        /// texts and buttons, and there is a place for each of three ingredients.
+        /// The prefab's layout: the recipe and its states sit in the content, and each state holds its
+        /// own texts and buttons.
         /// </summary>
         private void Awake()
         {
-            if (_ingredients.Length == 0)
+            for (var i = 0; i < _ingredients.Length; i++)
             {
-                _ingredients = new UIUpgradableResultSlot[3];
-                _ingredientsHave = new Text[3];
-                for (var i = 0; i < 3; i++)
-                {
-                    _ingredients[i] = new GameObject("Ingredient" + i).AddComponent<UIUpgradableResultSlot>();
-                    _ingredientsHave[i] = new GameObject("Have" + i).AddComponent<Text>();
-                    Put(_content, _ingredients[i], _ingredientsHave[i]);
-                }
+                Put(_content, _ingredients[i], _ingredientsHave[i]);
             }
 
             Put(_content, _name, _description, _icon, _requiredState, _levelState, _studyState, _progressState,
