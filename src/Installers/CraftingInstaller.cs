@@ -1,6 +1,8 @@
 using Construct.Controllers;
 using Construct.Model;
+using DefaultNamespace.Survival.StopTraining;
 using DefaultNamespace.RatingRaft;
+using Regions.Managers;
 using Survival.Activities;
 using Survival.Controllers;
 using Survival.GlobalMap;
@@ -23,6 +25,10 @@ namespace Installers
             Panel<CraftRecipesStudiedManager, UICraftRecipesStudiedPanel>();
             Panel<CraftStudiedInfoManager, UICraftStudiedInfoPanel>();
             Panel<HudBeltManager, UIHudBeltPanel>();
+            Panel<RecipesUpgradableManager, UIRecipesUpgradablePanel>();
+            Panel<StationUpgradableManager, UIStationUpgradablePanel>();
+            Container.Bind<ProcessesManager>().AsSingle();
+            Container.Bind<RadarManager>().AsSingle();
 
             Container.Bind<Builder>().AsSingle();
             Container.Bind<BuilderPreviewManager>().AsSingle();
@@ -36,6 +42,19 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<Axe>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<CraftingStart>().AsSingle();
+            OtherAreas();
+        }
+
+        /// <summary>
+        /// What the stations need from the HUD and islands areas, bound here until their own
+        /// installers bind it: drop each line that its owner binds.
+        /// </summary>
+        private void OtherAreas()
+        {
+            Container.Bind<StopTrainingManager>().AsSingle();
+            Container.Bind<AvailablePlacesManager>().AsSingle();
+            Container.Bind<IslandsGenerator>().AsSingle();
+            Container.Bind<GlobalMapManager>().AsSingle();
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ using Survival;
 using Survival.Activities;
 using Survival.Components;
 using Survival.Controllers;
+using Survival.GlobalMap;
 using Survival.Signals;
 using Survival.Windows;
 using Survival.Windows.Panels;
@@ -238,6 +239,74 @@ namespace Raft.Tests
             Swing(game, axe);
 
             Assert.Equal(new[] { "Shark True" }, hits);
+        }
+
+        [Fact]
+        public void ARadarCooksARegionWhichCoinsSpeedUpAndTakingItOpensTheRegion()
+        {
+            using var game = TestGame.Start();
+            var container = game.Resolve<StackContainer>();
+            container.Put(new ThingType { Uid = "Plastic" }, 2);
+            var player = game.Resolve<PlayerManager>().GetPlayerJson();
+            player.Dublon = 2000;
+            var radar = OpenStation(game, "Radar");
+            Assert.Contains("_names[0]: \"Region.2\"", game.Game.Screen());
+
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            game.Game.Wait(1);
+
+            Assert.Equal(0, container.Count("Plastic"));
+            Assert.Contains("_slots[0]: \"03:46", game.Game.Screen());
+            Assert.Equal(1, Entry(game, radar, "ProcessCount"));
+
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._speedUpButton");
+            Assert.Contains("_dublonsCost: \"1667\"", game.Game.Screen());
+            game.Game.Tap("SpeedUpPopup._dublonsButton");
+
+            Assert.Equal(333, player.Dublon);
+            Assert.Contains("_slots[0]: \"WATCH VIDEO\"", game.Game.Screen());
+
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._takeButton");
+
+            Assert.DoesNotContain("UIStationWindow", game.Game.Screen());
+            Assert.True(game.Resolve<AvailablePlacesManager>().Places.Regions.Find(r => r.Index == 2).Open);
+        }
+
+        [Fact]
+        public void TheFirstSlotIsBoughtForAVideoAndTheNextForCoins()
+        {
+            using var game = TestGame.Start();
+            var player = game.Resolve<PlayerManager>().GetPlayerJson();
+            player.Dublon = 50;
+            var bonfire = OpenStation(game, "Bonfire");
+
+            game.Game.Tap("UIStationUpgradablePanel._slots[1]._buyButton");
+            game.Game.Tap("YesNoPopup._yesButton");
+
+            Assert.Equal(1, Entry(game, bonfire, "Cell1"));
+            Assert.Contains("_slots[2]: \"40\"", game.Game.Screen());
+
+            game.Game.Tap("UIStationUpgradablePanel._slots[2]._buyButton");
+
+            Assert.Equal(1, Entry(game, bonfire, "Cell2"));
+            Assert.Equal(10, player.Dublon);
+            game.Game.Tap("UIStationUpgradablePanel._slots[3]._buyButton");
+            Assert.Equal(0, Entry(game, bonfire, "Cell3"));
+        }
+
+        /// <summary>Places the station on a foundation and taps it.</summary>
+        private static string OpenStation(TestGame game, string station)
+        {
+            Place(game, "WoodenFoundation", 0.5f);
+            var uid = Place(game, station, 0.5f).GetComponent<UIStationComponent>().Uid;
+            game.Game.Tap("UIStationComponent." + station);
+            return uid;
+        }
+
+        private static long Entry(TestGame game, string station, string key)
+        {
+            return game.Resolve<StationManager>().FindInstance(station).Data.First(d => d.Key == key).Value;
         }
 
         private static Axe HoldAxe(TestGame game)

@@ -1,15 +1,20 @@
+using Survival.Signals;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using Zenject;
 
 namespace Survival.Components
 {
     /// <summary>
     /// Marks a placed construction as a station. Station is its kind (e.g. "WaterStorage"); Uid
-    /// starts as the kind and the builder makes it unique per placed piece.
+    /// starts as the kind and the builder makes it unique per placed piece. A tap on it opens it.
     /// </summary>
-    public class UIStationComponent : MonoBehaviour
+    public class UIStationComponent : MonoBehaviour, IPointerClickHandler
     {
         [SerializeField] private string _station;
         [SerializeField] private string _uid;
+
+        [Inject] private OpenStation _openStation;
 
         public string Station => _station;
 
@@ -17,6 +22,11 @@ namespace Survival.Components
         {
             get => _uid;
             set => _uid = value;
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            _openStation.Fire(this);
         }
     }
 }

@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Acme.Analytics;
+using Acme.Gui.Controllers;
+using Acme.Gui.Signals;
 using Containers.Controllers;
 using Containers.Models;
 using Manufactures;
 using Survival.Components;
 using Survival.Models;
 using Survival.Signals;
+using Survival.Windows;
 using Things.Models;
 using UnityEngine;
 
@@ -17,7 +20,7 @@ namespace Survival.Controllers
     /// Keeps an instance for every placed station: its storages, recipes, upgrades and saved
     /// numbers. The numbers live in the player's save (UidEntries names the station of each of
     /// Entries), so a rebuilt station finds its slots, timers and level again. Current is the
-    /// station the player opened last.
+    /// station the player opened last; a station with production slots opens in its window.
     /// </summary>
     public class StationManager
     {
@@ -26,18 +29,20 @@ namespace Survival.Controllers
         private readonly PlayerManager _playerManager;
         private readonly Items _items;
         private readonly AnalyticsManager _analytics;
+        private readonly OpenSignal<StationWindowManager, string> _window;
 
         private readonly Dictionary<string, StationInstance> _instances = new Dictionary<string, StationInstance>();
         private readonly Dictionary<UIStationComponent, string> _uids = new Dictionary<UIStationComponent, string>();
 
         public StationManager(Settings settings, ContainersFactory containers, PlayerManager playerManager, Items items,
-            AnalyticsManager analytics, OpenStation openStation)
+            AnalyticsManager analytics, OpenStation openStation, WindowsController windows)
         {
             _settings = settings;
             _containers = containers;
             _playerManager = playerManager;
             _items = items;
             _analytics = analytics;
+            _window = windows.Window<StationWindowManager, string>();
             openStation.Listen(OnOpenStation);
         }
 
@@ -141,6 +146,8 @@ namespace Survival.Controllers
         private void OnOpenStation(UIStationComponent component)
         {
             Current = FindInstance(component.Uid);
+            if (Current != null && Current.Data.Any(d => d.Key.Contains("Cell")))
+                _window.Fire(string.Empty);
         }
 
         private StationRecipe CreateRecipe(StationRecipe recipe)

@@ -8,13 +8,16 @@ using UnityEngine.UI;
 namespace Survival.Views.Panels
 {
     /// <summary>
-    /// The recipes of a station: shows the selected one's name, or the hint of a recipe the station's
-    /// level does not reach, and reports the pressed slot.
+    /// The recipes of a station, one slot each with the name of what it makes: shows the selected
+    /// one's name, or the hint of a recipe the station's level does not reach, and reports the
+    /// pressed slot.
     /// </summary>
     public class UIRecipesUpgradablePanel : AbstractPanel
     {
         [SerializeField] private Text _selected;
         [SerializeField] private Text _hint;
+        [SerializeField] private Button[] _slots;
+        [SerializeField] private Text[] _names;
 
         private List<StationRecipe> _recipes = new List<StationRecipe>();
         private Action<int> _onSlot;
@@ -36,6 +39,15 @@ namespace Survival.Views.Panels
         {
             _recipes = recipes;
             _selected.text = selected;
+            for (var i = 0; i < _slots.Length; i++)
+            {
+                var index = i;
+                _names[i].transform.SetParent(_slots[i].transform, false);
+                _slots[i].gameObject.SetActive(i < recipes.Count);
+                _names[i].text = i < recipes.Count ? recipes[i].Result[0].Thing.Uid : string.Empty;
+                _slots[i].onClick.RemoveAllListeners();
+                _slots[i].onClick.AddListener(() => _onSlot?.Invoke(index));
+            }
         }
 
         public void Select(int index)

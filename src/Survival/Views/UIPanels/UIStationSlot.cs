@@ -52,6 +52,27 @@ namespace Survival.Views.UIPanels
         [SerializeField]
         private Image _hintIcon;
 
+        /// <summary>
+        /// The prefab's layout: each condition's group holds its own buttons and texts.
+        /// </summary>
+        private void Awake()
+        {
+            Put(_locked, _buyButton, _buyCost, _buyVideo);
+            Put(_cooking, _timer, _speedUpButton);
+            Put(_ready, _takeButton, _takeText);
+            Put(_hint, _hintText, _hintIcon);
+            _hint.SetActive(false);
+        }
+
+        private static void Put(GameObject group, params UnityEngine.Object[] parts)
+        {
+            foreach (var part in parts)
+            {
+                var child = part is GameObject go ? go.transform : ((Component) part).transform;
+                child.SetParent(group.transform, false);
+            }
+        }
+
         public void Listen(Action onBuy, Action onSpeedUp, Action onTake)
         {
             _buyButton.Listen(onBuy);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Acme.Gui.Abstractions;
 using Containers;
 using Containers.Controllers;
@@ -24,7 +25,7 @@ namespace Survival.Views.UIPanels
         [SerializeField]
         private UISimpleButton _backButton;
         [SerializeField]
-        private UIStationSlot[] _slots = new UIStationSlot[0];
+        private UIStationSlot[] _slots;
         [SerializeField]
         private GameObject _openNewSlot;
 
@@ -36,7 +37,7 @@ namespace Survival.Views.UIPanels
         [SerializeField]
         private Text _resultAmount;
         [SerializeField]
-        private Text[] _consume = new Text[0];
+        private Text[] _consume;
         [SerializeField]
         private UISimpleButton _cookButton;
         [SerializeField]
@@ -46,7 +47,7 @@ namespace Survival.Views.UIPanels
 
         [Header("Storages")]
         [SerializeField]
-        private UIDragContainerDisplay[] _containers = new UIDragContainerDisplay[0];
+        private UIDragContainerDisplay[] _containers;
 
         [Header("Level")]
         [SerializeField]
@@ -66,6 +67,21 @@ namespace Survival.Views.UIPanels
 
         private readonly List<IStorage> _storages = new List<IStorage>();
         private bool _isFirstBuy;
+
+        /// <summary>
+        /// The prefab's layout: the chosen recipe's parts sit in its group, which shows once a recipe
+        /// is chosen.
+        /// </summary>
+        private void Awake()
+        {
+            foreach (var part in new Component[] { _resultIcon, _resultAmount, _cookButton, _cookText }.Concat(_consume))
+            {
+                part.transform.SetParent(_recipe.transform, false);
+            }
+
+            _recipe.SetActive(false);
+            _openNewSlot.SetActive(false);
+        }
 
         public void Listen(string title, Action<int> onCollect, Action onBack, Action onCook, Action<int> onBuy,
             Action<int> onFirstBuy, Action<int> onSpeedUp, Action onUpgradeEnabled, Action onUpgradeDisabled,
@@ -173,6 +189,7 @@ namespace Survival.Views.UIPanels
 
         public void ShowOpenNewSlot()
         {
+            _recipe.SetActive(false);
             _openNewSlot.SetActive(true);
         }
 

@@ -197,9 +197,8 @@ namespace Survival.Windows.Panels
             ActivateSlots();
 
             SetCosts();
-            // Listen always resets this flag, so the cost label starts in first-buy mode each time
-            // the panel opens.
-            _isFirstBuy = true;
+            // The cost label is in first-buy mode until the first slot was bought for a video.
+            _isFirstBuy = !_data.GetBool("firstBuy");
             _view.SetCostBuyCells(GetCost(), _isFirstBuy);
 
             // Reads the flag that OnQuestStart last set.
@@ -711,6 +710,7 @@ namespace Survival.Windows.Panels
         {
             // The flag is written before the video plays, so it is set even if the video fails.
             _data.SetBool("firstBuy", true);
+            _isFirstBuy = false;
             _advertise.ShowVideo("OpenFirstSlot", OnEnoughOnBuy, _instance.Name);
         }
 
@@ -774,10 +774,11 @@ namespace Survival.Windows.Panels
                 () =>
                 {
                     // The remaining time is recomputed at payment, not at popup time, because the
-                    // timer kept running while the popup was open.
+                    // timer kept running while the popup was open; it is passed in whole seconds,
+                    // rounded up, so the paid speed-up ends the timer.
                     long remainingTicksSpeedUp = _cellDurations[_index].Value -
                                                  (DateTime.Now.Ticks - _cellTimestamps[_index].Value);
-                    OnEnoughOnSpeedUp(remainingTicksSpeedUp);
+                    OnEnoughOnSpeedUp((remainingTicksSpeedUp + TimeSpan.TicksPerSecond - 1) / TimeSpan.TicksPerSecond);
                 },
                 null, _instance.Name + ".speedup_craft_cell");
         }
