@@ -1,3 +1,13 @@
+using Quests.UI;
+using Survival.Activities;
+using Survival.Controllers;
+using Survival.Map;
+using Survival.Models;
+using Survival.Views;
+using Survival.Views.Panels;
+using Survival.Views.UIView;
+using Survival.Windows.Panels;
+using UnityEngine;
 using Zenject;
 
 namespace Installers
@@ -9,6 +19,68 @@ namespace Installers
     {
         public override void InstallBindings()
         {
+            Panel<HudControlsManager, UIHudControlsPanel>();
+            Panel<HudDamageManager, UIHudDamagePanel>();
+            Panel<HudBeltManager, UIHudBeltPanel>();
+            Panel<ExpirienceManager, UIHudStatusBar>();
+            Container.BindInterfacesTo<HudStart>().AsSingle();
+
+            Container.Bind<IActivity>().To<Consume>().AsSingle();
+            Container.Bind<IActivity>().To<Boat>().AsSingle();
+            Container.BindInstance(new Boat.Settings());
+
+            Container.Bind<Movement>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.BindInstance(Resources.Load<MovementControllerSettings>("MovementControllerSettings"));
+            Container.BindInterfacesAndSelfTo<MovementController>().AsSingle();
+            Container.Bind<MapPanView>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<Dummy>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.BindInterfacesAndSelfTo<MapPanController>().AsSingle();
+
+            Container.BindInterfacesAndSelfTo<InventoryObserver>().AsSingle().NonLazy();
+            Container.Bind<UINotEnoughSpacePopup>().FromMethod(_ => Hidden<UINotEnoughSpacePopup>()).AsSingle();
+            Container.Bind<PickablesManager>().AsSingle();
+            Container.Bind<DebugErrorToAnalytic>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+            OtherAreas();
+        }
+
+        /// <summary>
+        /// What the HUD controls need from the quests, crafting and islands areas, bound here until
+        /// their own installers bind it: drop each line that its owner binds.
+        /// </summary>
+        private void OtherAreas()
+        {
+            Container.Bind<Quests.TutorialManager>().AsSingle();
+            Container.Bind<Quests.QuestManager>().AsSingle();
+            Container.Bind<Quests.Signals.QuestSignals>().AsSingle();
+            Container.BindInstance(Resources.Load<Quests.QuestsDatabase>("QuestsDatabase") ?? ScriptableObject.CreateInstance<Quests.QuestsDatabase>());
+            Container.Bind<DefaultNamespace.Survival.StopTraining.StopTrainingManager>().AsSingle();
+            Container.Bind<Survival.Windows.UIHudMarkerView>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<Survival.GlobalMap.AvailablePlacesManager>().AsSingle();
+            Container.Bind<Survival.Models.IslandsGenerator>().AsSingle();
+            Container.Bind<Construct.Controllers.Builder>().AsSingle();
+            Container.Bind<Construct.Model.WoodChop>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<Survival.Models.GraphicsSetting>().AsSingle();
+            Container.Bind<Survival.GlobalMap.PlayerPositionManager>().AsSingle();
+            Container.Bind<Quests.QuestStarter>().AsSingle();
+            Container.Bind<Survival.Windows.Panels.QuestsNewManager>().AsSingle();
+            Container.Bind<Survival.Views.UIView.UINewQuestsPanel>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<Quests.NewHudQuestManager>().AsSingle();
+            Container.Bind<Quests.UI.UINewHudQuestPanel>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.BindInstance(new Quests.TutorialManager.Settings("Quest1"));
+        }
+
+        private void Panel<TManager, TView>()
+        {
+            Container.BindInterfacesAndSelfTo<TManager>().AsSingle();
+            Container.Bind<TView>().FromNewComponentOnNewGameObject().AsSingle();
+        }
+
+        /// <summary>A scene view that starts hidden, as the windows' views do.</summary>
+        private static T Hidden<T>() where T : Component
+        {
+            var gameObject = new GameObject(typeof(T).Name);
+            gameObject.SetActive(false);
+            return gameObject.AddComponent<T>();
         }
     }
 }

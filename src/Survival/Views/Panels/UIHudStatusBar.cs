@@ -1,3 +1,4 @@
+using Acme.Gui.Abstractions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,7 +8,7 @@ namespace Survival.Views.Panels
     /// HUD bar with the player's level, the progress to the next level and the last experience
     /// gain.
     /// </summary>
-    public class UIHudStatusBar : MonoBehaviour
+    public class UIHudStatusBar : AbstractPanel
     {
         [SerializeField]
         private Text _level;
