@@ -63,6 +63,30 @@ namespace Host
             Frame();
         }
 
+        /// <summary>
+        /// Holds the joystick in a field of an open view, "View.field", pushed to (x, y), each -1..1,
+        /// for the given seconds of frames, then lets it go.
+        /// </summary>
+        public void Stick(string target, float x, float y, float seconds)
+        {
+            var dot = target.IndexOf('.');
+            var view = dot < 0 ? null : Views().LastOrDefault(v => v.GetType().Name == target.Substring(0, dot));
+            var value = view == null ? null : FieldsOf(view).Where(f => f.Name == target.Substring(dot + 1)).Select(f => f.GetValue(view)).FirstOrDefault();
+            var stick = value as GameObject ?? (value as Component)?.gameObject;
+            var drag = stick?.GetComponent<UnityEngine.EventSystems.IDragHandler>();
+            if (drag == null)
+            {
+                throw new ArgumentException(target + " holds no joystick");
+            }
+
+            var pointer = new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(x, y), delta = new Vector2(x, y) };
+            stick.GetComponent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(pointer);
+            drag.OnDrag(pointer);
+            Wait(seconds);
+            stick.GetComponent<UnityEngine.EventSystems.IPointerUpHandler>()?.OnPointerUp(pointer);
+            Frame();
+        }
+
         public void Quit()
         {
             Engine.Send("OnApplicationQuit");
@@ -93,6 +117,11 @@ namespace Host
                 throw new ArgumentException(target + " holds no button");
             }
 
+            // As Unity's event system: press and release (to the nearest handler up the hierarchy),
+            // then the click.
+            var pointer = new UnityEngine.EventSystems.PointerEventData(null);
+            button.GetComponentInParent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(pointer);
+            button.GetComponentInParent<UnityEngine.EventSystems.IPointerUpHandler>()?.OnPointerUp(pointer);
             button.onClick.Invoke();
             Frame();
         }

@@ -55,6 +55,10 @@ namespace Host
                 case "wait":
                     game.Wait(float.Parse(parts[1], CultureInfo.InvariantCulture));
                     break;
+                case "stick":
+                    game.Stick(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture),
+                        float.Parse(parts[3], CultureInfo.InvariantCulture), float.Parse(parts[4], CultureInfo.InvariantCulture));
+                    break;
                 case "pause":
                     game.Pause(true);
                     break;

@@ -1,6 +1,7 @@
 using System;
 using Acme.Cloud.DataService.Interfaces;
 using LoadLevelManager.Signals;
+using Save.Models;
 using Statistics.Signals;
 using Survival.Controllers;
 using Zenject;
@@ -31,7 +32,12 @@ namespace Installers
         {
             if (_playerManager.IsNewPlayer)
             {
-                _playerManager.Create();
+                var player = _playerManager.Create();
+                // Unity's serializer never leaves a saved status null: a new player starts with
+                // the default (empty) hunger, thirst and health.
+                player.Hunger = new Status();
+                player.Thirst = new Status();
+                player.Health = new Status();
                 _playerManager.Save();
             }
             else

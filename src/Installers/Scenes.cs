@@ -1,4 +1,5 @@
 using ItemsPurchase;
+using Other.UISupport;
 using UnityEngine;
 using Zenject;
 
@@ -10,9 +11,11 @@ namespace Installers
     /// </summary>
     public static class Scenes
     {
+        private static bool _atlases;
+
         public static void Register()
         {
-            ProjectContext.Register(() => new IInstaller[] { Mono<ProjectInstaller>() });
+            ProjectContext.Register(() => new IInstaller[] { Mono<ProjectInstaller>(), Atlases() });
             SceneContext.Register("Game", () => new IInstaller[]
             {
                 Mono<GameInstaller>(),
@@ -25,6 +28,20 @@ namespace Installers
                 Mono<ItemsPurchaseInstaller>(),
                 Resources.Load<LocalPushSettingsInstaller>("LocalPushSettings")
             });
+        }
+
+        /// <summary>
+        /// The sprite table is static, as in Unity, where the project context fills it once a run.
+        /// </summary>
+        private static IInstaller Atlases()
+        {
+            if (_atlases)
+            {
+                return Mono<MonoInstaller>();
+            }
+
+            _atlases = true;
+            return Resources.Load<UIAtlases>("Atlases");
         }
 
         private static T Mono<T>() where T : MonoInstaller

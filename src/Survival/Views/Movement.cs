@@ -4,7 +4,8 @@ using UnityEngine;
 namespace Survival.Views
 {
     /// <summary>
-    /// The player's body: moves by a local velocity, stands on the deck plane, turns the body for
+    /// The player's body: moves by a local velocity, stands on the deck over the raft (a square of
+    /// _raftSize around the origin) and floats below the water line off it, turns the body for
     /// yaw and the camera for pitch, and climbs while it touches a ladder.
     /// </summary>
     public class Movement : MonoBehaviour
@@ -17,6 +18,8 @@ namespace Survival.Views
         private float _groundLevel;
         [SerializeField]
         private float _waterLevel = -1f;
+        [SerializeField]
+        private float _raftSize = 3f;
 
         private readonly List<GameObject> _ladders = new List<GameObject>();
         private float _yaw;
@@ -28,7 +31,7 @@ namespace Survival.Views
 
         public bool Grounded { get; private set; }
 
-        public float GroundDistance => transform.position.y - _groundLevel;
+        public float GroundDistance => transform.position.y - Ground(transform.position);
 
         public bool UseLadder => _ladders.Count > 0;
 
@@ -41,15 +44,22 @@ namespace Survival.Views
             var rotation = Quaternion.Euler(0, _yaw, 0);
             Velocity = rotation * velocity;
             var position = transform.position + Velocity * Time.deltaTime;
-            Grounded = position.y <= _groundLevel;
+            var ground = Ground(position);
+            Grounded = position.y <= ground;
             if (Grounded)
             {
-                position.y = _groundLevel;
+                position.y = ground;
                 if (velocity.y < 0)
                     velocity.y = 0;
             }
 
             transform.position = position;
+        }
+
+        private float Ground(Vector3 position)
+        {
+            var onRaft = Mathf.Abs(position.x) <= _raftSize && Mathf.Abs(position.z) <= _raftSize;
+            return onRaft ? _groundLevel : _waterLevel - 0.5f;
         }
 
         public bool IsSwimming()

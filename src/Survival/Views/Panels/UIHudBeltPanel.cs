@@ -1,3 +1,4 @@
+using System;
 using Acme.Gui.Abstractions;
 using Containers;
 using Survival.Widgets;
@@ -18,6 +19,16 @@ namespace Survival.Views.Panels
         public void SetBelt(IStorage belt)
         {
             _belt.Initialize(belt);
+        }
+
+        public void Listen(Action<int, IStorage> onCell)
+        {
+            _belt.Listen(onCell, null, null);
+        }
+
+        public override void Unlisten()
+        {
+            _belt.Unlisten();
         }
 
         public void Refresh()

@@ -104,6 +104,8 @@ namespace Survival.Views.UIView
         {
             LookTouchpad = _joystickLook.GetComponent<UITouchpad>() ?? _joystickLook.AddComponent<UITouchpad>();
             MoveTouchpad = _joystickMove.GetComponent<UIStick>() ?? _joystickMove.AddComponent<UIStick>();
+            LookTouchpad.Listen(player.Yaw, player.Pitch);
+            MoveTouchpad.Listen(player.Sideways, player.Straight);
             _onBackpack = onBackpack;
             _exitGame = onExitGame;
 
@@ -113,6 +115,7 @@ namespace Survival.Views.UIView
             _backpackButton.Listen(onBackpack);
             _craftingButton.Listen(onCrafting);
             _actionButton.Listen(onAction);
+            _actionButton.ListenPress(onPress);
             _replaceButton.Listen(onReplace);
             _buttonDubli.Listen(onDubli);
         }

@@ -175,6 +175,7 @@ namespace Survival.Windows.Panels
             // UnloadLevel.
             _unloadLevel.Listen(UnloadLevel);
             _pauseInGame.Listen(PauseInGame);
+            _screenState.Listen(OnScreenStateChange);
 
             _replaceSignals.InitReplace.Listen(OnInitReplace);
             _replaceSignals.ResetReplace.Listen(OnResetReplace);
@@ -284,8 +285,19 @@ namespace Survival.Windows.Panels
             Unlisten();
             _unloadLevel.Unlisten(UnloadLevel);
             _pauseInGame.Unlisten(PauseInGame);
+            _screenState.Unlisten(OnScreenStateChange);
             _questStart.QuestStepStart.Unlisten(OnQuestStart);
             _questDone.Unlisten(OnQuestDone);
+        }
+
+        /// <summary>
+        /// The screen the HUD, its activities and the movement agree on: set by the HUD's own
+        /// buttons and by the windows, which report None when they close.
+        /// </summary>
+        private void OnScreenStateChange(ScreenState state)
+        {
+            _opened = state;
+            _state = state;
         }
 
         private void PauseInGame(bool pause)
