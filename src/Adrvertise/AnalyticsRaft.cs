@@ -221,9 +221,8 @@ namespace Adrvertise
             if (count == quantity)
             {
                 _analyticsManager.Event(nameEvent);
-                // Keys added here are not saved until another method calls SaveEvents, so they may
-                // be sent again after a restart.
                 _lastSendEvents.LastSendEvents.Add(nameEvent);
+                SaveEvents();
             }
         }
 
@@ -233,6 +232,7 @@ namespace Adrvertise
             if(IsAlreadySend(nameEvent)) return;
             _analyticsManager.Event(nameEvent);
             _lastSendEvents.LastSendEvents.Add(nameEvent);
+            SaveEvents();
         }
 
         public void TutorialEnd()
@@ -274,6 +274,7 @@ namespace Adrvertise
             {
                 _analyticsManager.Event(nameEvent);
                 _lastSendEvents.LastSendEvents.Add(nameEvent);
+                SaveEvents();
                 return true;
             }
 
@@ -299,6 +300,7 @@ namespace Adrvertise
             {
                 _analyticsManager.Event(nameEvent);
                 _lastSendEvents.LastSendEvents.Add(nameEvent);
+                SaveEvents();
             }
         }
 

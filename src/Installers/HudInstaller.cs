@@ -29,7 +29,7 @@ namespace Installers
             Container.Bind<IActivity>().To<Boat>().AsSingle();
             Container.BindInstance(new Boat.Settings());
 
-            Container.Bind<Movement>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<Movement>().FromMethod(_ => Player()).AsSingle();
             Container.BindInstance(Resources.Load<MovementControllerSettings>("MovementControllerSettings"));
             Container.BindInterfacesAndSelfTo<MovementController>().AsSingle();
             Container.Bind<MapPanView>().FromNewComponentOnNewGameObject().AsSingle();
@@ -73,6 +73,18 @@ namespace Installers
         {
             Container.BindInterfacesAndSelfTo<TManager>().AsSingle();
             Container.Bind<TView>().FromNewComponentOnNewGameObject().AsSingle();
+        }
+
+        /// <summary>The player's body, as the scene holds it: tagged, with a collider and the main camera.</summary>
+        private static Movement Player()
+        {
+            var player = new GameObject("Player") { tag = "Player" };
+            player.AddComponent<CapsuleCollider>();
+            var movement = player.AddComponent<Movement>();
+            var camera = player.transform.Find("_camera").gameObject;
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            return movement;
         }
 
         /// <summary>A scene view that starts hidden, as the windows' views do.</summary>

@@ -27,9 +27,9 @@ namespace Quests.UI
             {
                 if (_analyticsManager != null)
                 {
-                    // For "[Tag] text" the key keeps "[Tag]" plus one following character and the
-                    // value is the trimmed text after "]"; other messages send the whole message
-                    // as the key with an empty value.
+                    // For "[Tag] text" the key keeps "[Tag]" and the value is the trimmed text
+                    // after "]"; other messages send the whole message as the key with an empty
+                    // value.
                     string key = logString;
                     string val = String.Empty;
                     
@@ -38,7 +38,7 @@ namespace Quests.UI
                         var ind = key.IndexOf(']') + 1;
                         var length = key.Length;
                         
-                        key = key.Remove(ind + 1, length - ind - 1);
+                        key = key.Remove(ind, length - ind);
                         
                         val = logString.Remove(0, ind).TrimStart();
                     }

@@ -271,10 +271,11 @@ namespace Survival.Controllers
 
             if (enough == false)
             {
-                // Buffers every cell of the group, including cells that fit and any dublons
+                // Buffers every cell of the group, including cells that fit, but not the dublons
                 // already granted above.
                 foreach (var cell in data.Cells)
                 {
+                    if (cell.Thing.Uid.Uid == "Dublon") continue;
                     AddItemToBuffered(cell.Thing.Uid.Uid, cell.Quantity);
                 }
 
