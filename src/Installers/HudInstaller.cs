@@ -1,3 +1,4 @@
+using DefaultNamespace.Survival.StopTraining;
 using Quests.UI;
 using Survival.Activities;
 using Survival.Controllers;
@@ -6,6 +7,7 @@ using Survival.Models;
 using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
+using Survival.Windows;
 using Survival.Windows.Panels;
 using UnityEngine;
 using Zenject;
@@ -23,6 +25,8 @@ namespace Installers
             Panel<HudDamageManager, UIHudDamagePanel>();
             Panel<HudBeltManager, UIHudBeltPanel>();
             Panel<ExpirienceManager, UIHudStatusBar>();
+            Container.Bind<UIHudMarkerView>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<StopTrainingManager>().AsSingle();
             Container.BindInterfacesTo<HudStart>().AsSingle();
 
             Container.Bind<IActivity>().To<Consume>().AsSingle();
@@ -40,33 +44,6 @@ namespace Installers
             Container.Bind<UINotEnoughSpacePopup>().FromMethod(_ => Hidden<UINotEnoughSpacePopup>()).AsSingle();
             Container.Bind<PickablesManager>().AsSingle();
             Container.Bind<DebugErrorToAnalytic>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-            OtherAreas();
-        }
-
-        /// <summary>
-        /// What the HUD controls need from the quests, crafting and islands areas, bound here until
-        /// their own installers bind it: drop each line that its owner binds.
-        /// </summary>
-        private void OtherAreas()
-        {
-            Container.Bind<Quests.TutorialManager>().AsSingle();
-            Container.Bind<Quests.QuestManager>().AsSingle();
-            Container.Bind<Quests.Signals.QuestSignals>().AsSingle();
-            Container.BindInstance(Resources.Load<Quests.QuestsDatabase>("QuestsDatabase") ?? ScriptableObject.CreateInstance<Quests.QuestsDatabase>());
-            Container.Bind<DefaultNamespace.Survival.StopTraining.StopTrainingManager>().AsSingle();
-            Container.Bind<Survival.Windows.UIHudMarkerView>().FromNewComponentOnNewGameObject().AsSingle();
-            Container.Bind<Survival.GlobalMap.AvailablePlacesManager>().AsSingle();
-            Container.Bind<Survival.Models.IslandsGenerator>().AsSingle();
-            Container.Bind<Construct.Controllers.Builder>().AsSingle();
-            Container.Bind<Construct.Model.WoodChop>().FromNewComponentOnNewGameObject().AsSingle();
-            Container.Bind<Survival.Models.GraphicsSetting>().AsSingle();
-            Container.Bind<Survival.GlobalMap.PlayerPositionManager>().AsSingle();
-            Container.Bind<Quests.QuestStarter>().AsSingle();
-            Container.Bind<Survival.Windows.Panels.QuestsNewManager>().AsSingle();
-            Container.Bind<Survival.Views.UIView.UINewQuestsPanel>().FromNewComponentOnNewGameObject().AsSingle();
-            Container.Bind<Quests.NewHudQuestManager>().AsSingle();
-            Container.Bind<Quests.UI.UINewHudQuestPanel>().FromNewComponentOnNewGameObject().AsSingle();
-            Container.BindInstance(new Quests.TutorialManager.Settings("Quest1"));
         }
 
         private void Panel<TManager, TView>()

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using ItemsPurchase;
 using Other.UISupport;
 using UnityEngine;
@@ -15,7 +17,7 @@ namespace Installers
 
         public static void Register()
         {
-            ProjectContext.Register(() => new IInstaller[] { Mono<ProjectInstaller>(), Atlases() });
+            ProjectContext.Register(() => new IInstaller[] { Mono<ProjectInstaller>() }.Concat(Atlases()));
             SceneContext.Register("Game", () => new IInstaller[]
             {
                 Mono<GameInstaller>(),
@@ -28,20 +30,26 @@ namespace Installers
                 Mono<ItemsPurchaseInstaller>(),
                 Resources.Load<LocalPushSettingsInstaller>("LocalPushSettings")
             });
+            SceneContext.Register("GameOver", () => new IInstaller[]
+            {
+                Mono<GameInstaller>(),
+                Mono<GameOverInstaller>()
+            });
         }
 
         /// <summary>
-        /// The sprite table is static, as in Unity, where the project context fills it once a run.
+        /// The sprite table (UIAtlases) is static and filled once per run of the app, as Unity's project
+        /// context does; the host and the tests may build the project context again in one process.
         /// </summary>
-        private static IInstaller Atlases()
+        private static IEnumerable<IInstaller> Atlases()
         {
             if (_atlases)
             {
-                return Mono<MonoInstaller>();
+                yield break;
             }
 
             _atlases = true;
-            return Resources.Load<UIAtlases>("Atlases");
+            yield return Resources.Load<UIAtlases>("Atlases");
         }
 
         private static T Mono<T>() where T : MonoInstaller
