@@ -50,6 +50,20 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void OnAnIslandTheHomeButtonOpensTheWayBack()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<MovementController>().SetPosition(new Vector3(400, 0, 0));
+            game.Game.Frame();
+            var hud = game.Game.Screen();
+
+            game.Game.Tap("UIHudControlsPanel._homeButton");
+
+            Assert.DoesNotContain("_mapButton", hud);
+            Assert.Contains("_header: \"Back to the raft\"", game.Game.Screen());
+        }
+
+        [Fact]
         public void TheActionButtonDrinksTheHeldItem()
         {
             using var game = TestGame.Start();
