@@ -10,6 +10,7 @@ using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.Models;
 using Survival.Views;
+using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Windows.Panels;
 using UnityEngine;
@@ -38,6 +39,8 @@ namespace Installers
             Container.Bind<RegionQuestLineManager>().AsSingle();
             Container.Bind<EventQuestStarter>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<QuestTextMessage>().AsSingle();
+            Container.BindInterfacesAndSelfTo<TextMessageManager>().AsSingle();
+            Container.Bind<UITextMessagePanel>().FromNewComponentOnNewGameObject().AsSingle();
 
             // After the journal is loaded and before the quest button is set and the HUD quest
             // panel looks at the started quests.

@@ -1,5 +1,6 @@
 using Acme.Gui;
 using Quests;
+using Survival.Windows.Panels;
 using Things.Models;
 using Zenject;
 
@@ -7,7 +8,7 @@ namespace Installers
 {
     /// <summary>
     /// Starts the quests of the loaded game: gives the rewards their items, loads the started
-    /// quests, attaches the HUD quest panels and resumes the tutorial and the region quest line.
+    /// quests, attaches the HUD quest panels and text message and resumes the tutorial and the region quest line.
     /// </summary>
     public class QuestsStart : IInitializable
     {
@@ -19,10 +20,11 @@ namespace Installers
         private readonly UIHudController _hud;
         private readonly NewHudQuestManager _questButton;
         private readonly HudQuestManager _questPanel;
+        private readonly TextMessageManager _textMessage;
 
         public QuestsStart(QuestsDatabase db, Items items, QuestManager questManager, TutorialManager tutorialManager,
             RegionQuestLineManager regionQuestLine, UIHudController hud, NewHudQuestManager questButton,
-            HudQuestManager questPanel)
+            HudQuestManager questPanel, TextMessageManager textMessage)
         {
             _db = db;
             _items = items;
@@ -32,6 +34,7 @@ namespace Installers
             _hud = hud;
             _questButton = questButton;
             _questPanel = questPanel;
+            _textMessage = textMessage;
         }
 
         public void Initialize()
@@ -40,6 +43,7 @@ namespace Installers
             _questManager.Load();
             _hud.Attach(_questButton);
             _hud.Attach(_questPanel);
+            _hud.Attach(_textMessage);
             _tutorialManager.Load();
             _regionQuestLine.Load();
         }

@@ -347,7 +347,7 @@ namespace Quests
                 {
                     if (IsComplete(f, 0D))
                     {
-                        stepsToSave.RemoveAt(i);
+                        stepsToSave.RemoveAt(stepsToSave.Count - 1);
                     }
 
                     continue;
@@ -640,7 +640,8 @@ namespace Quests
 
                 if (tracking == null)
                 {
-                    steps[i] = new StepProgress(condition.Key, 0, (int)condition.Value, false);
+                    steps[i++] = new StepProgress(condition.Key, 0, (int)condition.Value, false);
+                    continue;
                 }
 
                 if (!condition.InInventory)
@@ -651,7 +652,7 @@ namespace Quests
                 }
                 else
                 {
-                    steps[i] = new StepProgress(condition.Key, 0, (int)condition.Value, false);
+                    steps[i++] = new StepProgress(condition.Key, 0, (int)condition.Value, false);
                     continue;
                 }
 

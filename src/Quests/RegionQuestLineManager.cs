@@ -89,10 +89,24 @@ namespace Quests
         private void OnDone(string quest)
         {
             UnityEngine.Debug.Log("*** [RegionQuestLineManager] OnDone, quest - " + quest + " ***");
+
+            // A quest of the line starts the next one; any other quest starts the line until it
+            // has begun.
+            var index = GetTutorialNumber(quest);
+            if (index != -1 || !_service.Has(AWAIT_INDEX))
+            {
+                _currentQuest = index + 1;
+                Start(_currentQuest);
+            }
         }
 
+        /// <summary>
+        /// Resumes the quest waiting to start, or begins the line; -1 means its quest is awake.
+        /// </summary>
         public void Load()
         {
+            _currentQuest = _service.Has(AWAIT_INDEX) ? _service.GetInt(AWAIT_INDEX) : 0;
+            Start(_currentQuest);
         }
         
         private int GetTutorialNumber(string uid)

@@ -130,7 +130,7 @@ namespace Survival.Windows
                     tutorialStart = 13;
                 }
             }
-            _dataService.SetInt("Tutorial.Await.Index", tutorialStart);
+            _dataService.SetInt(Quests.TutorialManager.AWAIT_INDEX, tutorialStart);
 
 
             Next();

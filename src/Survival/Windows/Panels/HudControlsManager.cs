@@ -478,9 +478,9 @@ namespace Survival.Windows.Panels
         
         private bool IsNeedlevelForHome()
         {
-            // Home shows only after the "Quest12" tutorial is reached, on an island, and not while
+            // Home shows only after the "Quest13" tutorial is reached, on an island, and not while
             // paused.
-            return _tutorialManager.CurrentTutorial() >= _tutorialManager.GetTutorialNumber("Quest12") &&
+            return _tutorialManager.CurrentTutorial() >= _tutorialManager.GetTutorialNumber("Quest13") &&
                    _movement.IsOnIsland()&& !_isPauseInGame;
         }
 

@@ -90,9 +90,7 @@ namespace Survival.Windows.Panels {
             var rewards = new List<Reward>();
 
             var dbQuest = _db.Get(quest.Uid);
-            // Only visible conditions are stored, yet RefreshQuest later pairs stored condition i
-            // with entry and db condition i. The two lists match only while every condition before
-            // a visible one is also visible.
+            // Only visible conditions are stored; RefreshQuest pairs them with the visible ones.
             for (var i = 0; i < dbQuest.Conditions.Count; ++i) {
                 if (!dbQuest.Conditions[i].Visible) continue;
                 var condition = new Condition {
@@ -212,11 +210,12 @@ namespace Survival.Windows.Panels {
 
             var conditionsJson = questJson.Conditions;
             var dbQuest = _db.Get(entry.Uid);
-            for (var i = 0; i < conditionsJson.Count; ++i) {
-                // Progress only goes up. A lower incoming count is skipped, and a higher one is
-                // clamped to the database maximum, e.g. 12 against max 10 gives 10.
-                if (conditionsJson[i].Count >= entry.Conditions[i].Count) continue;
-                conditionsJson[i].Count = Mathf.Clamp((int) entry.Conditions[i].Count, 0, (int) dbQuest.Conditions[i].Value);
+            for (int i = 0, j = -1; i < dbQuest.Conditions.Count; ++i) {
+                // Stored condition j is the j-th visible one. Progress only goes up. A lower
+                // incoming count is skipped, and a higher one is clamped to the database maximum,
+                // e.g. 12 against max 10 gives 10.
+                if (!dbQuest.Conditions[i].Visible || conditionsJson[++j].Count >= entry.Conditions[i].Count) continue;
+                conditionsJson[j].Count = Mathf.Clamp((int) entry.Conditions[i].Count, 0, (int) dbQuest.Conditions[i].Value);
             }
             
             Save();
