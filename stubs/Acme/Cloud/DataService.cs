@@ -134,6 +134,18 @@ namespace Acme.Cloud.DataService
                 property.Writable = true;
                 return property;
             }
+
+            /// Loads as Unity does: an object without a parameterless constructor is made without calling one.
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                var contract = base.CreateObjectContract(objectType);
+                if (contract.DefaultCreator == null && !objectType.IsAbstract && !objectType.IsInterface)
+                {
+                    contract.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                }
+
+                return contract;
+            }
         }
     }
 }
