@@ -7,13 +7,17 @@ using UnityEngine.UI;
 namespace Quests.UI
 {
     /// <summary>
-    /// Quests window: a header, the quests with their step progress, and a close button.
+    /// Quests window: a header, the quests with their step progress, the quest panels and a close
+    /// button.
     /// </summary>
     public class UIQuestsWindow : AbstractWindowPrefab
     {
         [SerializeField] private Text _header;
         [SerializeField] private Text _quests;
         [SerializeField] private UISimpleButton _closeButton;
+        [SerializeField] private Transform _panels;
+
+        public Transform PanelsRoot => _panels;
 
         public void Listen(Action onClose)
         {
