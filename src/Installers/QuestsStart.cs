@@ -8,7 +8,8 @@ namespace Installers
 {
     /// <summary>
     /// Starts the quests of the loaded game: gives the rewards their items, loads the started
-    /// quests, attaches the HUD quest panels and text message and resumes the tutorial and the region quest line.
+    /// quests, attaches the HUD quest panels and text message, and resumes the tutorial and the
+    /// region quest line.
     /// </summary>
     public class QuestsStart : IInitializable
     {
