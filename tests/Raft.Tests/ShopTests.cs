@@ -99,5 +99,68 @@ namespace Raft.Tests
             Assert.Equal(coinsLeft, player.Dublon);
             Assert.Null(Top(game));
         }
-    }
+    
+        private static TestGame Die(int coins)
+        {
+            var game = TestGame.Start();
+            Player(game).Death = "Hunger";
+            Player(game).Dublon = coins;
+            game.Resolve<Statistics.StatisticsManager>();
+            game.Resolve<Statistics.Signals.StatisticsAdd>().Fire("player.enemyKills", 3);
+            game.Resolve<LoadLevelManager.LevelManager>().LoadScene("GameOver");
+            game.Game.Frame();
+            return game;
+        }
+
+        [Fact]
+        public void DeathShowsTheCauseAndStatisticsThenTheRespawnWindow()
+        {
+            using var game = Die(0);
+
+            var screen = game.Game.Screen();
+            Assert.Contains("_heading: \"GAMEOVER.REASON.HUNGER\"", screen);
+            Assert.Contains("_sharkKills: \"3\"", screen);
+
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            Assert.IsType<RespawnWindowManager>(Top(game));
+            Assert.Contains("_respawnButtons[2]: \"50\" [button]", game.Game.Screen());
+        }
+
+        [Theory]
+        [InlineData(0, 60, RespawnType.Free, 60)]
+        [InlineData(1, 60, RespawnType.Video, 60)]
+        [InlineData(2, 60, RespawnType.Dublon, 10)]
+        public void EachRespawnButtonRespawnsIntoTheGame(int button, int coins, RespawnType type, int coinsLeft)
+        {
+            using var game = Die(coins);
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            game.Game.Tap("RespawnWindowView._respawnButtons[" + button + "]");
+            game.Game.Wait(1);
+
+            Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            var player = game.Resolve<PlayerManager>().LoadData();
+            Assert.True(player.IsDie);
+            Assert.Equal(type, player.RespawnType);
+            Assert.Equal(coinsLeft, player.Dublon);
+        }
+
+        [Fact]
+        public void TooFewCoinsForTheRespawnKeepTheRespawnWindow()
+        {
+            using var game = Die(49);
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            game.Game.Tap("RespawnWindowView._respawnButtons[2]");
+            game.Game.Wait(1);
+
+            Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.IsType<RespawnWindowManager>(Top(game));
+            Assert.Equal(49, Player(game).Dublon);
+        }
+}
 }

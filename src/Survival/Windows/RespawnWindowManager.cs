@@ -158,10 +158,10 @@ namespace Survival.Windows
 
         private void OnDublon(int cost)
         {
-            // On too few dublons the video button is shaken, not the dublon one.
+            // On too few dublons the dublon button is shaken.
             _dublonSignals.DublonSubtract.Fire(cost, OnEnough, () =>
             {
-                _view.BlockedButton(ButtonWithCost.CostType.Video);
+                _view.BlockedButton(ButtonWithCost.CostType.Dublon);
             }, "resurrection");
         }
 
