@@ -132,6 +132,8 @@ namespace DefaultNamespace
         private void ShowReadyVideo()
         {
             IsAdvertiseShowNow = true;
+            // The splash covers the game while the ad plays; it hides when the app regains focus.
+            _splash.Show();
             _advertise.Controller.Video().Show(OnComplete);
         }
 

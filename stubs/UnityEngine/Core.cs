@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's static services (Unity is not rebuilt): Time (the host's game clock, driven by
 // Engine.Step), Debug (prints to Console.Out and raises Application.logMessageReceived), Application, PlayerPrefs
-// (a JSON file under RAFT_DATA), Screen, Input (nothing is pressed) and Gizmos (draws nothing).
+// (a JSON file under RAFT_DATA), Screen, Input (nothing is pressed) and Gizmos (draws nothing); RAFT_NET=none
+// makes the network unreachable.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -111,7 +112,9 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// Stand-in only: settable; not reachable when env RAFT_NET=none, or when a test sets it (reset it in the test).
+        public static NetworkReachability internetReachability { get; set; } =
+            Environment.GetEnvironmentVariable("RAFT_NET") == "none" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
 
         public static string persistentDataPath

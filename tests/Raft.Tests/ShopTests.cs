@@ -162,5 +162,89 @@ namespace Raft.Tests
             Assert.IsType<RespawnWindowManager>(Top(game));
             Assert.Equal(49, Player(game).Dublon);
         }
+
+        private static Advertising.Enums.Result? ShowVideo(TestGame game)
+        {
+            Advertising.Enums.Result? result = null;
+            game.Resolve<DefaultNamespace.AdvertiseShow>().ShowVideo("test", r => result = r);
+            game.Game.Frame();
+            return result;
+        }
+
+        /// <summary>The parked request's six seconds of waiting, passed on the wall clock it reads.</summary>
+        private static void PassTheVideoWait(TestGame game)
+        {
+            var field = typeof(DefaultNamespace.AdvertiseShow).GetField("_waitingVideoTime",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            field.SetValue(game.Resolve<DefaultNamespace.AdvertiseShow>(), System.DateTime.Now.AddSeconds(-6).Ticks);
+            game.Game.Frame();
+        }
+
+        [Fact]
+        public void AWatchedVideoSucceedsUnderTheSplashThatHidesOnReturn()
+        {
+            using var game = TestGame.Start();
+            var splash = game.Resolve<DefaultNamespace.AdvertiseSplash>();
+
+            Assert.Equal(Advertising.Enums.Result.Success, ShowVideo(game));
+            Assert.True(splash.gameObject.activeSelf);
+
+            game.Game.Pause(true);
+            game.Game.Pause(false);
+            Assert.False(splash.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void WithNoNetworkTheNoInternetAlertShows()
+        {
+            using var game = TestGame.Start();
+            UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.NotReachable;
+            try
+            {
+                Assert.Null(ShowVideo(game));
+                Assert.IsType<AlertAttentionPopupManager>(Top(game));
+            }
+            finally
+            {
+                UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
+            }
+        }
+
+        [Fact]
+        public void WithNoAdTheUnavailableWindowShowsThreeTimesThenTheAlert()
+        {
+            using var game = TestGame.Start();
+            AdvertiseController.Ready = false;
+            try
+            {
+                for (var i = 1; i <= 4; i++)
+                {
+                    Assert.Null(ShowVideo(game));
+                    Assert.Null(Top(game));
+                    PassTheVideoWait(game);
+
+                    if (i < 4) Assert.IsType<DefaultNamespace.Survival.Windows.VideoUnavailablePopup>(Top(game));
+                    else Assert.IsType<AlertAttentionPopupManager>(Top(game));
+                    game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+                }
+            }
+            finally
+            {
+                AdvertiseController.Ready = true;
+            }
+        }
+
+        [Fact]
+        public void TheBannerShowsUnlessAdsWereDisabled()
+        {
+            using var game = TestGame.Start();
+            var banner = game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner();
+            Assert.True(banner.IsShown);
+
+            game.Resolve<DefaultNamespace.AdvertiseShow>().DisableAdvertise();
+            game.Restart();
+
+            Assert.False(game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner().IsShown);
+        }
 }
 }
