@@ -1,3 +1,5 @@
+using Survival.Views.UIView;
+using Survival.Windows.Panels;
 using Zenject;
 
 namespace Installers
@@ -9,6 +11,9 @@ namespace Installers
     {
         public override void InstallBindings()
         {
+            Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
+            Container.Bind<UIRegularIAPsPanel>().FromNewComponentOnNewGameObject().AsSingle();
+
             Container.BindInterfacesTo<GameOverStart>().AsSingle();
         }
     }

@@ -1,4 +1,6 @@
 using Boxes;
+using Survival.Views.UIView;
+using Survival.Windows.Panels;
 using UnityEngine;
 using Zenject;
 
@@ -12,6 +14,9 @@ namespace Installers
         public override void InstallBindings()
         {
             Container.BindInstance(Resources.Load<BoxSettings>("BoxSettings"));
+
+            Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
+            Container.Bind<UIRegularIAPsPanel>().FromNewComponentOnNewGameObject().AsSingle();
 
             Container.BindInterfacesTo<ShopStart>().AsSingle();
         }

@@ -118,7 +118,7 @@ namespace Raft.Tests
             using var game = Die(0);
 
             var screen = game.Game.Screen();
-            Assert.Contains("_heading: \"GAMEOVER.REASON.HUNGER\"", screen);
+            Assert.Contains("_heading: \"YOU STARVED\"", screen);
             Assert.Contains("_sharkKills: \"3\"", screen);
 
             game.Game.Tap("StatisticsWindowView._next");
@@ -245,6 +245,24 @@ namespace Raft.Tests
             game.Restart();
 
             Assert.False(game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner().IsShown);
+        }
+
+        [Fact]
+        public void TheNotEnoughSpacePopupEnlargesTheBackpackForCoins()
+        {
+            using var game = TestGame.Start();
+            Player(game).Dublon = 30;
+            var extended = false;
+            game.Resolve<InventoryObserver.Transitions>().NotEnoughSpace.Fire(new System.Action[] { () => extended = true });
+            game.Game.Frame();
+            Assert.Contains("_cost: \"10\"", game.Game.Screen());
+
+            game.Game.Tap("UINotEnoughSpacePopup._extendButton");
+
+            Assert.True(extended);
+            Assert.Equal(25, game.Game.Container.ResolveId<Containers.IStorage>("Backpack").Cells.Length);
+            Assert.Equal(20, Player(game).Dublon);
+            Assert.Null(Top(game));
         }
 }
 }
