@@ -264,5 +264,62 @@ namespace Raft.Tests
             Assert.Equal(20, Player(game).Dublon);
             Assert.Null(Top(game));
         }
+
+        private static void OpenBankFromTheNoAdsWindow(TestGame game)
+        {
+            game.Resolve<DefaultNamespace.AdvertiseShow.Transitions>().DisableAdv.Fire();
+            game.Game.Frame();
+            game.Game.Tap("UIInfoWindowNoAdv._okButton");
+        }
+
+        [Fact]
+        public void TheNoAdsWindowLeadsToTheBank()
+        {
+            using var game = TestGame.Start();
+
+            OpenBankFromTheNoAdsWindow(game);
+
+            Assert.IsType<BankManager>(Top(game));
+            Assert.Contains("_cells[0]: \"100\" \"$0.99\" [button]", game.Game.Screen());
+        }
+
+        [Theory]
+        [InlineData(false, 0)]
+        [InlineData(true, 100)]
+        public void ACoinPackIsPaidByTheMarketAndThenTurnsAdsOff(bool bought, int coins)
+        {
+            using var game = TestGame.Start();
+            OpenBankFromTheNoAdsWindow(game);
+            Acme.Market.MarketController.Approve = bought;
+            try
+            {
+                game.Game.Tap("UIRegularIAPsPanel._cells[0]");
+            }
+            finally
+            {
+                Acme.Market.MarketController.Approve = false;
+            }
+
+            Assert.Equal(coins, Player(game).Dublon);
+            game.Restart();
+            Assert.Equal(!bought, game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner().IsShown);
+        }
+
+        [Fact]
+        public void TheFreeCoinsVideoGrantsCoinsAndRefillsIn120Seconds()
+        {
+            using var game = TestGame.Start();
+            OpenBankFromTheNoAdsWindow(game);
+
+            game.Game.Tap("UIRegularIAPsPanel._videoCell");
+            game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+
+            Assert.Equal(10, Player(game).Dublon);
+            Assert.Contains("_videoCell: \"0/1\" \"00:01:59\"", game.Game.Screen());
+            game.Game.Wait(120);
+            game.Resolve<Acme.Gui.Signals.OnBackFull>().Fire();
+            OpenBankFromTheNoAdsWindow(game);
+            Assert.Contains("_videoCell: \"1/1\" [button]", game.Game.Screen());
+        }
 }
 }
