@@ -218,9 +218,10 @@ namespace Survival.Windows
             // Progress advances only after the items actually fit in the inventory.
             _stepOpenPrize++;
             _prizeItems.Remove(itemForGive);
-            // Nulls the cell at the rolled index; this marks the container as partly opened for
-            // IsNewContainer.
-            _container.ItemsToDrop.Cells[index] = null;
+            // Nulls the prize's own cell (the rolled index points into the shrinking prize list);
+            // this marks the container as partly opened for IsNewContainer.
+            var cells = _container.ItemsToDrop.Cells;
+            cells[Array.FindIndex(cells, c => c != null && c.Thing == itemForGive.Item && c.Quantity == itemForGive.Count)] = null;
             _view.RemovePrize(index);
 
             // The final prize gets no popup; the open button is hidden instead.
