@@ -247,8 +247,10 @@ namespace Raft.Tests
             Assert.False(game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner().IsShown);
         }
 
-        [Fact]
-        public void TheNotEnoughSpacePopupEnlargesTheBackpackForCoins()
+        [Theory]
+        [InlineData(20, "UINotEnoughSpacePopup._extendButton")]
+        [InlineData(30, "UINotEnoughSpacePopup._videoButton", "YesNoPopup._yesButton")]
+        public void TheNotEnoughSpacePopupEnlargesTheBackpackForCoinsOrAVideo(int coinsLeft, params string[] taps)
         {
             using var game = TestGame.Start();
             Player(game).Dublon = 30;
@@ -257,11 +259,14 @@ namespace Raft.Tests
             game.Game.Frame();
             Assert.Contains("_cost: \"10\"", game.Game.Screen());
 
-            game.Game.Tap("UINotEnoughSpacePopup._extendButton");
+            foreach (var tap in taps)
+            {
+                game.Game.Tap(tap);
+            }
 
             Assert.True(extended);
             Assert.Equal(25, game.Game.Container.ResolveId<Containers.IStorage>("Backpack").Cells.Length);
-            Assert.Equal(20, Player(game).Dublon);
+            Assert.Equal(coinsLeft, Player(game).Dublon);
             Assert.Null(Top(game));
         }
 
