@@ -64,6 +64,30 @@ namespace Host
             Frame();
         }
 
+        /// <summary>
+        /// Holds the joystick in a field of an open view, "View.field", pushed to (x, y), each -1..1,
+        /// for the given seconds of frames, then lets it go.
+        /// </summary>
+        public void Stick(string target, float x, float y, float seconds)
+        {
+            var dot = target.IndexOf('.');
+            var view = dot < 0 ? null : Views().LastOrDefault(v => v.GetType().Name == target.Substring(0, dot));
+            var value = view == null ? null : FieldsOf(view).Where(f => f.Name == target.Substring(dot + 1)).Select(f => f.GetValue(view)).FirstOrDefault();
+            var stick = value as GameObject ?? (value as Component)?.gameObject;
+            var drag = stick?.GetComponent<UnityEngine.EventSystems.IDragHandler>();
+            if (drag == null)
+            {
+                throw new ArgumentException(target + " holds no joystick");
+            }
+
+            var pointer = new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(x, y), delta = new Vector2(x, y) };
+            stick.GetComponent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(pointer);
+            drag.OnDrag(pointer);
+            Wait(seconds);
+            stick.GetComponent<UnityEngine.EventSystems.IPointerUpHandler>()?.OnPointerUp(pointer);
+            Frame();
+        }
+
         public void Quit()
         {
             Engine.Send("OnApplicationQuit");
@@ -104,6 +128,39 @@ namespace Host
                 throw new ArgumentException(target + " holds no button");
             }
 
+            Press(button, 0f);
+        }
+
+        /// <summary>Holds the button of "View.field" (as tap finds it) down for S seconds of frames, then lets go.</summary>
+        public void Hold(string target, float seconds)
+        {
+            var dot = target.IndexOf('.');
+            var view = dot < 0 ? null : Views().LastOrDefault(v => v.GetType().Name == target.Substring(0, dot));
+            object value = view;
+            foreach (var part in view == null ? new string[0] : target.Substring(dot + 1).Split('.'))
+            {
+                value = Part(value, part);
+            }
+
+            var button = ButtonIn(value);
+            if (button == null)
+            {
+                throw new ArgumentException(target + " holds no button");
+            }
+
+            Press(button, seconds);
+        }
+
+        /// <summary>
+        /// As Unity's event system: press, held for the seconds given, and release (to the nearest
+        /// handler up the hierarchy), then the click.
+        /// </summary>
+        private void Press(Button button, float seconds)
+        {
+            var pointer = new UnityEngine.EventSystems.PointerEventData(null);
+            button.GetComponentInParent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(pointer);
+            Wait(seconds);
+            button.GetComponentInParent<UnityEngine.EventSystems.IPointerUpHandler>()?.OnPointerUp(pointer);
             button.onClick.Invoke();
             Frame();
         }
@@ -220,16 +277,15 @@ namespace Host
                         return null; // the panels in it are shown on their own
                     }
 
-                    var texts = component.GetComponentsInChildren<Graphic>(false)
-                        .Select(g => g is Text t ? "\"" + t.text + "\"" : g is Image i && Shown(i) ? "<" + i.sprite.name + ">" : null)
-                        .Where(t => t != null).ToArray();
+                    var texts = component.GetComponentsInChildren<Text>(false).Select(t => "\"" + t.text + "\"").ToArray();
                     var button2 = component.GetComponentInChildren<Button>(false);
-                    if (texts.Length == 0 && button2 == null)
+                    var images = component.GetComponentsInChildren<Image>(false).Where(Shown).Select(i => " <" + i.sprite.name + ">");
+                    if (texts.Length == 0 && button2 == null && !images.Any())
                     {
                         return null;
                     }
 
-                    return string.Join(" ", texts) + (button2 != null ? " [button]" : string.Empty);
+                    return string.Join(" ", texts) + (button2 != null ? " [button]" : string.Empty) + string.Concat(images);
                 default:
                     return null;
             }

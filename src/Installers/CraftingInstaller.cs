@@ -1,12 +1,12 @@
 using Construct.Controllers;
 using Construct.Model;
-using DefaultNamespace.Survival.StopTraining;
 using DefaultNamespace.RatingRaft;
 using Regions.Managers;
 using Survival.Activities;
 using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.Models;
+using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIPanels;
 using Survival.Windows.Panels;
@@ -24,7 +24,6 @@ namespace Installers
         {
             Panel<CraftRecipesStudiedManager, UICraftRecipesStudiedPanel>();
             Panel<CraftStudiedInfoManager, UICraftStudiedInfoPanel>();
-            Panel<HudBeltManager, UIHudBeltPanel>();
             Panel<RecipesUpgradableManager, UIRecipesUpgradablePanel>();
             Panel<StationUpgradableManager, UIStationUpgradablePanel>();
             Container.Bind<ProcessesManager>().AsSingle();
@@ -38,7 +37,14 @@ namespace Installers
             Container.Bind<RatingRaftManager>().AsSingle().NonLazy();
 
             Container.Bind<AudioPlayer>().FromNewComponentOnNewGameObject().AsSingle();
-            Container.BindInterfacesAndSelfTo<Build>().AsSingle().NonLazy();
+            // Build looks through the main camera, the player's, which comes with the player's body.
+            Container.BindInterfacesAndSelfTo<Build>().FromMethod(c =>
+            {
+                c.Container.Resolve<Movement>();
+                return c.Container.Instantiate<Build>();
+            }).AsSingle().NonLazy();
+            Container.Bind<BuilderHelper>().AsSingle().NonLazy();
+            Container.Bind<PlayerTurn>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<Axe>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<CraftingStart>().AsSingle();
@@ -46,12 +52,11 @@ namespace Installers
         }
 
         /// <summary>
-        /// What the stations need from the HUD and islands areas, bound here until their own
+        /// What the stations need from the islands area, bound here until its own
         /// installers bind it: drop each line that its owner binds.
         /// </summary>
         private void OtherAreas()
         {
-            Container.Bind<StopTrainingManager>().AsSingle();
             Container.Bind<AvailablePlacesManager>().AsSingle();
             Container.Bind<IslandsGenerator>().AsSingle();
             Container.Bind<GlobalMapManager>().AsSingle();

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources and Unity's serializer (Unity is not rebuilt): assets are JSON files in
 // Resources/ next to the running assembly, read with Newtonsoft.Json into public and [SerializeField] fields;
 // new components get blank objects in their null serialized fields, as a prefab's wiring would give them,
-// and their arrays of them the length that Resources/Prefabs/<View>.json gives.
+// and their arrays of them the length that Resources/Prefabs/<View>.json gives (or, for an object, the other
+// components the prefab puts on it).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -158,7 +159,7 @@ namespace UnityEngine
             }
 
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (typeof(Object).IsAssignableFrom(type)) return owner == null ? null : BlankObject(type, field.Name, owner);
+            if (typeof(Object).IsAssignableFrom(type)) return owner == null ? null : PrefabComponents(field, BlankObject(type, field.Name, owner));
             if (IsPlainSerializable(type))
             {
                 var instance = Activator.CreateInstance(type, true);
@@ -173,10 +174,31 @@ namespace UnityEngine
         /// {"field": length}; 0 when not given.</summary>
         private static int PrefabLength(FieldInfo field)
         {
+            var length = Prefab(field);
+            return length != null && length.Type == JTokenType.Integer ? (int)length : 0;
+        }
+
+        /// <summary>The components the prefab has on a view's blank object besides its own:
+        /// Resources/Prefabs/&lt;View&gt;.json holds {"field": ["Animator", ...]}.</summary>
+        private static Object PrefabComponents(FieldInfo field, Object blank)
+        {
+            var gameObject = blank is GameObject go ? go : (blank as Component)?.gameObject;
+            if (gameObject != null && Prefab(field) is JArray components)
+            {
+                foreach (var name in components)
+                {
+                    gameObject.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("UnityEngine." + name))
+                        .First(t => t != null));
+                }
+            }
+
+            return blank;
+        }
+
+        private static JToken Prefab(FieldInfo field)
+        {
             var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
-            if (!File.Exists(file)) return 0;
-            var length = JObject.Parse(File.ReadAllText(file))[field.Name];
-            return length == null ? 0 : (int)length;
+            return File.Exists(file) ? JObject.Parse(File.ReadAllText(file))[field.Name] : null;
         }
 
         private static bool IsPlainSerializable(Type type)

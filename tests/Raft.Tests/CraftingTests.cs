@@ -13,6 +13,7 @@ using Survival.Components;
 using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.Signals;
+using Survival.Views;
 using Survival.Windows;
 using Survival.Windows.Panels;
 using Things.Models;
@@ -111,7 +112,7 @@ namespace Raft.Tests
             game.Game.Tap("UICraftStudiedInfoPanel._craftButton");
 
             Assert.DoesNotContain("UICraftingWindow", game.Game.Screen());
-            LookAt(0.5f);
+            LookAt(game, 0.5f);
             var build = game.Resolve<Build>();
             Assert.True(build.IsActual(ScreenState.Game));
             Assert.Equal("function_icon_build", build.Icon);
@@ -210,7 +211,7 @@ namespace Raft.Tests
             var refunds = new List<string>();
             game.Resolve<AddItem>().Listen((uid, count) => refunds.Add(uid + " " + count));
             var axe = HoldAxe(game);
-            LookAt(1.5f);
+            LookAt(game, 1.5f);
 
             Swing(game, axe);
             Swing(game, axe);
@@ -229,9 +230,9 @@ namespace Raft.Tests
             enemy.tag = "Enemy";
             enemy.layer = LayerMask.NameToLayer("Enemy");
             enemy.AddComponent<BoxCollider>();
-            enemy.transform.position = new Vector3(0, 1.7f, 0);
-            Camera.main.transform.position = new Vector3(0, 1.7f, -1);
-            Camera.main.transform.rotation = Quaternion.identity;
+            enemy.transform.position = new Vector3(0, 1.6f, 0);
+            game.Resolve<Movement>().SetPosition(new Vector3(0, 0, -1));
+            game.Resolve<Movement>().LookAt(enemy.transform.position);
             var hits = new List<string>();
             game.Resolve<DamageWithPosition>().Listen((name, damage, position) => hits.Add(name + " " + (damage >= 10 && damage <= 20)));
             var axe = HoldAxe(game);
@@ -327,10 +328,11 @@ namespace Raft.Tests
         }
 
         /// <summary>The player stands before the raft and looks down at the spot z on the deck.</summary>
-        private static void LookAt(float z)
+        private static void LookAt(TestGame game, float z)
         {
-            Camera.main.transform.position = new Vector3(0, 1.7f, z - 1.7f);
-            Camera.main.transform.rotation = Quaternion.Euler(45, 0, 0);
+            var body = game.Resolve<Movement>();
+            body.SetPosition(new Vector3(0, 0, z - 1.6f));
+            body.LookAt(new Vector3(0, 0, z));
         }
 
         private static ConstructionInstance Place(TestGame game, string uid, float z)

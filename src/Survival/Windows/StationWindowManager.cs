@@ -56,6 +56,7 @@ namespace Survival.Windows
             {
                 _recipes.Detach();
                 _station.Detach();
+                _screenState.Fire(ScreenState.None);
                 onComplete();
             });
         }
@@ -77,7 +78,6 @@ namespace Survival.Windows
         private void OnClose()
         {
             _onBack.Fire();
-            _screenState.Fire(ScreenState.None);
         }
     }
 }

@@ -175,6 +175,7 @@ namespace Survival.Windows.Panels
             // UnloadLevel.
             _unloadLevel.Listen(UnloadLevel);
             _pauseInGame.Listen(PauseInGame);
+            _screenState.Listen(OnScreenStateChange);
 
             _replaceSignals.InitReplace.Listen(OnInitReplace);
             _replaceSignals.ResetReplace.Listen(OnResetReplace);
@@ -284,8 +285,19 @@ namespace Survival.Windows.Panels
             Unlisten();
             _unloadLevel.Unlisten(UnloadLevel);
             _pauseInGame.Unlisten(PauseInGame);
+            _screenState.Unlisten(OnScreenStateChange);
             _questStart.QuestStepStart.Unlisten(OnQuestStart);
             _questDone.Unlisten(OnQuestDone);
+        }
+
+        /// <summary>
+        /// The screen the HUD, its activities and the movement agree on: set by the HUD's own
+        /// buttons and by the windows, which report None when they close.
+        /// </summary>
+        private void OnScreenStateChange(ScreenState state)
+        {
+            _opened = state;
+            _state = state;
         }
 
         private void PauseInGame(bool pause)
@@ -478,9 +490,9 @@ namespace Survival.Windows.Panels
         
         private bool IsNeedlevelForHome()
         {
-            // Home shows only after the "Quest12" tutorial is reached, on an island, and not while
+            // Home shows only after the "Quest13" tutorial is reached, on an island, and not while
             // paused.
-            return _tutorialManager.CurrentTutorial() >= _tutorialManager.GetTutorialNumber("Quest12") &&
+            return _tutorialManager.CurrentTutorial() >= _tutorialManager.GetTutorialNumber("Quest13") &&
                    _movement.IsOnIsland()&& !_isPauseInGame;
         }
 
