@@ -14,6 +14,8 @@ using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.Signals;
 using Survival.Views;
+using Survival.Views.Panels;
+using Survival.Widgets;
 using Survival.Windows;
 using Survival.Windows.Panels;
 using Things.Models;
@@ -100,27 +102,41 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void ACraftedBuildingIsPlacedWhereThePlayerLooksAndChargedOnPlacing()
+        public void CraftingAnItemPutsItOnTheBeltForItsIngredientsAndExperience()
+        {
+            using var game = TestGame.Start();
+            var container = game.Resolve<StackContainer>();
+            container.Put(new ThingType { Uid = "Plastic" }, 3);
+            game.Game.Tap("UIHudControlsPanel._craftingButton");
+            Select(game, Rope);
+
+            game.Game.Tap("UICraftStudiedInfoPanel._craftButton");
+
+            Assert.Equal(1, container.Count("Plastic"));
+            Assert.Equal(1, game.Game.Container.ResolveId<StackContainer>("Belt").Count("Rope"));
+            Assert.Equal(5, game.Resolve<PlayerManager>().GetPlayerJson().CurrentExpirience);
+        }
+
+        [Fact]
+        public void ACraftedBuildingIsPlacedOnTheNearestFreeSpotAndChargedOnPlacing()
         {
             using var game = TestGame.Start();
             var container = game.Resolve<StackContainer>();
             container.Put(new ThingType { Uid = "Wood" }, 5);
             container.Put(new ThingType { Uid = "Rope" }, 5);
-            OpenCrafting(game);
+            game.Game.Tap("UIHudControlsPanel._craftingButton");
             Select(game, Foundation);
 
             game.Game.Tap("UICraftStudiedInfoPanel._craftButton");
+            game.Game.Wait(1);
 
             Assert.DoesNotContain("UICraftingWindow", game.Game.Screen());
-            LookAt(game, 0.5f);
-            var build = game.Resolve<Build>();
-            Assert.True(build.IsActual(ScreenState.Game));
-            Assert.Equal("function_icon_build", build.Icon);
             Assert.Equal(5, container.Count("Wood"));
-            build.Press();
-            build.Release();
+            game.Game.Tap("UIHudControlsPanel._replaceButton");
+            game.Game.Hold("UIHudControlsPanel._actionButton", 0.5f);
 
-            Assert.Equal(new[] { "WoodenFoundation" }, game.Resolve<Builder>().GetBuildedItems());
+            var piece = game.Resolve<Builder>().GetFirst("WoodenFoundation");
+            Assert.Equal(new Vector3(0.5f, 0, 0.5f), Abs(piece.transform.position));
             Assert.Equal(3, container.Count("Wood"));
             Assert.Equal(4, container.Count("Rope"));
 
@@ -208,18 +224,17 @@ namespace Raft.Tests
             using var game = TestGame.Start();
             Place(game, "WoodenFoundation", 0.5f);
             Place(game, "WoodenFoundation", 1.5f);
-            var refunds = new List<string>();
-            game.Resolve<AddItem>().Listen((uid, count) => refunds.Add(uid + " " + count));
-            var axe = HoldAxe(game);
+            HoldAxe(game);
             LookAt(game, 1.5f);
 
-            Swing(game, axe);
-            Swing(game, axe);
+            Swing(game);
+            Swing(game);
             Assert.Equal(2, game.Resolve<Builder>().GetBuildedItems().Count);
-            Swing(game, axe);
+            Swing(game);
 
             Assert.Single(game.Resolve<Builder>().GetBuildedItems());
-            Assert.Equal(new[] { "Wood 1", "Rope 1" }, refunds);
+            Assert.Equal(1, game.Resolve<StackContainer>().Count("Wood"));
+            Assert.Equal(1, game.Resolve<StackContainer>().Count("Rope"));
         }
 
         [Fact]
@@ -235,11 +250,57 @@ namespace Raft.Tests
             game.Resolve<Movement>().LookAt(enemy.transform.position);
             var hits = new List<string>();
             game.Resolve<DamageWithPosition>().Listen((name, damage, position) => hits.Add(name + " " + (damage >= 10 && damage <= 20)));
-            var axe = HoldAxe(game);
+            HoldAxe(game);
 
-            Swing(game, axe);
+            Swing(game);
 
             Assert.Equal(new[] { "Shark True" }, hits);
+        }
+
+        [Theory]
+        [InlineData(0, "Fish", true)]
+        [InlineData(1, "SaltWater", false)]
+        public void ACookedMealOrDrinkIsCollectedIntoHungerOrThirst(int recipe, string consumed, bool food)
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = consumed }, 1);
+            game.Resolve<PlayerManager>().GetPlayerJson().Dublon = 10;
+            var bonfire = OpenStation(game, "Bonfire");
+
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[" + recipe + "]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            game.Game.Wait(1);
+
+            Assert.Equal(0, game.Resolve<StackContainer>().Count(consumed));
+            Assert.Matches("_slots\\[0\\]: \"00:00:[12]\\d\"", game.Game.Screen());
+            Assert.Equal(1, Entry(game, bonfire, "ProcessCount"));
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._speedUpButton");
+            game.Game.Tap("SpeedUpPopup._dublonsButton");
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._takeButton");
+
+            var status = game.Resolve<PlayerStatus>();
+            Assert.Equal(food ? 20 : 0, status.Hunger.Value);
+            Assert.Equal(food ? 0 : 30, status.Thirst.Value);
+            Assert.Equal(1, Entry(game, bonfire, "Cell0"));
+        }
+
+        [Fact]
+        public void AMealForAFullPlayerStaysInItsSlotAndAsksForAFoodStorage()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Fish" }, 1);
+            game.Resolve<PlayerManager>().GetPlayerJson().Dublon = 10;
+            game.Resolve<PlayerStatus>().Hunger.SetValue(100);
+            OpenStation(game, "Bonfire");
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._speedUpButton");
+            game.Game.Tap("SpeedUpPopup._dublonsButton");
+
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._takeButton");
+
+            Assert.Contains("[UIGoToStatusStoragePopup]", game.Game.Screen());
+            Assert.Contains("_slots[0]: \"TAKE\"", game.Game.Screen());
         }
 
         [Fact]
@@ -310,21 +371,23 @@ namespace Raft.Tests
             return game.Resolve<StationManager>().FindInstance(station).Data.First(d => d.Key == key).Value;
         }
 
-        private static Axe HoldAxe(TestGame game)
+        private static void HoldAxe(TestGame game)
         {
-            var container = game.Resolve<StackContainer>();
-            container.Put(new ThingType { Uid = "Axe" }, 1);
-            container.Select(0);
-            return game.Resolve<Axe>();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Axe" }, 1);
+            UnityEngine.Object.FindObjectOfType<UIHudBeltPanel>().GetComponentInChildren<UIDragContainerDisplay>().Cells[0]
+                .GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+            game.Game.Frame();
         }
 
-        private static void Swing(TestGame game, Axe axe)
+        private static void Swing(TestGame game)
         {
-            Assert.True(axe.IsActual(ScreenState.Game));
-            axe.Check();
-            axe.Press();
-            axe.Release();
+            game.Game.Hold("UIHudControlsPanel._actionButton", 0.1f);
             game.Game.Wait(0.6f);
+        }
+
+        private static Vector3 Abs(Vector3 v)
+        {
+            return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
         }
 
         /// <summary>The player stands before the raft and looks down at the spot z on the deck.</summary>
