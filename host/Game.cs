@@ -175,7 +175,13 @@ namespace Host
                 return value;
             }
 
+            // The i-th of a list, or the i-th child of a part of the view (a cell made at run time).
             var index = int.Parse(part.Substring(bracket + 1).TrimEnd(']'), System.Globalization.CultureInfo.InvariantCulture);
+            if (value is Component component)
+            {
+                return index < component.transform.childCount ? component.transform.GetChild(index) : null;
+            }
+
             return value is IList list && index < list.Count ? list[index] : null;
         }
 

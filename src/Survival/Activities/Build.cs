@@ -303,6 +303,12 @@ namespace Survival.Activities
             }
 
             ResetActions();
+            // A crafted building is placed once; then the hands hold what the player selects.
+            if (_isCraft)
+            {
+                OnCraftBuilding(null, () => { }, () => { });
+            }
+
             // The player is saved after every placement.
             _playerManager.Save();
             if (isStation)
