@@ -139,6 +139,9 @@ namespace Raft.Tests
             Assert.Equal(new Vector3(0.5f, 0, 0.5f), Abs(piece.transform.position));
             Assert.Equal(3, container.Count("Wood"));
             Assert.Equal(4, container.Count("Rope"));
+            game.Game.Hold("UIHudControlsPanel._actionButton", 0.5f);
+            Assert.Single(game.Resolve<Builder>().GetBuildedItems());
+            Assert.DoesNotContain("UICraftingWindow", game.Game.Screen());
 
             game.Restart();
 
