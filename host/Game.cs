@@ -86,8 +86,11 @@ namespace Host
                 throw new ArgumentException(viewName + " is not open");
             }
 
-            var value = FieldsOf(view).Where(f => f.Name == fieldName).Select(f => f.GetValue(view)).FirstOrDefault();
-            var button = ButtonIn(value);
+            // A field of the view, or else a button the view made at run time, by its name.
+            var field = FieldsOf(view).FirstOrDefault(f => f.Name == fieldName);
+            var button = field != null
+                ? ButtonIn(field.GetValue(view))
+                : view.GetComponentsInChildren<Button>(false).LastOrDefault(b => b.gameObject.name == fieldName);
             if (button == null)
             {
                 throw new ArgumentException(target + " holds no button");
@@ -95,6 +98,39 @@ namespace Host
 
             button.onClick.Invoke();
             Frame();
+        }
+
+        /// <summary>Clicks an object of the world by its name (OnMouseUpAsButton, as a tap on its collider).</summary>
+        public void Click(string name)
+        {
+            var target = Engine.Behaviours.LastOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy && Clicker(b) != null);
+            if (target == null)
+            {
+                throw new ArgumentException(name + " is not shown");
+            }
+
+            Clicker(target).Invoke(target, null);
+            Frame();
+        }
+
+        private static MethodInfo Clicker(MonoBehaviour behaviour)
+        {
+            return behaviour.GetType().GetMethod("OnMouseUpAsButton", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        }
+
+        /// <summary>The shown 2D objects of the world (sprites): name, sprite, place, and whether a click reaches them.</summary>
+        private static string World()
+        {
+            var text = new StringBuilder();
+            foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>())
+            {
+                var go = sprite.gameObject;
+                var position = go.transform.position;
+                var click = go.GetComponents<MonoBehaviour>().Any(b => Clicker(b) != null) ? " [click]" : string.Empty;
+                text.AppendLine(FormattableString.Invariant($"  {go.name}: {(sprite.sprite != null ? sprite.sprite.name : "-")} ({position.x:0.#}, {position.y:0.#}){click}"));
+            }
+
+            return text.Length == 0 ? string.Empty : "[World]" + Environment.NewLine + text;
         }
 
         /// <summary>The open windows (bottom to top) and the HUD, with the texts and buttons they show.</summary>
@@ -119,6 +155,7 @@ namespace Host
                 }
             }
 
+            text.Append(World());
             return text.ToString().TrimEnd();
         }
 

@@ -52,6 +52,9 @@ namespace Host
                 case "tap":
                     game.Tap(parts[1]);
                     break;
+                case "click":
+                    game.Click(parts[1]);
+                    break;
                 case "wait":
                     game.Wait(float.Parse(parts[1], CultureInfo.InvariantCulture));
                     break;

@@ -107,14 +107,26 @@ namespace UnityEngine
         internal static Object Read(string json, Type type, string name)
         {
             var serializer = JsonSerializer.Create(_settings);
+            var owner = _owner;
+            _owner = null;
             using (var reader = new JsonTextReader(new StringReader(json)))
             {
-                var result = (Object)serializer.Deserialize(reader, type == typeof(Object) ? typeof(ScriptableObject) : type);
-                if (result != null && string.IsNullOrEmpty(result._name)) result.name = name;
-                if (result is ScriptableObject so) so.name = name;
-                return result;
+                try
+                {
+                    var result = (Object)serializer.Deserialize(reader, type == typeof(Object) ? typeof(ScriptableObject) : type);
+                    if (result != null && string.IsNullOrEmpty(result._name)) result.name = name;
+                    if (result is ScriptableObject so) so.name = name;
+                    return result;
+                }
+                finally
+                {
+                    _owner = owner;
+                }
             }
         }
+
+        // The prefab object whose JSON is being read: Unity objects written inside it are its children.
+        [ThreadStatic] private static GameObject _owner;
 
         /// <summary>Unity's defaults for a new object: empty strings, arrays and lists, new plain serializable
         /// objects, and (for components, given owner) blank Unity objects as children of the owner.</summary>
@@ -221,8 +233,11 @@ namespace UnityEngine
             }
         }
 
-        // Unity-object values in JSON: a string is a blank asset of that name; an object fills a new asset of
-        // the field's type or of the type named by its "$type" (full or short name).
+        // Unity-object values in JSON: a string is the asset of that name in Resources/ (a blank one if there is
+        // none); an object fills a new asset of the field's type or of the type named by its "$type" (full or short
+        // name). As in a prefab, an object written inside another is its child; "$components" adds more components
+        // to its GameObject, "$children" more children, "$position" [x, y, z] sets its local position, "$active" its
+        // active state. A GameObject or Transform field takes the GameObject or Transform of the component written there.
         private class UnityObjectConverter : JsonConverter
         {
             public override bool CanWrite => false;
@@ -235,9 +250,14 @@ namespace UnityEngine
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
                 if (reader.TokenType == JsonToken.Null) return null;
-                if (reader.TokenType == JsonToken.String) return Asset(objectType, (string)reader.Value);
+                if (reader.TokenType == JsonToken.String)
+                {
+                    var loaded = typeof(ScriptableObject).IsAssignableFrom(objectType) ? Resources.Load((string)reader.Value, objectType) : null;
+                    return loaded != null ? loaded : Asset(objectType, (string)reader.Value);
+                }
+
                 var json = JObject.Load(reader);
-                var type = objectType;
+                var type = objectType == typeof(Transform) ? typeof(GameObject) : objectType;
                 if (json.TryGetValue("$type", out var typeName))
                 {
                     type = FindType((string)typeName) ?? objectType;
@@ -246,15 +266,57 @@ namespace UnityEngine
 
                 var name = (string)json["name"];
                 var asset = Asset(type, name ?? type.Name);
-                if (asset is GameObject) return asset;
-                var target = asset is Component c && !(c is Transform) ? (object)c : asset;
-                using (var sub = json.CreateReader())
+                var go = asset as GameObject ?? (asset as Component)?.gameObject;
+                if (go != null && _owner != null && go.transform._parent == null)
                 {
-                    serializer.Populate(sub, target);
+                    go.transform._parent = _owner.transform;
+                    _owner.transform._children.Add(go.transform);
+                }
+
+                var owner = _owner;
+                _owner = go ?? owner;
+                try
+                {
+                    var target = asset is Component c && !(c is Transform) ? (object)c : asset;
+                    if (!(asset is GameObject)) Populate(serializer, json, target);
+                    foreach (var extra in Take(json, "$components"))
+                    {
+                        Populate(serializer, extra, go.AddComponent(FindType((string)extra["$type"])));
+                    }
+
+                    foreach (var child in Take(json, "$children"))
+                    {
+                        child.ToObject<GameObject>(serializer);
+                    }
+
+                    var position = json["$position"];
+                    if (position != null) go.transform.localPosition = new Vector3((float)position[0], (float)position[1], (float)position[2]);
+                    if (json["$active"] != null) go._activeSelf = (bool)json["$active"];
+                }
+                finally
+                {
+                    _owner = owner;
                 }
 
                 if (asset is ScriptableObject so) so.SendCreated();
-                return asset;
+                if (objectType == typeof(GameObject)) return go;
+                return typeof(Transform).IsAssignableFrom(objectType) ? go.transform : asset;
+            }
+
+            private static IEnumerable<JObject> Take(JObject json, string key)
+            {
+                var list = json[key] as JArray;
+                json.Remove(key);
+                return list == null ? Enumerable.Empty<JObject>() : list.Cast<JObject>();
+            }
+
+            private static void Populate(JsonSerializer serializer, JObject json, object target)
+            {
+                var fields = new JObject(json.Properties().Where(p => !p.Name.StartsWith("$")));
+                using (var sub = fields.CreateReader())
+                {
+                    serializer.Populate(sub, target);
+                }
             }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using DG.Tweening;
 using Survival.GlobalMap.Data;
+using Survival.GlobalMap.MapView.MapGenerator;
+using Survival.Models;
 
 namespace Survival.GlobalMap
 {
@@ -11,11 +14,16 @@ namespace Survival.GlobalMap
     {
         private readonly AvailablePlacesManager _places;
         private readonly IslandsSystem _islands;
+        private readonly MapIslandGenerator _map;
+        private readonly IslandsGenerator _islandsGenerator;
 
-        public GlobalMapManager(AvailablePlacesManager places, IslandsSystem islands)
+        public GlobalMapManager(AvailablePlacesManager places, IslandsSystem islands, MapIslandGenerator map,
+            IslandsGenerator islandsGenerator)
         {
             _places = places;
             _islands = islands;
+            _map = map;
+            _islandsGenerator = islandsGenerator;
         }
 
         public int GetAnchorTripTime(int anchor)
@@ -23,9 +31,18 @@ namespace Survival.GlobalMap
             return _islands.GetTripTime(anchor);
         }
 
+        /// <summary>
+        /// The token sails along the path to the anchor; the raft leaves the islands around it and
+        /// finds those of the anchor when the trip time is over.
+        /// </summary>
         public void MoveToAnchor(int anchor)
         {
             _places.VisitAnchor(anchor);
+            // The places of the map's path run in anchor order from anchor 1: the way to anchor n
+            // is place n - 1.
+            _map.MoveTo(anchor - 1);
+            _islandsGenerator.Clear();
+            DOVirtual.DelayedCall(GetAnchorTripTime(anchor), () => _islandsGenerator.Generate(anchor));
         }
 
         /// <summary>

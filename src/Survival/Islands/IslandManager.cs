@@ -413,6 +413,7 @@ namespace Survival.Islands
             if (time == 0)
                 time = 7;
 
+            _swimWindow.gameObject.SetActive(true);
             _swimWindow.SetTimer(time);
             _swimWindow.Listen(EndMove);
         }

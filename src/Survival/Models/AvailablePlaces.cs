@@ -14,6 +14,10 @@ namespace Survival.Models
         public List<PlaceInt> Anchors = new List<PlaceInt>();
         public List<PlaceInt> Regions = new List<PlaceInt>();
         public List<IslandPlace> Islands = new List<IslandPlace>();
+        /// <summary>
+        /// The anchor the raft lies at: the one visited last.
+        /// </summary>
+        public int Anchor = 1;
 
         public AvailablePlaces()
         {
@@ -86,11 +90,12 @@ namespace Survival.Models
         }
 
         /// <summary>
-        /// Counts the visit and opens the anchor's region.
+        /// Counts the visit, moves the raft there and opens the anchor's region.
         /// </summary>
         public void VisitAnchor(int anchor, int region)
         {
             GetAnchor(anchor).VisitCount++;
+            Anchor = anchor;
 
             var place = Regions.FirstOrDefault(r => r.Index == region);
             if (place == null)

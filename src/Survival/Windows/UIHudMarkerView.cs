@@ -8,8 +8,8 @@ using UnityEngine.UI;
 namespace Survival.Windows
 {
     /// <summary>
-    /// HUD layer of the world markers: one icon per marker, hidden while its marker is hidden;
-    /// the marker a quest step points at is drawn larger.
+    /// HUD layer of the world markers: one icon per marker, hidden while its marker is hidden, a
+    /// tap on it runs the marker's action; the marker a quest step points at is drawn larger.
     /// </summary>
     public class UIHudMarkerView : AbstractPanel
     {
@@ -28,6 +28,10 @@ namespace Survival.Windows
             if (!_icons.TryGetValue(marker.Uid, out var icon))
             {
                 icon = Instantiate(_markerPrefab, _content, false);
+                icon.name = marker.Uid;
+                // A tap on the icon runs the action of the marker it shows now.
+                var uid = marker.Uid;
+                icon.gameObject.AddComponent<Button>().onClick.AddListener(() => _markers[uid].OnClick?.Invoke());
                 _icons[marker.Uid] = icon;
             }
 

@@ -1,6 +1,6 @@
 // Replacement for the maker's GUI framework (Acme.Gui): the HUD root of the scene's interface.
 // UIHudController attaches HUD panels (IPanel managers) under its UIHudInterface child and listens to them;
-// window views may be parented under it as well.
+// window views and other views of the HUD may be parented under it as well.
 using System.Collections.Generic;
 using System.Linq;
 using Acme.Gui.Abstractions;
@@ -18,14 +18,16 @@ namespace Acme.Gui
 
         private Transform Root => _interface != null ? _interface.transform : transform;
 
-        /// Stand-in-only: the views of the HUD panels that are attached and active, in sibling order.
+        /// Stand-in-only: the views of the HUD panels that are attached and active, and of the other views
+        /// that put themselves on the HUD (not windows), in sibling order.
         public IEnumerable<MonoBehaviour> Panels
         {
             get
             {
                 var roots = _interface != null ? new[] { transform, _interface.transform } : new[] { transform };
                 return roots.SelectMany(r => r.Cast<Transform>())
-                    .Select(child => (MonoBehaviour)child.GetComponent<AbstractPanel>())
+                    .Select(child => (MonoBehaviour)child.GetComponent<AbstractPanel>() ?? child.GetComponents<MonoBehaviour>()
+                        .FirstOrDefault(b => !(b is AbstractWindowPrefab) && !(b is UIHudInterface)))
                     .Where(panel => panel != null && panel.gameObject.activeInHierarchy)
                     .ToList();
             }

@@ -1,6 +1,7 @@
 // Replacement for the maker's GUI framework (Acme.Gui.Controllers.WindowsController): the stack of open windows.
 // Window<TManager>() hands out a signal whose Fire opens that window over the current one; OnBack closes the top
-// window, OnBackFull every window down to the root one. Each window's manager and view are made once, on first open.
+// window, OnBackFull every window down to the root one. Each window's manager and view are made once, on first open,
+// unless the container binds that manager.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,6 +66,14 @@ namespace Acme.Gui.Controllers
         private AbstractWindowManager Manager(Type type)
         {
             if (_managers.TryGetValue(type, out var manager)) return manager;
+
+            // A manager the game binds (one that others inject as well) is opened as that instance.
+            manager = (AbstractWindowManager)_container.ResolveAll(type, null, false).FirstOrDefault();
+            if (manager != null)
+            {
+                _managers[type] = manager;
+                return manager;
+            }
 
             var constructor = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public)
                 .OrderByDescending(c => c.GetParameters().Length).First();

@@ -76,6 +76,10 @@ namespace Survival.GlobalMap.MapView.MapGenerator
 
         public void SetVisiblePoints(List<int> visibleAnchors)
         {
+            if (_points == null)
+            {
+                Initialiaze();
+            }
             if (_endPoints == null)
             {
                 GetAllAnchorView();
@@ -89,12 +93,6 @@ namespace Survival.GlobalMap.MapView.MapGenerator
             foreach (var va in visibleAnchors)
             {
                 openPlaces.Add(FindPlace(va));
-            }
-            // Comes after FindPlace, which already reads _points; when _points is null those calls
-            // fail before reaching this check.
-            if (_points == null)
-            {
-                Initialiaze();
             }
             for (var i = 0; i < _points.Count; i++)
             {
@@ -129,7 +127,7 @@ namespace Survival.GlobalMap.MapView.MapGenerator
         {
             if (_endPoints == null)
             {
-                GetAllAnchorView();
+                Initialiaze();
             }
 
             for (var i = 0; i < _points.Count; i++)
