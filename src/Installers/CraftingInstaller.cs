@@ -22,13 +22,11 @@ namespace Installers
         {
             Panel<CraftRecipesStudiedManager, UICraftRecipesStudiedPanel>();
             Panel<CraftStudiedInfoManager, UICraftStudiedInfoPanel>();
-            Panel<HudBeltManager, UIHudBeltPanel>();
 
             Container.Bind<Builder>().AsSingle();
             Container.Bind<BuilderPreviewManager>().AsSingle();
             Container.Bind<WoodChop>().FromNewComponentOnNewGameObject().AsSingle();
             Container.Bind<GraphicsSetting>().AsSingle();
-            Container.Bind<PlayerPositionManager>().AsSingle();
             Container.Bind<RatingRaftManager>().AsSingle().NonLazy();
 
             Container.Bind<AudioPlayer>().FromNewComponentOnNewGameObject().AsSingle();
