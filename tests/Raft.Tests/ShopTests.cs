@@ -285,7 +285,7 @@ namespace Raft.Tests
             OpenBankFromTheNoAdsWindow(game);
 
             Assert.IsType<BankManager>(Top(game));
-            Assert.Contains("_cells[0]: \"100\" \"$0.99\" [button]", game.Game.Screen());
+            Assert.Contains("_cells[0]: <coins_chest_01> \"100\" \"$0.99\" [button]", game.Game.Screen());
         }
 
         [Theory]
