@@ -88,6 +88,14 @@ namespace Host
             Frame();
         }
 
+        /// <summary>The phone's back key: Escape is released during one frame.</summary>
+        public void Back()
+        {
+            Input.KeysUp.Add(KeyCode.Escape);
+            Frame();
+            Input.KeysUp.Clear();
+        }
+
         public void Quit()
         {
             Engine.Send("OnApplicationQuit");

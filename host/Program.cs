@@ -59,6 +59,9 @@ namespace Host
                     game.Stick(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture),
                         float.Parse(parts[3], CultureInfo.InvariantCulture), float.Parse(parts[4], CultureInfo.InvariantCulture));
                     break;
+                case "back":
+                    game.Back();
+                    break;
                 case "pause":
                     game.Pause(true);
                     break;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's static services (Unity is not rebuilt): Time (the host's game clock, driven by
 // Engine.Step), Debug (prints to Console.Out and raises Application.logMessageReceived), Application, PlayerPrefs
-// (a JSON file under RAFT_DATA), Screen, Input (nothing is pressed) and Gizmos (draws nothing).
+// (a JSON file under RAFT_DATA), Screen, Input (nothing is pressed but the keys the host releases) and Gizmos
+// (draws nothing).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -272,7 +273,10 @@ namespace UnityEngine
         public static bool anyKeyDown => false;
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return KeysUp.Contains(key); }
+
+        /// Stand-in-only: the keys released in this frame (the phone's back key is Escape), set by the host.
+        public static HashSet<KeyCode> KeysUp { get; } = new HashSet<KeyCode>();
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }

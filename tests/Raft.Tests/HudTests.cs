@@ -50,6 +50,20 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void TheBackKeyOpensTheExitWindowOnlyWhileOneWindowIsOpen()
+        {
+            using var game = TestGame.Start();
+
+            game.Game.Back();
+            var alone = game.Game.Screen();
+            game.Game.Tap("UIHudControlsPanel._mapButton");
+            game.Game.Back();
+
+            Assert.DoesNotContain("[UIExitFromGameView]", alone);
+            Assert.Contains("[UIExitFromGameView]", game.Game.Screen());
+        }
+
+        [Fact]
         public void OnAnIslandTheHomeButtonOpensTheWayBack()
         {
             using var game = TestGame.Start();
