@@ -23,7 +23,6 @@ namespace Installers
         {
             Panel<HudControlsManager, UIHudControlsPanel>();
             Panel<HudDamageManager, UIHudDamagePanel>();
-            Panel<HudBeltManager, UIHudBeltPanel>();
             Panel<ExpirienceManager, UIHudStatusBar>();
             Container.Bind<UIHudMarkerView>().FromNewComponentOnNewGameObject().AsSingle();
             Container.Bind<StopTrainingManager>().AsSingle();
