@@ -51,16 +51,12 @@ namespace Installers
             Container.Bind<TView>().FromNewComponentOnNewGameObject().AsSingle();
         }
 
-        /// <summary>The player's body, as the scene holds it: tagged, with a collider and the main camera.</summary>
+        /// <summary>The player's body, as the scene holds it: tagged, with a collider.</summary>
         private static Movement Player()
         {
             var player = new GameObject("Player") { tag = "Player" };
             player.AddComponent<CapsuleCollider>();
-            var movement = player.AddComponent<Movement>();
-            var camera = player.transform.Find("_camera").gameObject;
-            camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
-            return movement;
+            return player.AddComponent<Movement>();
         }
 
         /// <summary>A scene view that starts hidden, as the windows' views do.</summary>
