@@ -24,6 +24,7 @@ namespace Installers
             Panel<HudControlsManager, UIHudControlsPanel>();
             Panel<HudDamageManager, UIHudDamagePanel>();
             Panel<ExpirienceManager, UIHudStatusBar>();
+            Panel<HudBeltManager, UIHudBeltPanel>();
             Container.Bind<UIHudMarkerView>().FromNewComponentOnNewGameObject().AsSingle();
             Container.Bind<StopTrainingManager>().AsSingle();
             Container.BindInterfacesTo<HudStart>().AsSingle();
