@@ -1,4 +1,3 @@
-using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
@@ -9,35 +8,16 @@ namespace Regions.Managers
     /// <summary>
     /// Tells that the status is full and that building the named storage (FoodStorage, WaterStorage) keeps the rest.
     /// </summary>
-    public class BuildStatusStoragePopupManager : AbstractWindowManager, IOpen<string>, IPopUp
+    public class BuildStatusStoragePopupManager : TextPopupManager, IOpen<string>
     {
-        private const string Section = "Popups.BuildStatusStorage";
-
-        private readonly UIGoToStatusStoragePopup _view;
-        private readonly LocalizationManager _localization;
-        private readonly OnBack _onBack;
-
         public BuildStatusStoragePopupManager(UIGoToStatusStoragePopup view, LocalizationManager localization, OnBack onBack)
-            : base(view)
+            : base("Popups.BuildStatusStorage", view, localization, onBack)
         {
-            _view = view;
-            _localization = localization;
-            _onBack = onBack;
         }
 
         public void Open(string value)
         {
-            _view.Refresh(_localization.Get(Section, "Header"), _localization.Get(Section, value), _localization.Get("Buttons", "Ok"));
-        }
-
-        public override void Listen()
-        {
-            _view.Listen(OnClose, OnClose);
-        }
-
-        private void OnClose()
-        {
-            _onBack.Fire();
+            Show(Text(value));
         }
     }
 }

@@ -1,4 +1,3 @@
-using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
@@ -9,35 +8,16 @@ namespace Regions.Managers
     /// <summary>
     /// Tells what the station upgrade needs; the argument is the text key (e.g. "UprgadeStation").
     /// </summary>
-    public class CraftUpgradableManager : AbstractWindowManager, IOpen<string>, IPopUp
+    public class CraftUpgradableManager : TextPopupManager, IOpen<string>
     {
-        private const string Section = "Popups.CraftUpgradable";
-
-        private readonly UIGoToStatusStoragePopup _view;
-        private readonly LocalizationManager _localization;
-        private readonly OnBack _onBack;
-
         public CraftUpgradableManager(UIGoToStatusStoragePopup view, LocalizationManager localization, OnBack onBack)
-            : base(view)
+            : base("Popups.CraftUpgradable", view, localization, onBack)
         {
-            _view = view;
-            _localization = localization;
-            _onBack = onBack;
         }
 
         public void Open(string value)
         {
-            _view.Refresh(_localization.Get(Section, "Header"), _localization.Get(Section, value), _localization.Get("Buttons", "Ok"));
-        }
-
-        public override void Listen()
-        {
-            _view.Listen(OnClose, OnClose);
-        }
-
-        private void OnClose()
-        {
-            _onBack.Fire();
+            Show(Text(value));
         }
     }
 }

@@ -14,17 +14,27 @@ namespace Survival.Windows
         private readonly UIAlertPopup _view;
         private readonly OnBack _onBack;
         private readonly LocalizationManager _localization;
+        private readonly string _header;
+        private readonly string _section;
 
-        public AlertPopupManager(UIAlertPopup view, OnBack onBack, LocalizationManager localization) : base(view)
+        public AlertPopupManager(UIAlertPopup view, OnBack onBack, LocalizationManager localization)
+            : this(view, onBack, localization, "Popups.Alert.Header", "Alert")
+        {
+        }
+
+        protected AlertPopupManager(UIAlertPopup view, OnBack onBack, LocalizationManager localization, string header,
+            string section) : base(view)
         {
             _view = view;
             _onBack = onBack;
             _localization = localization;
+            _header = header;
+            _section = section;
         }
 
         public void Open(string key)
         {
-            _view.Set(_localization.Get("Popups.Alert.Header"), _localization.Get("Alert", key));
+            _view.Set(_localization.Get(_header), _localization.Get(_section, key));
         }
 
         public override void Listen()
