@@ -88,6 +88,14 @@ namespace Host
             Frame();
         }
 
+        /// <summary>The phone's back key: Escape is released during one frame.</summary>
+        public void Back()
+        {
+            Input.KeysUp.Add(KeyCode.Escape);
+            Frame();
+            Input.KeysUp.Clear();
+        }
+
         public void Quit()
         {
             Engine.Send("OnApplicationQuit");
@@ -122,7 +130,9 @@ namespace Host
                 value = Part(value, part);
             }
 
-            var button = ButtonIn(value);
+            // A field of the view (or a path through its parts), or else a button the view made at run time, by its name.
+            var button = ButtonIn(value)
+                ?? view.GetComponentsInChildren<Button>(false).LastOrDefault(b => b.gameObject.name == target.Substring(dot + 1));
             if (button == null)
             {
                 throw new ArgumentException(target + " holds no button");
@@ -197,6 +207,39 @@ namespace Host
             handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
         }
 
+        /// <summary>Clicks an object of the world by its name (OnMouseUpAsButton, as a tap on its collider).</summary>
+        public void Click(string name)
+        {
+            var target = Engine.Behaviours.LastOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy && Clicker(b) != null);
+            if (target == null)
+            {
+                throw new ArgumentException(name + " is not shown");
+            }
+
+            Clicker(target).Invoke(target, null);
+            Frame();
+        }
+
+        private static MethodInfo Clicker(MonoBehaviour behaviour)
+        {
+            return behaviour.GetType().GetMethod("OnMouseUpAsButton", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        }
+
+        /// <summary>The shown 2D objects of the world (sprites): name, sprite, place, and whether a click reaches them.</summary>
+        private static string World()
+        {
+            var text = new StringBuilder();
+            foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>())
+            {
+                var go = sprite.gameObject;
+                var position = go.transform.position;
+                var click = go.GetComponents<MonoBehaviour>().Any(b => Clicker(b) != null) ? " [click]" : string.Empty;
+                text.AppendLine(FormattableString.Invariant($"  {go.name}: {(sprite.sprite != null ? sprite.sprite.name : "-")} ({position.x:0.#}, {position.y:0.#}){click}"));
+            }
+
+            return text.Length == 0 ? string.Empty : "[World]" + Environment.NewLine + text;
+        }
+
         /// <summary>The open windows (bottom to top) and the HUD, with the texts and buttons they show.</summary>
         public string Screen()
         {
@@ -224,6 +267,7 @@ namespace Host
                 }
             }
 
+            text.Append(World());
             return text.ToString().TrimEnd();
         }
 
@@ -283,15 +327,16 @@ namespace Host
                         return null; // the panels in it are shown on their own
                     }
 
-                    var texts = component.GetComponentsInChildren<Text>(false).Select(t => "\"" + t.text + "\"").ToArray();
+                    var texts = component.GetComponentsInChildren<Graphic>(false)
+                        .Select(g => g is Text t ? "\"" + t.text + "\"" : g is Image i && Shown(i) ? "<" + i.sprite.name + ">" : null)
+                        .Where(t => t != null).ToArray();
                     var button2 = component.GetComponentInChildren<Button>(false);
-                    var images = component.GetComponentsInChildren<Image>(false).Where(Shown).Select(i => " <" + i.sprite.name + ">");
-                    if (texts.Length == 0 && button2 == null && !images.Any())
+                    if (texts.Length == 0 && button2 == null)
                     {
                         return null;
                     }
 
-                    return string.Join(" ", texts) + (button2 != null ? " [button]" : string.Empty) + string.Concat(images);
+                    return string.Join(" ", texts) + (button2 != null ? " [button]" : string.Empty);
                 default:
                     return null;
             }

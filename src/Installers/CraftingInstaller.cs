@@ -33,7 +33,6 @@ namespace Installers
             Container.Bind<BuilderPreviewManager>().AsSingle();
             Container.Bind<WoodChop>().FromNewComponentOnNewGameObject().AsSingle();
             Container.Bind<GraphicsSetting>().AsSingle();
-            Container.Bind<PlayerPositionManager>().AsSingle();
             Container.Bind<RatingRaftManager>().AsSingle().NonLazy();
 
             Container.Bind<AudioPlayer>().FromNewComponentOnNewGameObject().AsSingle();
@@ -48,18 +47,6 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<Axe>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<CraftingStart>().AsSingle();
-            OtherAreas();
-        }
-
-        /// <summary>
-        /// What the stations need from the islands area, bound here until its own
-        /// installers bind it: drop each line that its owner binds.
-        /// </summary>
-        private void OtherAreas()
-        {
-            Container.Bind<AvailablePlacesManager>().AsSingle();
-            Container.Bind<IslandsGenerator>().AsSingle();
-            Container.Bind<GlobalMapManager>().AsSingle();
         }
 
         /// <summary>

@@ -30,11 +30,14 @@ namespace Survival.Views
         public Vector3 Position => transform.position;
 
         /// <summary>
-        /// The camera sits at the player's eyes.
+        /// The camera sits at the player's eyes: the main camera, that the player looks through.
         /// </summary>
         private void Awake()
         {
             _camera.localPosition = new Vector3(0, _eyeHeight, 0);
+            _camera.tag = "MainCamera";
+            if (_camera.GetComponent<Camera>() == null)
+                _camera.gameObject.AddComponent<Camera>();
         }
 
         public Vector3 Velocity { get; private set; }
