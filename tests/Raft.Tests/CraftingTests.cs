@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Acme.Gui.Controllers;
 using Construct.Controllers;
 using Construct.Model;
 using Containers.Controllers;
 using DefaultNamespace.RatingRaft;
 using Manufactures;
-using Survival;
-using Survival.Activities;
 using Survival.Components;
 using Survival.Controllers;
 using Survival.GlobalMap;
@@ -16,7 +13,6 @@ using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Widgets;
-using Survival.Windows;
 using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
@@ -107,7 +103,7 @@ namespace Raft.Tests
             using var game = TestGame.Start();
             var container = game.Resolve<StackContainer>();
             container.Put(new ThingType { Uid = "Plastic" }, 3);
-            game.Game.Tap("UIHudControlsPanel._craftingButton");
+            OpenCrafting(game);
             Select(game, Rope);
 
             game.Game.Tap("UICraftStudiedInfoPanel._craftButton");
@@ -124,7 +120,7 @@ namespace Raft.Tests
             var container = game.Resolve<StackContainer>();
             container.Put(new ThingType { Uid = "Wood" }, 5);
             container.Put(new ThingType { Uid = "Rope" }, 5);
-            game.Game.Tap("UIHudControlsPanel._craftingButton");
+            OpenCrafting(game);
             Select(game, Foundation);
 
             game.Game.Tap("UICraftStudiedInfoPanel._craftButton");
@@ -420,8 +416,7 @@ namespace Raft.Tests
 
         private static void OpenCrafting(TestGame game)
         {
-            game.Resolve<WindowsController>().Window<CraftingStudiedManager, string>().Fire(string.Empty);
-            game.Game.Frame();
+            game.Game.Tap("UIHudControlsPanel._craftingButton");
         }
 
         private static void Select(TestGame game, string slot)
