@@ -1,12 +1,7 @@
 using System;
-using Construct.Controllers;
-using Construct.Model;
-using LoadLevelManager.Signals;
-using Observer;
 using Quests;
 using Quests.Signals;
 using Quests.UI;
-using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.Models;
 using Survival.Views;
@@ -28,7 +23,7 @@ namespace Installers
             Container.BindInstance(Resources.Load<QuestsDatabase>("QuestsDatabase"));
             Container.Bind<QuestSignals>().AsSingle();
             Container.Bind<QuestManager>().FromMethod(c => c.Container.Instantiate<QuestManager>(
-                Borrow(c.Container, OwnBuilder), Borrow(c.Container, OwnPlaces))).AsSingle();
+                Borrow(c.Container, OwnPlaces))).AsSingle();
             Container.BindInterfacesAndSelfTo<QuestsNewManager>().AsSingle();
             Container.Bind<UINewQuestsPanel>().FromNewComponentOnNewGameObject().AsSingle();
             Container.BindInterfacesAndSelfTo<NewHudQuestManager>().AsSingle();
@@ -46,29 +41,17 @@ namespace Installers
             // panel looks at the started quests.
             Container.BindInterfacesTo<QuestsStart>().AsSingle();
             Container.BindInterfacesAndSelfTo<QuestStarter>().AsSingle();
-            Container.BindInterfacesAndSelfTo<HudQuestManager>().FromMethod(c => new HudQuestManager(
-                c.Container.Resolve<UIHudQuestPanel>(), c.Container.Resolve<QuestManager>(),
-                c.Container.Resolve<QuestsDatabase>(), c.Container.Resolve<QuestChange>(),
-                c.Container.Resolve<ObserverManager>(), c.Container.Resolve<QuestDone>(),
-                c.Container.TryResolve<MovementController>(), c.Container.Resolve<TutorialManager>(),
-                c.Container.Resolve<UnloadLevel>())).AsSingle();
+            Container.BindInterfacesAndSelfTo<HudQuestManager>().AsSingle();
             Container.Bind<UIHudQuestPanel>().FromNewComponentOnNewGameObject().AsSingle();
         }
 
-        // The builder, the sea map's places and the player's movement are bound by the crafting,
-        // islands and HUD installers; until they are, the quests make their own.
-        private Builder _builder;
+        // The sea map's places are bound by the islands installer; until they are, the quests make
+        // their own.
         private AvailablePlacesManager _places;
 
         private static T Borrow<T>(DiContainer container, Func<DiContainer, T> own) where T : class
         {
             return container.TryResolve<T>() ?? own(container);
-        }
-
-        private Builder OwnBuilder(DiContainer container)
-        {
-            return _builder ??= container.Instantiate<Builder>(new GraphicsSetting(),
-                new GameObject("WoodChop").AddComponent<WoodChop>(), new PlayerPositionManager());
         }
 
         private AvailablePlacesManager OwnPlaces(DiContainer container)

@@ -1,15 +1,23 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Acme.Cloud.DataService.Interfaces;
 using Assets.Scripts.Quests;
+using Containers.Controllers;
 using Dialogs.Signals;
+using InteractableTutorial.Signals;
 using Quests;
 using Quests.Enums;
 using Quests.Signals;
 using Save.Models;
+using Statistics;
 using Statistics.Signals;
+using Survival.Controllers;
 using Survival.Signals;
+using Survival.Views.UIView;
 using Survival.Windows.Panels;
+using Things.Models;
+using UnityEngine;
 using Xunit;
 
 namespace Raft.Tests
@@ -18,6 +26,8 @@ namespace Raft.Tests
     {
         /// <summary>The tutorial's wait between a quest's dialog and its start.</summary>
         private const float Delay = 4.1f;
+
+        private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
 
         private static QuestEntry Started(TestGame game, string uid)
         {
@@ -46,33 +56,62 @@ namespace Raft.Tests
             return Save(game).GetObject<QuestsNewManager.QuestsJson>("QuestsInProgress").Quests.Find(q => q.Uid == uid);
         }
 
+        /// <summary>Restarts the game at this index of the tutorial and lets its quest wake.</summary>
+        private static void TutorialAt(TestGame game, int index)
+        {
+            Save(game).SetInt(TutorialManager.AWAIT_INDEX, index);
+            game.Restart();
+            game.Game.Wait(Delay);
+        }
+
         [Fact]
-        public void AQuestWakesCountsItsStatisticIsSavedLoadedAndDone()
+        public void AQuestWakesCountsItsStatisticIsSavedLoadedAndDoneWithExperienceAndSplash()
         {
             using var game = TestGame.Start();
             game.Game.Wait(Delay);
             Assert.Equal(QuestState.Awake, Started(game, "Quest00").State);
-            Stat(game, "item.add.Wood", 1);
-            Assert.Contains("_counter: \"1/2\"", game.Game.Screen());
+            Stat(game, "player.swimDistance", 1);
+            Assert.Contains("_counter: \"1/3\"", game.Game.Screen());
 
             game.Restart();
             Assert.Contains(Save(game).GetObject<QuestsJson>("Quests.Progress").Quests, q => q.U == "Quest00");
-            Stat(game, "item.add.Wood", 1);
+            Stat(game, "player.swimDistance", 2);
 
             Assert.Null(Started(game, "Quest00"));
             Assert.False(Save(game).Has("Quests.Progress"));
+            Assert.Equal(10, game.Resolve<PlayerManager>().GetPlayerJson().CurrentExpirience);
+            Assert.Matches("_itemAdd: .*\"Quest done\"", game.Game.Screen());
         }
 
         [Fact]
-        public void TheQuestButtonOpensTheJournalWithTheQuestsAndTheirCounters()
+        public void TheQuestButtonOpensTheJournalAndADoneQuestsRewardGoesToTheInventory()
         {
             using var game = TestGame.Start();
             game.Game.Wait(Delay);
-            Stat(game, "item.add.Wood", 1);
+            Stat(game, "player.swimDistance", 1);
             game.Game.Tap("UINewHudQuestPanel._questButton");
 
-            Assert.Contains("_quests: \"First catch: Catch wood 1/2\"", game.Game.Screen());
-            Assert.Equal(1, Journal(game, "Quest00").Conditions.Single().Count);
+            Assert.Contains("_quests: \"First swim: Swim 1/3\"", game.Game.Screen());
+            Assert.Matches("_cells\\[0\\]: .*\"1/3\"", game.Game.Screen());
+
+            Stat(game, "player.swimDistance", 2);
+            Assert.Equal(5, game.Resolve<StackContainer>().Count("Wood"));
+            Assert.Equal(2, game.Resolve<StackContainer>().Count("Plastic"));
+            Assert.Null(Journal(game, "Quest00"));
+        }
+
+        [Fact]
+        public void ARewardThatDoesNotFitIsNotGivenAndStaysInTheJournal()
+        {
+            using var game = TestGame.Start();
+            game.Game.Wait(Delay);
+            game.Resolve<AddItem>().Fire("Rope", 240);
+
+            Stat(game, "player.swimDistance", 3);
+
+            Assert.Equal(0, game.Resolve<StackContainer>().Count("Wood"));
+            Assert.Equal(0, game.Resolve<PlayerManager>().GetPlayerJson().CurrentExpirience);
+            Assert.Equal(QuestsNewManager.State.Done, Journal(game, "Quest00").State);
         }
 
         [Fact]
@@ -89,29 +128,65 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void TheJournalListsEachStepOfAQuestOnce()
+        {
+            using var game = TestGame.Start();
+            Awake(game, "Quest1");
+            game.Game.Tap("UINewHudQuestPanel._questButton");
+
+            Assert.Contains("_quests: \"Stock up: Plastic 0/1, Wood 0/3\"", game.Game.Screen());
+        }
+
+        [Fact]
+        public void HeldInventoryStepsAreLeftOutOfTheTutorialStepsAndFinishTheQuestAtOnce()
+        {
+            using var game = TestGame.Start();
+            var registered = new List<SelectSteps>();
+            game.Resolve<RegisterTutorialStep>().Listen((uid, steps) => registered = steps);
+            game.Resolve<StackContainer>().Put(new ThingType("Plastic"), 1);
+            game.Resolve<StackContainer>().Put(new ThingType("Wood"), 3);
+            Awake(game, "Quest1");
+
+            Assert.Empty(registered);
+            Assert.Null(Started(game, "Quest1"));
+            Assert.Equal(1, game.Resolve<StatisticsManager>().Get("quest.end.Quest1"));
+        }
+
+        [Fact]
         public void TheTutorialStartsItsQuestsAfterTheirDialogAndResumesAfterARestart()
         {
             using var game = TestGame.Start();
             var dialogs = new List<string>();
             game.Resolve<DialogStart>().Listen(dialogs.Add);
             game.Game.Wait(Delay);
-            Stat(game, "item.add.Wood", 2);
+            Stat(game, "player.swimDistance", 3);
 
             Assert.Equal(new[] { "StartQuest.Quest1" }, dialogs);
             Assert.Null(Started(game, "Quest1"));
 
             game.Restart();
             game.Game.Wait(Delay);
-            Assert.NotNull(Started(game, "Quest1"));
+            Assert.Equal(1, game.Resolve<StatisticsManager>().Get("quest.end.Quest1"));
+            game.Game.Wait(Delay);
+            Assert.NotNull(Started(game, "Quest2"));
+        }
+
+        [Fact]
+        public void AQuestWithoutStepsIsDoneAtOnceAndTheNextTutorialQuestFollowsWithoutTheWait()
+        {
+            using var game = TestGame.Start();
+            TutorialAt(game, 2);
+            Assert.Null(Started(game, "Quest2.0"));
+
+            game.Game.Wait(0.2f);
+            Assert.NotNull(Started(game, "Quest2"));
         }
 
         [Fact]
         public void TheTutorialIsDoneWhenItsEndQuestIsDone()
         {
             using var game = TestGame.Start();
-            Save(game).SetInt(TutorialManager.AWAIT_INDEX, 7);
-            game.Restart();
-            game.Game.Wait(Delay);
+            TutorialAt(game, 7);
             var done = false;
             game.Resolve<TutorialDone>().Listen(() => done = true);
             Stat(game, "player.swimDistance", 10);
@@ -140,19 +215,17 @@ namespace Raft.Tests
         {
             using var game = TestGame.Start();
             game.Game.Wait(Delay);
-            Assert.Contains("_text: \"Catch floating wood with the hook.\"", game.Game.Screen());
+            Assert.Contains("_text: \"Jump into the water and swim.\"", game.Game.Screen());
 
-            Stat(game, "item.add.Wood", 2);
-            Assert.DoesNotContain("Catch floating wood", game.Game.Screen());
+            Stat(game, "player.swimDistance", 3);
+            Assert.DoesNotContain("Jump into the water", game.Game.Screen());
         }
 
         [Fact]
         public void TheRegionQuestLineStartsAfterTheTutorialAndGoesOnQuestByQuest()
         {
             using var game = TestGame.Start();
-            Save(game).SetInt(TutorialManager.AWAIT_INDEX, 14);
-            game.Restart();
-            game.Game.Wait(Delay);
+            TutorialAt(game, 14);
             Assert.NotNull(Started(game, "Quest_Swim_3"));
 
             Stat(game, "3.island.arrived", 1);
@@ -162,42 +235,39 @@ namespace Raft.Tests
             Assert.NotNull(Started(game, "Quest_Swim_4"));
         }
 
-        [Fact]
-        public void HeldInventoryStepsAreLeftOutOfTheTutorialStepsAndFinishTheQuestAtOnce()
+        [Theory]
+        [InlineData(3, "_craftingButton")]
+        [InlineData(7, "_mapButton")]
+        public void TheCurrentQuestStepLightsItsHudButton(int tutorial, string button)
         {
             using var game = TestGame.Start();
-            var registered = new List<SelectSteps>();
-            game.Resolve<InteractableTutorial.Signals.RegisterTutorialStep>().Listen((uid, steps) => registered = steps);
-            game.Resolve<Containers.Controllers.StackContainer>().Put(new Things.Models.ThingType("Plastic"), 1);
-            game.Resolve<Containers.Controllers.StackContainer>().Put(new Things.Models.ThingType("Wood"), 3);
-            Awake(game, "Quest1");
+            Assert.False(Lit(game, button));
 
-            Assert.Empty(registered);
-            Assert.Null(Started(game, "Quest1"));
-            Assert.Equal(1, game.Resolve<Statistics.StatisticsManager>().Get("quest.end.Quest1"));
+            TutorialAt(game, tutorial);
+
+            Assert.True(Lit(game, button));
         }
 
-        [Fact]
-        public void TheJournalListsEachStepOfAQuestOnce()
+        [Theory]
+        [InlineData(0, false)]
+        [InlineData(7, true)]
+        public void OnAnIslandTheHomeButtonShowsOnceTheTutorialReachesQuest13(int tutorial, bool home)
         {
             using var game = TestGame.Start();
-            Awake(game, "Quest1");
-            game.Game.Tap("UINewHudQuestPanel._questButton");
+            TutorialAt(game, tutorial);
+            game.Resolve<MovementController>().SetPosition(new Vector3(400, 0, 0));
+            game.Game.Frame();
 
-            Assert.Contains("_quests: \"Stock up: Plastic 0/1, Wood 0/3\"", game.Game.Screen());
+            Assert.Equal(home, game.Game.Screen().Contains("_homeButton"));
         }
 
-        [Fact]
-        public void AQuestWithoutStepsIsDoneAtOnceAndTheNextTutorialQuestFollowsWithoutTheWait()
+        /// <summary>Whether the highlight of a HUD button shows.</summary>
+        private static bool Lit(TestGame game, string button)
         {
-            using var game = TestGame.Start();
-            Save(game).SetInt(TutorialManager.AWAIT_INDEX, 2);
-            game.Restart();
-            game.Game.Wait(Delay);
-            Assert.Null(Started(game, "Quest2.0"));
-
-            game.Game.Wait(0.2f);
-            Assert.NotNull(Started(game, "Quest2"));
+            var view = game.Resolve<UIHudControlsPanel>();
+            var selector = view.GetType().GetField(button, Hidden).GetValue(view);
+            var selection = (GameObject)selector.GetType().GetField("_selection", Hidden).GetValue(selector);
+            return selection.activeInHierarchy;
         }
     }
 }
