@@ -52,12 +52,18 @@ namespace Host
                 case "tap":
                     game.Tap(parts[1]);
                     break;
+                case "click":
+                    game.Click(parts[1]);
+                    break;
                 case "wait":
                     game.Wait(float.Parse(parts[1], CultureInfo.InvariantCulture));
                     break;
                 case "stick":
                     game.Stick(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture),
                         float.Parse(parts[3], CultureInfo.InvariantCulture), float.Parse(parts[4], CultureInfo.InvariantCulture));
+                    break;
+                case "back":
+                    game.Back();
                     break;
                 case "pause":
                     game.Pause(true);

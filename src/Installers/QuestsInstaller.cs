@@ -1,9 +1,6 @@
-using System;
 using Quests;
 using Quests.Signals;
 using Quests.UI;
-using Survival.GlobalMap;
-using Survival.Models;
 using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
@@ -22,15 +19,13 @@ namespace Installers
         {
             Container.BindInstance(Resources.Load<QuestsDatabase>("QuestsDatabase"));
             Container.Bind<QuestSignals>().AsSingle();
-            Container.Bind<QuestManager>().FromMethod(c => c.Container.Instantiate<QuestManager>(
-                Borrow(c.Container, OwnPlaces))).AsSingle();
+            Container.Bind<QuestManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<QuestsNewManager>().AsSingle();
             Container.Bind<UINewQuestsPanel>().FromNewComponentOnNewGameObject().AsSingle();
             Container.BindInterfacesAndSelfTo<NewHudQuestManager>().AsSingle();
             Container.Bind<UINewHudQuestPanel>().FromNewComponentOnNewGameObject().AsSingle();
             Container.BindInstance(new TutorialManager.Settings("Quest00"));
-            Container.Bind<TutorialManager>().FromMethod(c => c.Container.Instantiate<TutorialManager>(
-                Borrow(c.Container, OwnPlaces))).AsSingle();
+            Container.Bind<TutorialManager>().AsSingle();
             Container.Bind<RegionQuestLineManager>().AsSingle();
             Container.Bind<EventQuestStarter>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<QuestTextMessage>().AsSingle();
@@ -43,20 +38,6 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<QuestStarter>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudQuestManager>().AsSingle();
             Container.Bind<UIHudQuestPanel>().FromNewComponentOnNewGameObject().AsSingle();
-        }
-
-        // The sea map's places are bound by the islands installer; until they are, the quests make
-        // their own.
-        private AvailablePlacesManager _places;
-
-        private static T Borrow<T>(DiContainer container, Func<DiContainer, T> own) where T : class
-        {
-            return container.TryResolve<T>() ?? own(container);
-        }
-
-        private AvailablePlacesManager OwnPlaces(DiContainer container)
-        {
-            return _places ??= container.Instantiate<AvailablePlacesManager>(new IslandsGenerator());
         }
     }
 }
