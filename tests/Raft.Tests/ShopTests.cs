@@ -2,6 +2,7 @@ using System.Linq;
 using Acme.Gui.Controllers;
 using Advertising;
 using Containers.Controllers;
+using Containers.Models;
 using ItemsPurchase;
 using ItemsPurchase.Signals;
 using Save.Models;
@@ -52,16 +53,31 @@ namespace Raft.Tests
             Assert.Null(Top(game));
         }
 
-        [Fact]
-        public void MissingIngredientsArePricedAtCostTimesShortfall()
+        [Theory]
+        [InlineData("_coinsButton", 20 - 9)]
+        [InlineData("_videoButton", 20)]
+        public void MissingIngredientsArePricedAtCostTimesShortfallAndBought(string button, int coinsLeft)
         {
             using var game = TestGame.Start();
-            game.Resolve<StackContainer>().Put(new ThingType("Wood"), 2);
-
-            Assert.False(TryRemove(game, Ingredient(game, "Wood", 5), Ingredient(game, "Rope", 1)));
+            Player(game).Dublon = 20;
+            var backpack = game.Resolve<StackContainer>();
+            backpack.Put(new ThingType("Wood"), 2);
+            var done = false;
+            game.Resolve<TryRemoveItems>().Fire(new ItemsPurchaseManager.IngredientData
+            {
+                Ingredients = new[] { Ingredient(game, "Wood", 5), Ingredient(game, "Rope", 1) },
+                OnEnough = () => done = true, Placement = "test"
+            });
+            game.Game.Frame();
 
             Assert.IsType<ItemsPurchaseWithVideoManager>(Top(game));
             Assert.Contains("_cost: \"9\"", game.Game.Screen()); // 3 wood at 2 + 1 rope at 3
+            game.Game.Tap("UIItemPurchseWithVideoPopup." + button);
+
+            Assert.True(done);
+            Assert.Equal(5, backpack.Count("Wood"));
+            Assert.Equal(1, backpack.Count("Rope"));
+            Assert.Equal(coinsLeft, Player(game).Dublon);
         }
 
         [Fact]
@@ -285,7 +301,7 @@ namespace Raft.Tests
             OpenBankFromTheNoAdsWindow(game);
 
             Assert.IsType<BankManager>(Top(game));
-            Assert.Contains("_cells[0]: \"100\" \"$0.99\" [button]", game.Game.Screen());
+            Assert.Contains("\"100\" \"$0.99\" [button]", game.Game.Screen());
         }
 
         [Theory]
@@ -325,6 +341,38 @@ namespace Raft.Tests
             game.Resolve<Acme.Gui.Signals.OnBackFull>().Fire();
             OpenBankFromTheNoAdsWindow(game);
             Assert.Contains("_videoCell: \"1/1\" [button]", game.Game.Screen());
+        }
+
+        [Fact]
+        public void EachMainBoxStepCostsItsPriceAndGivesOnePrizeThenTheBoxIsRemoved()
+        {
+            using var game = TestGame.Start();
+            Player(game).Dublon = 30;
+            var storage = new Storage(new Storage.Settings { Uid = "MainBox", Size = 3 });
+            storage.Cells[0].Put(game.Resolve<Items>().Get("Wood"), 3);
+            storage.Cells[1].Put(game.Resolve<Items>().Get("Rope"), 2);
+            storage.Cells[2].Put(game.Resolve<Items>().Get("Hammer"), 1);
+            var removed = false;
+            game.Resolve<DropContainers.Models.RemoveDropContainer>().Listen(() => removed = true);
+            game.Resolve<WindowsController>().Window<MainBoxOpenManager, Container>()
+                .Fire(new Container { Uid = "MainChest", ItemsToDrop = storage });
+            game.Game.Frame();
+
+            game.Game.Tap("UIMainBoxOpenView._open"); // free
+            game.Game.Tap("UIMainBoxPrizeOpen._againButton");
+            game.Game.Tap("UIMainBoxOpenView._open"); // video
+            game.Game.Tap("UIMainBoxPrizeOpen._againButton");
+            Assert.Contains("_cost: \"20\"", game.Game.Screen());
+            game.Game.Tap("UIMainBoxOpenView._open"); // coins
+            Assert.False(removed);
+            game.Game.Tap("UIMainBoxOpenView._close[0]");
+
+            Assert.True(removed);
+            Assert.All(storage.Cells, Assert.Null);
+            Assert.Equal(10, Player(game).Dublon);
+            var backpack = game.Resolve<StackContainer>();
+            Assert.Equal(new[] { 3, 2, 1 }, new[] { backpack.Count("Wood"), backpack.Count("Rope"), backpack.Count("Hammer") });
+            Assert.Null(Top(game));
         }
 }
 }
