@@ -374,5 +374,46 @@ namespace Raft.Tests
             Assert.Equal(new[] { 3, 2, 1 }, new[] { backpack.Count("Wood"), backpack.Count("Rope"), backpack.Count("Hammer") });
             Assert.Null(Top(game));
         }
+
+        /// <summary>A placed "LotteryBox" station opened by the player, as the station's prefab and builder give it.</summary>
+        private static void OpenLotteryBox(TestGame game)
+        {
+            var station = new UnityEngine.GameObject("LotteryBox").AddComponent<Survival.Components.UIStationComponent>();
+            typeof(Survival.Components.UIStationComponent).GetField("_station",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(station, "LotteryBox");
+            station.Uid = "LotteryBox.1";
+            game.Resolve<StationManager>().InitializeStation(station);
+            game.Resolve<Survival.Signals.OpenStation>().Fire(station);
+            game.Resolve<WindowsController>().Window<LotteryBoxWindowManager>().Fire();
+            game.Game.Frame();
+        }
+
+        [Fact]
+        public void EachLotteryRollCostsTheNextCostAndClosingStartsTheCooldown()
+        {
+            using var game = TestGame.Start();
+            Player(game).Dublon = 30;
+            var backpack = game.Resolve<StackContainer>();
+            OpenLotteryBox(game);
+
+            foreach (var button in new[] { "_openFree", "_openVideo", "_open" })
+            {
+                var before = game.Game.Screen();
+                Assert.Contains(button + ":  [button]", before);
+                game.Game.Tap("UILotteryBoxWindow." + button);
+                Assert.IsType<MainBoxPrizeOpenManager>(Top(game));
+                game.Game.Tap("UIMainBoxPrizeOpen._againButton");
+                Assert.NotEqual(before, game.Game.Screen()); // the prize left the slots
+            }
+
+            Assert.Equal(20, Player(game).Dublon);
+            Assert.Equal(3, new[] { "Wood", "Rope", "Plastic", "QuestBottle", "QuestCanned", "Hook" }.Count(i => backpack.Count(i) > 0));
+            Assert.DoesNotContain("_open", game.Game.Screen());
+            game.Game.Tap("UILotteryBoxWindow._close");
+
+            OpenLotteryBox(game);
+            Assert.Contains("_timer:", game.Game.Screen());
+            Assert.DoesNotContain("_open", game.Game.Screen());
+        }
 }
 }
