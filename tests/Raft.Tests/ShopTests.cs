@@ -415,5 +415,22 @@ namespace Raft.Tests
             Assert.Contains("_timer:", game.Game.Screen());
             Assert.DoesNotContain("_open", game.Game.Screen());
         }
+
+        [Fact]
+        public void ACaughtCoinChestOffersItsCoinsForAVideo()
+        {
+            using var game = TestGame.Start();
+
+            game.Resolve<Survival.Signals.AddSpecialItem>().Fire("Dublon");
+            game.Game.Frame();
+            Assert.Matches("_dublonTime: \"0[12]:[0-9]{2}\"", game.Game.Screen());
+            game.Game.Tap("UIHudControlsPanel._buttonDubli");
+            var offer = System.Text.RegularExpressions.Regex.Match(game.Game.Screen(), "_text: \"\\+([0-9]+) coins\"");
+            Assert.InRange(int.Parse(offer.Groups[1].Value), 5, 10);
+            game.Game.Tap("UIDublonChestOpenView._video");
+
+            Assert.Equal(int.Parse(offer.Groups[1].Value), Player(game).Dublon);
+            Assert.DoesNotContain("_buttonDubli", game.Game.Screen());
+        }
 }
 }
