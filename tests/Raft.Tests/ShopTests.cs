@@ -432,5 +432,23 @@ namespace Raft.Tests
             Assert.Equal(int.Parse(offer.Groups[1].Value), Player(game).Dublon);
             Assert.DoesNotContain("_buttonDubli", game.Game.Screen());
         }
+
+        [Fact]
+        public void ANewGameClearsTheSaveAndReloadsAsANewPlayer()
+        {
+            using var game = TestGame.Start();
+            Player(game).Dublon = 50;
+            game.Resolve<StackContainer>().Put(new ThingType("Wood"), 5);
+
+            game.Game.Tap("UIHudControlsPanel._pauseButton");
+            game.Game.Tap("UIPauseWindow._newGameButton");
+            game.Game.Tap("YesNoPopup._yesButton");
+
+            Assert.Equal(0, Player(game).Dublon);
+            Assert.Equal(0, game.Resolve<StackContainer>().Count("Wood"));
+            game.Restart();
+            Assert.Equal(0, Player(game).Dublon);
+            Assert.False(Player(game).IsDie);
+        }
 }
 }
