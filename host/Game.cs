@@ -15,7 +15,8 @@ namespace Host
 {
     /// <summary>
     /// Unity's part: builds the project and "Game" scene contexts from the game's installers, runs
-    /// frames at a fixed step of game time, presses buttons of open views and prints the screen.
+    /// frames at a fixed step of game time, presses buttons of open views (and of the panels in
+    /// them; "View.field[i]" for an array) and taps objects of the world, and prints the screen.
     /// </summary>
     public class Game
     {
@@ -63,13 +64,41 @@ namespace Host
             Frame();
         }
 
+        /// <summary>
+        /// Holds the joystick in a field of an open view, "View.field", pushed to (x, y), each -1..1,
+        /// for the given seconds of frames, then lets it go.
+        /// </summary>
+        public void Stick(string target, float x, float y, float seconds)
+        {
+            var dot = target.IndexOf('.');
+            var view = dot < 0 ? null : Views().LastOrDefault(v => v.GetType().Name == target.Substring(0, dot));
+            var value = view == null ? null : FieldsOf(view).Where(f => f.Name == target.Substring(dot + 1)).Select(f => f.GetValue(view)).FirstOrDefault();
+            var stick = value as GameObject ?? (value as Component)?.gameObject;
+            var drag = stick?.GetComponent<UnityEngine.EventSystems.IDragHandler>();
+            if (drag == null)
+            {
+                throw new ArgumentException(target + " holds no joystick");
+            }
+
+            var pointer = new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(x, y), delta = new Vector2(x, y) };
+            stick.GetComponent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(pointer);
+            drag.OnDrag(pointer);
+            Wait(seconds);
+            stick.GetComponent<UnityEngine.EventSystems.IPointerUpHandler>()?.OnPointerUp(pointer);
+            Frame();
+        }
+
         public void Quit()
         {
             Engine.Send("OnApplicationQuit");
             Engine.Reset();
         }
 
-        /// <summary>Presses the button held in a field of an open view: "View.field".</summary>
+        /// <summary>
+        /// Presses the button held in a field of an open view: "View.field", "View.field[i]" (the i-th of a list)
+        /// or a path through the view's parts, "View.field[i].field", or a button it made, "View.name"; or taps a
+        /// placed object of the world, "Component.object" (the component on the object of that name).
+        /// </summary>
         public void Tap(string target)
         {
             var dot = target.IndexOf('.');
@@ -79,38 +108,68 @@ namespace Host
             }
 
             var viewName = target.Substring(0, dot);
-            var fieldName = target.Substring(dot + 1);
             var view = Views().LastOrDefault(v => v.GetType().Name == viewName);
             if (view == null)
             {
-                throw new ArgumentException(viewName + " is not open");
+                TapWorld(viewName, target.Substring(dot + 1));
+                Frame();
+                return;
             }
 
-            // A field of the view, or else a button the view made at run time, by its name.
-            var field = FieldsOf(view).FirstOrDefault(f => f.Name == fieldName);
-            var button = field != null
-                ? ButtonIn(field.GetValue(view))
-                : view.GetComponentsInChildren<Button>(false).LastOrDefault(b => b.gameObject.name == fieldName);
+            object value = view;
+            foreach (var part in target.Substring(dot + 1).Split('.'))
+            {
+                value = Part(value, part);
+            }
+
+            // A button the view made at run time is found by its name.
+            var button = ButtonIn(value) ?? view.GetComponentsInChildren<Button>(false).LastOrDefault(b => b.gameObject.name == target.Substring(dot + 1));
             if (button == null)
             {
                 throw new ArgumentException(target + " holds no button");
             }
 
+            // As Unity's event system: press and release (to the nearest handler up the hierarchy),
+            // then the click.
+            var pointer = new UnityEngine.EventSystems.PointerEventData(null);
+            button.GetComponentInParent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(pointer);
+            button.GetComponentInParent<UnityEngine.EventSystems.IPointerUpHandler>()?.OnPointerUp(pointer);
             button.onClick.Invoke();
             Frame();
         }
 
-        /// <summary>Clicks an object of the world by its name (OnMouseUpAsButton, as a tap on its collider).</summary>
-        public void Click(string name)
+        private static object Part(object value, string part)
         {
-            var target = Engine.Behaviours.LastOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy && Clicker(b) != null);
-            if (target == null)
+            var bracket = part.IndexOf('[');
+            var name = bracket < 0 ? part : part.Substring(0, bracket);
+            value = value == null ? null : FieldsOf(value).Where(f => f.Name == name).Select(f => f.GetValue(value)).FirstOrDefault();
+            if (bracket < 0)
             {
-                throw new ArgumentException(name + " is not shown");
+                return value;
             }
 
-            Clicker(target).Invoke(target, null);
-            Frame();
+            var index = int.Parse(part.Substring(bracket + 1).TrimEnd(']'), System.Globalization.CultureInfo.InvariantCulture);
+            return value is IList list && index < list.Count ? list[index] : null;
+        }
+
+        private static void TapWorld(string componentName, string objectName)
+        {
+            var target = Engine.Behaviours.FirstOrDefault(b => b.GetType().Name == componentName && b.gameObject.activeInHierarchy
+                && (b.gameObject.name == objectName || b.gameObject.name == objectName + "(Clone)"));
+            if (target is UnityEngine.EventSystems.IPointerClickHandler handler)
+            {
+                handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                return;
+            }
+
+            // Unity's OnMouseUpAsButton: a click on the object's collider.
+            var click = target == null ? null : Clicker(target);
+            if (click == null)
+            {
+                throw new ArgumentException(componentName + "." + objectName + " is not open nor in the world");
+            }
+
+            click.Invoke(target, null);
         }
 
         private static MethodInfo Clicker(MonoBehaviour behaviour)
@@ -118,7 +177,7 @@ namespace Host
             return behaviour.GetType().GetMethod("OnMouseUpAsButton", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
 
-        /// <summary>The shown 2D objects of the world (sprites): name, sprite, place, and whether a click reaches them.</summary>
+        /// <summary>The shown 2D objects of the world (sprites): name, sprite, place, and whether a tap reaches them.</summary>
         private static string World()
         {
             var text = new StringBuilder();
@@ -126,8 +185,9 @@ namespace Host
             {
                 var go = sprite.gameObject;
                 var position = go.transform.position;
-                var click = go.GetComponents<MonoBehaviour>().Any(b => Clicker(b) != null) ? " [click]" : string.Empty;
-                text.AppendLine(FormattableString.Invariant($"  {go.name}: {(sprite.sprite != null ? sprite.sprite.name : "-")} ({position.x:0.#}, {position.y:0.#}){click}"));
+                var tap = go.GetComponents<MonoBehaviour>().FirstOrDefault(b => Clicker(b) != null);
+                text.AppendLine(FormattableString.Invariant(
+                    $"  {go.name}: {(sprite.sprite != null ? sprite.sprite.name : "-")} ({position.x:0.#}, {position.y:0.#}){(tap != null ? " [tap " + tap.GetType().Name + "]" : string.Empty)}"));
             }
 
             return text.Length == 0 ? string.Empty : "[World]" + Environment.NewLine + text;
@@ -147,10 +207,15 @@ namespace Host
                 text.AppendLine("[" + view.GetType().Name + "]");
                 foreach (var field in FieldsOf(view))
                 {
-                    var shown = Describe(field.GetValue(view));
-                    if (shown != null)
+                    var value = field.GetValue(view);
+                    var items = value is IList list && !(value is string) ? list.Cast<object>().ToList() : new List<object> { value };
+                    for (var i = 0; i < items.Count; i++)
                     {
-                        text.AppendLine("  " + field.Name + ": " + shown);
+                        var shown = Describe(items[i]);
+                        if (shown != null)
+                        {
+                            text.AppendLine("  " + field.Name + (items[i] == value ? string.Empty : "[" + i + "]") + ": " + shown);
+                        }
                     }
                 }
             }
@@ -171,6 +236,10 @@ namespace Host
             foreach (var manager in windows != null ? windows.Opened : Enumerable.Empty<Acme.Gui.Abstractions.AbstractWindowManager>())
             {
                 yield return manager.View;
+                foreach (var panel in manager.View.GetComponentsInChildren<Acme.Gui.Abstractions.AbstractPanel>(false))
+                {
+                    yield return panel;
+                }
             }
         }
 
@@ -203,8 +272,17 @@ namespace Host
                     return label.gameObject.activeInHierarchy ? "\"" + label.text + "\"" : null;
                 case Button button:
                     return button.gameObject.activeInHierarchy ? (button.interactable ? "[button]" : "[button, off]") : null;
+                case Image image:
+                    return Shown(image) ? "<" + image.sprite.name + ">" : null;
                 case Component component when component.gameObject.activeInHierarchy:
-                    var texts = component.GetComponentsInChildren<Text>(false).Select(t => "\"" + t.text + "\"").ToArray();
+                    if (component.GetComponentInChildren<Acme.Gui.Abstractions.AbstractPanel>(false) != null)
+                    {
+                        return null; // the panels in it are shown on their own
+                    }
+
+                    var texts = component.GetComponentsInChildren<Graphic>(false)
+                        .Select(g => g is Text t ? "\"" + t.text + "\"" : g is Image i && Shown(i) ? "<" + i.sprite.name + ">" : null)
+                        .Where(t => t != null).ToArray();
                     var button2 = component.GetComponentInChildren<Button>(false);
                     if (texts.Length == 0 && button2 == null)
                     {
@@ -215,6 +293,11 @@ namespace Host
                 default:
                     return null;
             }
+        }
+
+        private static bool Shown(Image image)
+        {
+            return image.gameObject.activeInHierarchy && image.enabled && image.sprite != null;
         }
     }
 }

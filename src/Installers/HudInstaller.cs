@@ -1,3 +1,15 @@
+using DefaultNamespace.Survival.StopTraining;
+using Quests.UI;
+using Survival.Activities;
+using Survival.Controllers;
+using Survival.Map;
+using Survival.Models;
+using Survival.Views;
+using Survival.Views.Panels;
+using Survival.Views.UIView;
+using Survival.Windows;
+using Survival.Windows.Panels;
+using UnityEngine;
 using Zenject;
 
 namespace Installers
@@ -9,6 +21,55 @@ namespace Installers
     {
         public override void InstallBindings()
         {
+            Panel<HudControlsManager, UIHudControlsPanel>();
+            Panel<HudDamageManager, UIHudDamagePanel>();
+            Panel<HudBeltManager, UIHudBeltPanel>();
+            Panel<ExpirienceManager, UIHudStatusBar>();
+            Container.Bind<UIHudMarkerView>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<StopTrainingManager>().AsSingle();
+            Container.BindInterfacesTo<HudStart>().AsSingle();
+
+            Container.Bind<IActivity>().To<Consume>().AsSingle();
+            Container.Bind<IActivity>().To<Boat>().AsSingle();
+            Container.BindInstance(new Boat.Settings());
+
+            Container.Bind<Movement>().FromMethod(_ => Player()).AsSingle();
+            Container.BindInstance(Resources.Load<MovementControllerSettings>("MovementControllerSettings"));
+            Container.BindInterfacesAndSelfTo<MovementController>().AsSingle();
+            Container.Bind<MapPanView>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<Dummy>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.BindInterfacesAndSelfTo<MapPanController>().AsSingle();
+
+            Container.BindInterfacesAndSelfTo<InventoryObserver>().AsSingle().NonLazy();
+            Container.Bind<UINotEnoughSpacePopup>().FromMethod(_ => Hidden<UINotEnoughSpacePopup>()).AsSingle();
+            Container.Bind<PickablesManager>().AsSingle();
+            Container.Bind<DebugErrorToAnalytic>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        }
+
+        private void Panel<TManager, TView>()
+        {
+            Container.BindInterfacesAndSelfTo<TManager>().AsSingle();
+            Container.Bind<TView>().FromNewComponentOnNewGameObject().AsSingle();
+        }
+
+        /// <summary>The player's body, as the scene holds it: tagged, with a collider and the main camera.</summary>
+        private static Movement Player()
+        {
+            var player = new GameObject("Player") { tag = "Player" };
+            player.AddComponent<CapsuleCollider>();
+            var movement = player.AddComponent<Movement>();
+            var camera = player.transform.Find("_camera").gameObject;
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            return movement;
+        }
+
+        /// <summary>A scene view that starts hidden, as the windows' views do.</summary>
+        private static T Hidden<T>() where T : Component
+        {
+            var gameObject = new GameObject(typeof(T).Name);
+            gameObject.SetActive(false);
+            return gameObject.AddComponent<T>();
         }
     }
 }

@@ -1,3 +1,7 @@
+using Boxes;
+using Survival.Views.UIView;
+using Survival.Windows.Panels;
+using UnityEngine;
 using Zenject;
 
 namespace Installers
@@ -9,6 +13,12 @@ namespace Installers
     {
         public override void InstallBindings()
         {
+            Container.BindInstance(Resources.Load<BoxSettings>("BoxSettings"));
+
+            Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
+            Container.Bind<UIRegularIAPsPanel>().FromNewComponentOnNewGameObject().AsSingle();
+
+            Container.BindInterfacesTo<ShopStart>().AsSingle();
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources and Unity's serializer (Unity is not rebuilt): assets are JSON files in
 // Resources/ next to the running assembly, read with Newtonsoft.Json into public and [SerializeField] fields;
-// new components get blank objects in their null serialized fields, as a prefab's wiring would give them.
+// new components get blank objects in their null serialized fields, as a prefab's wiring would give them,
+// and their arrays of them the length that Resources/Prefabs/<View>.json gives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -160,7 +161,14 @@ namespace UnityEngine
         {
             var type = field.FieldType;
             if (type == typeof(string)) return string.Empty;
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsArray)
+            {
+                var length = owner == null || !typeof(Object).IsAssignableFrom(type.GetElementType()) ? 0 : PrefabLength(field);
+                var array = Array.CreateInstance(type.GetElementType(), length);
+                for (var i = 0; i < length; i++) array.SetValue(BlankObject(type.GetElementType(), field.Name + i, owner), i);
+                return array;
+            }
+
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (typeof(Object).IsAssignableFrom(type)) return owner == null ? null : BlankObject(type, field.Name, owner);
             if (IsPlainSerializable(type))
@@ -171,6 +179,16 @@ namespace UnityEngine
             }
 
             return null;
+        }
+
+        /// <summary>The prefab's length of a view's array of Unity objects: Resources/Prefabs/&lt;View&gt;.json holds
+        /// {"field": length}; 0 when not given.</summary>
+        private static int PrefabLength(FieldInfo field)
+        {
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
+            if (!File.Exists(file)) return 0;
+            var length = JObject.Parse(File.ReadAllText(file))[field.Name];
+            return length == null ? 0 : (int)length;
         }
 
         private static bool IsPlainSerializable(Type type)
@@ -235,9 +253,10 @@ namespace UnityEngine
 
         // Unity-object values in JSON: a string is the asset of that name in Resources/ (a blank one if there is
         // none); an object fills a new asset of the field's type or of the type named by its "$type" (full or short
-        // name). As in a prefab, an object written inside another is its child; "$components" adds more components
-        // to its GameObject, "$children" more children, "$position" [x, y, z] sets its local position, "$active" its
-        // active state. A GameObject or Transform field takes the GameObject or Transform of the component written there.
+        // name). As in a prefab, an object written inside another is its child; "$components" (a GameObject's
+        // "components") adds more components to its GameObject, "$children" more children, "$position" [x, y, z]
+        // sets its local position, "$active" its active state. A GameObject or Transform field takes the
+        // GameObject or Transform of the component written there.
         private class UnityObjectConverter : JsonConverter
         {
             public override bool CanWrite => false;
@@ -279,7 +298,8 @@ namespace UnityEngine
                 {
                     var target = asset is Component c && !(c is Transform) ? (object)c : asset;
                     if (!(asset is GameObject)) Populate(serializer, json, target);
-                    foreach (var extra in Take(json, "$components"))
+                    var components = Take(json, "$components").Concat(asset is GameObject ? Take(json, "components") : Enumerable.Empty<JObject>());
+                    foreach (var extra in components)
                     {
                         Populate(serializer, extra, go.AddComponent(FindType((string)extra["$type"])));
                     }
@@ -318,6 +338,7 @@ namespace UnityEngine
                     serializer.Populate(sub, target);
                 }
             }
+
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
             {

@@ -130,7 +130,7 @@ namespace Survival.Windows
                     tutorialStart = 13;
                 }
             }
-            _dataService.SetInt("Tutorial.Await.Index", tutorialStart);
+            _dataService.SetInt(Quests.TutorialManager.AWAIT_INDEX, tutorialStart);
 
 
             Next();
@@ -158,10 +158,10 @@ namespace Survival.Windows
 
         private void OnDublon(int cost)
         {
-            // On too few dublons the video button is shaken, not the dublon one.
+            // On too few dublons the dublon button is shaken.
             _dublonSignals.DublonSubtract.Fire(cost, OnEnough, () =>
             {
-                _view.BlockedButton(ButtonWithCost.CostType.Video);
+                _view.BlockedButton(ButtonWithCost.CostType.Dublon);
             }, "resurrection");
         }
 

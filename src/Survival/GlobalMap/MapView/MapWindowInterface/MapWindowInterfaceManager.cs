@@ -16,7 +16,7 @@ namespace Survival.GlobalMap.MapView.MapWindowInterface
     /// The sea map window. It lies directly over the HUD, so closing it closes every window
     /// opened over it as well. While it is open the map shows the known places: the open islands
     /// with their icons, clouds over the regions not open, the known anchors and the raft's token
-    /// at its anchor; a tap on another known anchor offers to sail there.
+    /// at its anchor; a tap on a known anchor offers to sail there.
     /// </summary>
     public class MapWindowInterfaceManager : AbstractWindowManager
     {
@@ -47,7 +47,8 @@ namespace Survival.GlobalMap.MapView.MapWindowInterface
             _map.Show(true);
             _map.SetVisibleRegions(places.GetOpenRegions().ToList());
             _map.SetVisibleAnchors(places.Anchors.Where(a => a.Open).Select(a => a.Index).ToList());
-            _map.InstantMoveToAnchor(places.Anchor);
+            // Until the raft has visited its anchor, the token waits on the way there.
+            _map.InstantMoveToAnchor(places.Anchor, places.GetAnchor(places.Anchor).VisitCount == 0 ? 0.1f : 0f);
             for (var i = 0; i <= _map.GetMaxIslands(); i++)
             {
                 var island = new Index(i);
@@ -77,7 +78,7 @@ namespace Survival.GlobalMap.MapView.MapWindowInterface
 
             var places = _places.Places;
             _map.ListenAnchorButtons(_transitions.AnchorSwim.Fire,
-                places.Anchors.Where(a => a.Open && a.Index != places.Anchor).Select(a => a.Index).ToList());
+                places.Anchors.Where(a => a.Open).Select(a => a.Index).ToList());
         }
 
         public override void Unlisten()

@@ -1,0 +1,330 @@
+using System.Linq;
+using Acme.Gui.Controllers;
+using Advertising;
+using Containers.Controllers;
+using ItemsPurchase;
+using ItemsPurchase.Signals;
+using Save.Models;
+using Survival.Controllers;
+using Survival.Models;
+using Survival.Windows;
+using Things.Models;
+using Xunit;
+
+namespace Raft.Tests
+{
+    public class ShopTests
+    {
+        private static object Top(TestGame game)
+        {
+            return game.Resolve<WindowsController>().Opened.LastOrDefault();
+        }
+
+        private static PlayerJson Player(TestGame game)
+        {
+            return game.Resolve<PlayerManager>().GetPlayerJson();
+        }
+
+        private static Ingredient Ingredient(TestGame game, string uid, int amount)
+        {
+            var item = game.Resolve<Items>().Get(uid);
+            return new Ingredient { Thing = item.Uid, Amount = amount, Item = item };
+        }
+
+        private static bool TryRemove(TestGame game, params Ingredient[] ingredients)
+        {
+            var done = false;
+            game.Resolve<TryRemoveItems>().Fire(new ItemsPurchaseManager.IngredientData
+            {
+                Ingredients = ingredients, OnEnough = () => done = true, Placement = "test"
+            });
+            game.Game.Frame();
+            return done;
+        }
+
+        [Fact]
+        public void HeldIngredientsRunTheActionAtOnce()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType("Wood"), 5);
+
+            Assert.True(TryRemove(game, Ingredient(game, "Wood", 5)));
+            Assert.Null(Top(game));
+        }
+
+        [Fact]
+        public void MissingIngredientsArePricedAtCostTimesShortfall()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType("Wood"), 2);
+
+            Assert.False(TryRemove(game, Ingredient(game, "Wood", 5), Ingredient(game, "Rope", 1)));
+
+            Assert.IsType<ItemsPurchaseWithVideoManager>(Top(game));
+            Assert.Contains("_cost: \"9\"", game.Game.Screen()); // 3 wood at 2 + 1 rope at 3
+        }
+
+        [Fact]
+        public void AMissingItemThatCostsNothingShowsTheAlert()
+        {
+            using var game = TestGame.Start();
+
+            Assert.False(TryRemove(game, Ingredient(game, "Wood", 1), Ingredient(game, "Dublon", 1)));
+
+            Assert.IsType<AlertPopupManager>(Top(game));
+        }
+
+        [Theory]
+        [InlineData("_coinsButton", 100 - 10 * 5 - 5 * 5)]
+        [InlineData("_videoButton", 100)]
+        public void HungerAndThirstShortfallsAreBoughtForCoinsOrAVideo(string button, int coinsLeft)
+        {
+            using var game = TestGame.Start();
+            var player = Player(game);
+            player.Dublon = 100;
+            player.Hunger = new Status { Value = 30 };
+            player.Thirst = new Status { Value = 45 };
+            var done = false;
+
+            game.Resolve<TryRemoveStatus>().Fire(new ItemsPurchaseManager.StatusData
+            {
+                HValue = 40, TValue = 50, OnEnough = () => done = true, Placement = "test"
+            });
+            Assert.Contains("_cost: \"75\"", game.Game.Screen());
+            game.Game.Tap("UIItemPurchseWithVideoPopup." + button);
+
+            Assert.True(done);
+            Assert.Equal(40, player.Hunger.Value);
+            Assert.Equal(50, player.Thirst.Value);
+            Assert.Equal(coinsLeft, player.Dublon);
+            Assert.Null(Top(game));
+        }
+    
+        private static TestGame Die(int coins)
+        {
+            var game = TestGame.Start();
+            Player(game).Death = "Hunger";
+            Player(game).Dublon = coins;
+            game.Resolve<Statistics.StatisticsManager>();
+            game.Resolve<Statistics.Signals.StatisticsAdd>().Fire("player.enemyKills", 3);
+            game.Resolve<LoadLevelManager.LevelManager>().LoadScene("GameOver");
+            game.Game.Frame();
+            return game;
+        }
+
+        [Fact]
+        public void DeathShowsTheCauseAndStatisticsThenTheRespawnWindow()
+        {
+            using var game = Die(0);
+
+            var screen = game.Game.Screen();
+            Assert.Contains("_heading: \"YOU STARVED\"", screen);
+            Assert.Contains("_sharkKills: \"3\"", screen);
+
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            Assert.IsType<RespawnWindowManager>(Top(game));
+            Assert.Contains("_respawnButtons[2]: \"50\" [button]", game.Game.Screen());
+        }
+
+        [Theory]
+        [InlineData(0, 60, RespawnType.Free, 60)]
+        [InlineData(1, 60, RespawnType.Video, 60)]
+        [InlineData(2, 60, RespawnType.Dublon, 10)]
+        public void EachRespawnButtonRespawnsIntoTheGame(int button, int coins, RespawnType type, int coinsLeft)
+        {
+            using var game = Die(coins);
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            game.Game.Tap("RespawnWindowView._respawnButtons[" + button + "]");
+            game.Game.Wait(1);
+
+            Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            var player = game.Resolve<PlayerManager>().LoadData();
+            Assert.True(player.IsDie);
+            Assert.Equal(type, player.RespawnType);
+            Assert.Equal(coinsLeft, player.Dublon);
+        }
+
+        [Fact]
+        public void TooFewCoinsForTheRespawnKeepTheRespawnWindow()
+        {
+            using var game = Die(49);
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            game.Game.Tap("RespawnWindowView._respawnButtons[2]");
+            game.Game.Wait(1);
+
+            Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.IsType<RespawnWindowManager>(Top(game));
+            Assert.Equal(49, Player(game).Dublon);
+        }
+
+        private static Advertising.Enums.Result? ShowVideo(TestGame game)
+        {
+            Advertising.Enums.Result? result = null;
+            game.Resolve<DefaultNamespace.AdvertiseShow>().ShowVideo("test", r => result = r);
+            game.Game.Frame();
+            return result;
+        }
+
+        /// <summary>The parked request's six seconds of waiting, passed on the wall clock it reads.</summary>
+        private static void PassTheVideoWait(TestGame game)
+        {
+            var field = typeof(DefaultNamespace.AdvertiseShow).GetField("_waitingVideoTime",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            field.SetValue(game.Resolve<DefaultNamespace.AdvertiseShow>(), System.DateTime.Now.AddSeconds(-6).Ticks);
+            game.Game.Frame();
+        }
+
+        [Fact]
+        public void AWatchedVideoSucceedsUnderTheSplashThatHidesOnReturn()
+        {
+            using var game = TestGame.Start();
+            var splash = game.Resolve<DefaultNamespace.AdvertiseSplash>();
+
+            Assert.Equal(Advertising.Enums.Result.Success, ShowVideo(game));
+            Assert.True(splash.gameObject.activeSelf);
+
+            game.Game.Pause(true);
+            game.Game.Pause(false);
+            Assert.False(splash.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void WithNoNetworkTheNoInternetAlertShows()
+        {
+            using var game = TestGame.Start();
+            UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.NotReachable;
+            try
+            {
+                Assert.Null(ShowVideo(game));
+                Assert.IsType<AlertAttentionPopupManager>(Top(game));
+            }
+            finally
+            {
+                UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
+            }
+        }
+
+        [Fact]
+        public void WithNoAdTheUnavailableWindowShowsThreeTimesThenTheAlert()
+        {
+            using var game = TestGame.Start();
+            AdvertiseController.Ready = false;
+            try
+            {
+                for (var i = 1; i <= 4; i++)
+                {
+                    Assert.Null(ShowVideo(game));
+                    Assert.Null(Top(game));
+                    PassTheVideoWait(game);
+
+                    if (i < 4) Assert.IsType<DefaultNamespace.Survival.Windows.VideoUnavailablePopup>(Top(game));
+                    else Assert.IsType<AlertAttentionPopupManager>(Top(game));
+                    game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+                }
+            }
+            finally
+            {
+                AdvertiseController.Ready = true;
+            }
+        }
+
+        [Fact]
+        public void TheBannerShowsUnlessAdsWereDisabled()
+        {
+            using var game = TestGame.Start();
+            var banner = game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner();
+            Assert.True(banner.IsShown);
+
+            game.Resolve<DefaultNamespace.AdvertiseShow>().DisableAdvertise();
+            game.Restart();
+
+            Assert.False(game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner().IsShown);
+        }
+
+        [Theory]
+        [InlineData(20, "UINotEnoughSpacePopup._extendButton")]
+        [InlineData(30, "UINotEnoughSpacePopup._videoButton", "YesNoPopup._yesButton")]
+        public void TheNotEnoughSpacePopupEnlargesTheBackpackForCoinsOrAVideo(int coinsLeft, params string[] taps)
+        {
+            using var game = TestGame.Start();
+            Player(game).Dublon = 30;
+            var extended = false;
+            game.Resolve<InventoryObserver.Transitions>().NotEnoughSpace.Fire(new System.Action[] { () => extended = true });
+            game.Game.Frame();
+            Assert.Contains("_cost: \"10\"", game.Game.Screen());
+
+            foreach (var tap in taps)
+            {
+                game.Game.Tap(tap);
+            }
+
+            Assert.True(extended);
+            Assert.Equal(25, game.Game.Container.ResolveId<Containers.IStorage>("Backpack").Cells.Length);
+            Assert.Equal(coinsLeft, Player(game).Dublon);
+            Assert.Null(Top(game));
+        }
+
+        private static void OpenBankFromTheNoAdsWindow(TestGame game)
+        {
+            game.Resolve<DefaultNamespace.AdvertiseShow.Transitions>().DisableAdv.Fire();
+            game.Game.Frame();
+            game.Game.Tap("UIInfoWindowNoAdv._okButton");
+        }
+
+        [Fact]
+        public void TheNoAdsWindowLeadsToTheBank()
+        {
+            using var game = TestGame.Start();
+
+            OpenBankFromTheNoAdsWindow(game);
+
+            Assert.IsType<BankManager>(Top(game));
+            Assert.Contains("_cells[0]: \"100\" \"$0.99\" [button]", game.Game.Screen());
+        }
+
+        [Theory]
+        [InlineData(false, 0)]
+        [InlineData(true, 100)]
+        public void ACoinPackIsPaidByTheMarketAndThenTurnsAdsOff(bool bought, int coins)
+        {
+            using var game = TestGame.Start();
+            OpenBankFromTheNoAdsWindow(game);
+            Acme.Market.MarketController.Approve = bought;
+            try
+            {
+                game.Game.Tap("UIRegularIAPsPanel._cells[0]");
+            }
+            finally
+            {
+                Acme.Market.MarketController.Approve = false;
+            }
+
+            Assert.Equal(coins, Player(game).Dublon);
+            game.Restart();
+            Assert.Equal(!bought, game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner().IsShown);
+        }
+
+        [Fact]
+        public void TheFreeCoinsVideoGrantsCoinsAndRefillsIn120Seconds()
+        {
+            using var game = TestGame.Start();
+            OpenBankFromTheNoAdsWindow(game);
+
+            game.Game.Tap("UIRegularIAPsPanel._videoCell");
+            game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+
+            Assert.Equal(10, Player(game).Dublon);
+            Assert.Contains("_videoCell: \"0/1\" \"00:01:59\"", game.Game.Screen());
+            game.Game.Wait(120);
+            game.Resolve<Acme.Gui.Signals.OnBackFull>().Fire();
+            OpenBankFromTheNoAdsWindow(game);
+            Assert.Contains("_videoCell: \"1/1\" [button]", game.Game.Screen());
+        }
+}
+}
