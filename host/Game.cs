@@ -16,7 +16,7 @@ namespace Host
     /// <summary>
     /// Unity's part: builds the project and "Game" scene contexts from the game's installers, runs
     /// frames at a fixed step of game time, presses buttons of open views (and of the panels in
-    /// them; "View.field[i]" for an array) and taps objects of the world, and prints the screen.
+    /// them; "View.field[i]" for an array) and prints the screen.
     /// </summary>
     public class Game
     {
@@ -88,6 +88,14 @@ namespace Host
             Frame();
         }
 
+        /// <summary>The phone's back key: Escape is released during one frame.</summary>
+        public void Back()
+        {
+            Input.KeysUp.Add(KeyCode.Escape);
+            Frame();
+            Input.KeysUp.Clear();
+        }
+
         public void Quit()
         {
             Engine.Send("OnApplicationQuit");
@@ -96,8 +104,8 @@ namespace Host
 
         /// <summary>
         /// Presses the button held in a field of an open view: "View.field", "View.field[i]" (the i-th of a list)
-        /// or a path through the view's parts, "View.field[i].field", or a button it made, "View.name"; or taps a
-        /// placed object of the world, "Component.object" (the component on the object of that name).
+        /// or a path through the view's parts, "View.field[i].field"; or taps a placed object of the world,
+        /// "Component.object" (the component on the object of that name).
         /// </summary>
         public void Tap(string target)
         {
@@ -122,8 +130,9 @@ namespace Host
                 value = Part(value, part);
             }
 
-            // A button the view made at run time is found by its name.
-            var button = ButtonIn(value) ?? view.GetComponentsInChildren<Button>(false).LastOrDefault(b => b.gameObject.name == target.Substring(dot + 1));
+            // A field of the view (or a path through its parts), or else a button the view made at run time, by its name.
+            var button = ButtonIn(value)
+                ?? view.GetComponentsInChildren<Button>(false).LastOrDefault(b => b.gameObject.name == target.Substring(dot + 1));
             if (button == null)
             {
                 throw new ArgumentException(target + " holds no button");
@@ -156,20 +165,25 @@ namespace Host
         {
             var target = Engine.Behaviours.FirstOrDefault(b => b.GetType().Name == componentName && b.gameObject.activeInHierarchy
                 && (b.gameObject.name == objectName || b.gameObject.name == objectName + "(Clone)"));
-            if (target is UnityEngine.EventSystems.IPointerClickHandler handler)
-            {
-                handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
-                return;
-            }
-
-            // Unity's OnMouseUpAsButton: a click on the object's collider.
-            var click = target == null ? null : Clicker(target);
-            if (click == null)
+            if (!(target is UnityEngine.EventSystems.IPointerClickHandler handler))
             {
                 throw new ArgumentException(componentName + "." + objectName + " is not open nor in the world");
             }
 
-            click.Invoke(target, null);
+            handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        }
+
+        /// <summary>Clicks an object of the world by its name (OnMouseUpAsButton, as a tap on its collider).</summary>
+        public void Click(string name)
+        {
+            var target = Engine.Behaviours.LastOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy && Clicker(b) != null);
+            if (target == null)
+            {
+                throw new ArgumentException(name + " is not shown");
+            }
+
+            Clicker(target).Invoke(target, null);
+            Frame();
         }
 
         private static MethodInfo Clicker(MonoBehaviour behaviour)
@@ -177,7 +191,7 @@ namespace Host
             return behaviour.GetType().GetMethod("OnMouseUpAsButton", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
 
-        /// <summary>The shown 2D objects of the world (sprites): name, sprite, place, and whether a tap reaches them.</summary>
+        /// <summary>The shown 2D objects of the world (sprites): name, sprite, place, and whether a click reaches them.</summary>
         private static string World()
         {
             var text = new StringBuilder();
@@ -185,9 +199,8 @@ namespace Host
             {
                 var go = sprite.gameObject;
                 var position = go.transform.position;
-                var tap = go.GetComponents<MonoBehaviour>().FirstOrDefault(b => Clicker(b) != null);
-                text.AppendLine(FormattableString.Invariant(
-                    $"  {go.name}: {(sprite.sprite != null ? sprite.sprite.name : "-")} ({position.x:0.#}, {position.y:0.#}){(tap != null ? " [tap " + tap.GetType().Name + "]" : string.Empty)}"));
+                var click = go.GetComponents<MonoBehaviour>().Any(b => Clicker(b) != null) ? " [click]" : string.Empty;
+                text.AppendLine(FormattableString.Invariant($"  {go.name}: {(sprite.sprite != null ? sprite.sprite.name : "-")} ({position.x:0.#}, {position.y:0.#}){click}"));
             }
 
             return text.Length == 0 ? string.Empty : "[World]" + Environment.NewLine + text;

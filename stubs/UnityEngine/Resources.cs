@@ -253,10 +253,9 @@ namespace UnityEngine
 
         // Unity-object values in JSON: a string is the asset of that name in Resources/ (a blank one if there is
         // none); an object fills a new asset of the field's type or of the type named by its "$type" (full or short
-        // name). As in a prefab, an object written inside another is its child; "$components" (a GameObject's
-        // "components") adds more components to its GameObject, "$children" more children, "$position" [x, y, z]
-        // sets its local position, "$active" its active state. A GameObject or Transform field takes the
-        // GameObject or Transform of the component written there.
+        // name). As in a prefab, an object written inside another is its child; "$components" ("components") adds components
+        // to its GameObject, "$children" more children, "$position" [x, y, z] sets its local position, "$active" its
+        // active state. A GameObject or Transform field takes the GameObject or Transform of the component written there.
         private class UnityObjectConverter : JsonConverter
         {
             public override bool CanWrite => false;
@@ -298,8 +297,7 @@ namespace UnityEngine
                 {
                     var target = asset is Component c && !(c is Transform) ? (object)c : asset;
                     if (!(asset is GameObject)) Populate(serializer, json, target);
-                    var components = Take(json, "$components").Concat(asset is GameObject ? Take(json, "components") : Enumerable.Empty<JObject>());
-                    foreach (var extra in components)
+                    foreach (var extra in Take(json, "$components").Concat(Take(json, "components")))
                     {
                         Populate(serializer, extra, go.AddComponent(FindType((string)extra["$type"])));
                     }
@@ -338,7 +336,6 @@ namespace UnityEngine
                     serializer.Populate(sub, target);
                 }
             }
-
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
             {

@@ -60,8 +60,8 @@ namespace Raft.Tests
 
             var screen = game.Game.Screen();
             Assert.Contains("[UIMapWindowInterface]", screen);
-            Assert.Contains("Island1.1: map_small (5, -5) [tap UIMapButton]", screen);
-            Assert.Contains("Island1.2: - (13, 4) [tap UIMapButton]", screen);
+            Assert.Contains("Island1.1: map_small (5, -5) [click]", screen);
+            Assert.Contains("Island1.2: - (13, 4) [click]", screen);
             Assert.Contains("Cloud2", screen);
             Assert.DoesNotContain("Cloud1", screen);
             Assert.Contains("Anchor1: anchor_open", screen);
@@ -69,7 +69,7 @@ namespace Raft.Tests
             Assert.Contains("RaftToken: - (-5, 0)", screen);
             Assert.DoesNotContain("NoIslandYet", screen);
 
-            game.Game.Tap("UIMapButton.Island1.2");
+            game.Game.Click("Island1.2");
 
             Assert.Contains("NoIslandYet: - (13, 4)", game.Game.Screen());
             game.Game.Wait(2);
@@ -82,7 +82,7 @@ namespace Raft.Tests
             using var game = TestGame.Start();
             game.Resolve<WindowsController>().Window<MapWindowInterfaceManager>().Fire();
 
-            game.Game.Tap("UIMapButton.Anchor1");
+            game.Game.Click("Anchor1");
 
             var popup = game.Game.Screen();
             Assert.Contains("[AnchorSwimWindow]", popup);

@@ -15,15 +15,16 @@ namespace Survival.Models
     public class IslandsGenerator
     {
         private readonly Dictionary<Index, IslandManager> _islands = new Dictionary<Index, IslandManager>();
+        private readonly IslandsSystem _islandsSystem;
+        private readonly DiContainer _container;
+        private readonly IDataService _dataService;
 
-        [Inject]
-        private IslandsSystem _islandsSystem;
-
-        [Inject]
-        private DiContainer _container;
-
-        [Inject]
-        private IDataService _dataService;
+        public IslandsGenerator(IslandsSystem islandsSystem, DiContainer container, IDataService dataService)
+        {
+            _islandsSystem = islandsSystem;
+            _container = container;
+            _dataService = dataService;
+        }
 
         /// <summary>
         /// The fabric is taken when the islands are built, so the saved places do not need the map.
