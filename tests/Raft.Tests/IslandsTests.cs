@@ -85,7 +85,7 @@ namespace Raft.Tests
             game.Game.Click("Anchor1");
 
             var popup = game.Game.Screen();
-            Assert.Contains("[AnchorSwimWindow]", popup);
+            Assert.Contains("_description: \"HOME WATERS\"", popup);
             Assert.Contains("_time: \"00:01:00\"", popup);
             game.Game.Tap("AnchorSwimWindow._ok");
 
@@ -134,8 +134,9 @@ namespace Raft.Tests
 
             game.Game.Tap("UIHudMarkerView.Tutorialisland");
             var popup = game.Game.Screen();
-            Assert.Contains("[SwimToIslandWindow]", popup);
+            Assert.Contains("_description: \"SANDBANK\"", popup);
             Assert.Contains("_time: \"00:00:30\"", popup);
+            Assert.Contains("_trophies[3]: <", popup);
             Assert.Contains("_water: \"5\"", popup);
             Assert.Contains("_food: \"5\"", popup);
             game.Game.Tap("SwimToIslandWindow._ok");
