@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using Acme.Gui;
 using Acme.Gui.Controllers;
+using Survival.Widgets;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -15,7 +16,8 @@ namespace Host
 {
     /// <summary>
     /// Unity's part: builds the project and "Game" scene contexts from the game's installers, runs
-    /// frames at a fixed step of game time, presses buttons of open views and prints the screen.
+    /// frames at a fixed step of game time, presses buttons of open views (and of the panels in
+    /// them; "View.field[i]" for an array) and prints the screen.
     /// </summary>
     public class Game
     {
@@ -80,6 +82,14 @@ namespace Host
 
             var viewName = target.Substring(0, dot);
             var fieldName = target.Substring(dot + 1);
+            var index = -1;
+            var bracket = fieldName.IndexOf('[');
+            if (bracket > 0)
+            {
+                index = int.Parse(fieldName.Substring(bracket + 1).TrimEnd(']'));
+                fieldName = fieldName.Substring(0, bracket);
+            }
+
             var view = Views().LastOrDefault(v => v.GetType().Name == viewName);
             if (view == null)
             {
@@ -87,6 +97,11 @@ namespace Host
             }
 
             var value = FieldsOf(view).Where(f => f.Name == fieldName).Select(f => f.GetValue(view)).FirstOrDefault();
+            if (index >= 0)
+            {
+                value = value is IList list && index < list.Count ? list[index] : null;
+            }
+
             var button = ButtonIn(value);
             if (button == null)
             {
@@ -111,10 +126,15 @@ namespace Host
                 text.AppendLine("[" + view.GetType().Name + "]");
                 foreach (var field in FieldsOf(view))
                 {
-                    var shown = Describe(field.GetValue(view));
-                    if (shown != null)
+                    var value = field.GetValue(view);
+                    var items = value is IList list && !(value is string) ? list.Cast<object>().ToList() : new List<object> { value };
+                    for (var i = 0; i < items.Count; i++)
                     {
-                        text.AppendLine("  " + field.Name + ": " + shown);
+                        var shown = Describe(items[i]);
+                        if (shown != null)
+                        {
+                            text.AppendLine("  " + field.Name + (items[i] == value ? string.Empty : "[" + i + "]") + ": " + shown);
+                        }
                     }
                 }
             }
@@ -134,6 +154,10 @@ namespace Host
             foreach (var manager in windows != null ? windows.Opened : Enumerable.Empty<Acme.Gui.Abstractions.AbstractWindowManager>())
             {
                 yield return manager.View;
+                foreach (var panel in manager.View.GetComponentsInChildren<Acme.Gui.Abstractions.AbstractPanel>(false))
+                {
+                    yield return panel;
+                }
             }
         }
 
@@ -163,7 +187,7 @@ namespace Host
             switch (value)
             {
                 case Text label:
-                    return label.gameObject.activeInHierarchy ? "\"" + label.text + "\"" : null;
+                    return label.gameObject.activeInHierarchy ? "\"" + label.text + "\"" + (label.color == Color.red ? " (red)" : string.Empty) : null;
                 case Button button:
                     return button.gameObject.activeInHierarchy ? (button.interactable ? "[button]" : "[button, off]") : null;
                 case Component component when component.gameObject.activeInHierarchy:
@@ -178,6 +202,30 @@ namespace Host
                 default:
                     return null;
             }
+        }
+
+        /// <summary>Drags the item of a cell shown in an open view onto another cell: "View.field i View.field j".</summary>
+        public void Drag(string from, int fromIndex, string to, int toIndex)
+        {
+            var source = CellIn(from, fromIndex);
+            var target = CellIn(to, toIndex);
+            source.OnBeginDrag(null);
+            target.OnDrop(null);
+            Frame();
+        }
+
+        private UIDragCell CellIn(string target, int index)
+        {
+            var dot = target.IndexOf('.');
+            var view = dot < 0 ? null : Views().LastOrDefault(v => v.GetType().Name == target.Substring(0, dot));
+            var display = view == null ? null : FieldsOf(view).Where(f => f.Name == target.Substring(dot + 1))
+                .Select(f => f.GetValue(view)).FirstOrDefault() as UIDragContainerDisplay;
+            if (display == null || index < 0 || index >= display.Cells.Count)
+            {
+                throw new ArgumentException(target + " shows no cell " + index);
+            }
+
+            return display.Cells[index];
         }
     }
 }

@@ -55,6 +55,9 @@ namespace Host
                 case "wait":
                     game.Wait(float.Parse(parts[1], CultureInfo.InvariantCulture));
                     break;
+                case "drag":
+                    game.Drag(parts[1], int.Parse(parts[2]), parts[3], int.Parse(parts[4]));
+                    break;
                 case "pause":
                     game.Pause(true);
                     break;

@@ -1,4 +1,14 @@
+using DefaultNamespace.InteractionObjects.InteractionWithItems;
+using InteractableInterface.StandartView;
+using InteractionObjects;
+using InteractionObjects.Windows.InteractionWithItems;
+using InteractionObjects.Windows.Managers;
+using InteractionObjects.Windows.View;
 using Push.Local;
+using Survival.Controllers;
+using Survival.Views.UIPanels;
+using Survival.Widgets;
+using UnityEngine;
 using Zenject;
 
 namespace Installers
@@ -10,8 +20,33 @@ namespace Installers
     {
         public override void InstallBindings()
         {
+            Container.BindInstance(Resources.Load<InteractionObjectsDatabase>("InteractionObjects"));
+            Container.Bind<InteractionManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InteractionActivity>().AsSingle().NonLazy();
+
+            Container.BindInterfacesAndSelfTo<InteractionWithItemsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SomebodyGiveYouItemManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<UnknownContainerManager>().AsSingle();
+            Container.Bind<UIInteractionWithItem>().FromMethod(c => View<UIInteractionWithItem>(c.Container)).AsSingle();
+            Container.Bind<UIDropContainerPanel>().FromMethod(c => View<UIDropContainerPanel>(c.Container)).AsSingle();
+            Container.Bind<UIUnknownContainer>().FromMethod(c => View<UIUnknownContainer>(c.Container)).AsSingle();
+            Container.Bind<UIDragItem>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<InteractableSelecterInventory>().FromNewComponentOnNewGameObject().AsSingle();
+
             Container.Bind<LocalPushController>().AsSingle();
             Container.Bind<LocalPushManager>().AsSingle();
+        }
+
+        /// <summary>
+        /// A panel's view as its prefab gives it: made hidden, with every component in it injected.
+        /// </summary>
+        private static T View<T>(DiContainer container) where T : MonoBehaviour
+        {
+            var gameObject = new GameObject(typeof(T).Name);
+            gameObject.SetActive(false);
+            var view = gameObject.AddComponent<T>();
+            container.InjectGameObject(gameObject);
+            return view;
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources and Unity's serializer (Unity is not rebuilt): assets are JSON files in
 // Resources/ next to the running assembly, read with Newtonsoft.Json into public and [SerializeField] fields;
-// new components get blank objects in their null serialized fields, as a prefab's wiring would give them.
+// new components get blank objects in their null serialized fields, as a prefab's wiring would give them,
+// and their arrays of them the length that Resources/Prefabs/<View>.json gives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -148,7 +149,14 @@ namespace UnityEngine
         {
             var type = field.FieldType;
             if (type == typeof(string)) return string.Empty;
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsArray)
+            {
+                var length = owner == null || !typeof(Object).IsAssignableFrom(type.GetElementType()) ? 0 : PrefabLength(field);
+                var array = Array.CreateInstance(type.GetElementType(), length);
+                for (var i = 0; i < length; i++) array.SetValue(BlankObject(type.GetElementType(), field.Name + i, owner), i);
+                return array;
+            }
+
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (typeof(Object).IsAssignableFrom(type)) return owner == null ? null : BlankObject(type, field.Name, owner);
             if (IsPlainSerializable(type))
@@ -159,6 +167,16 @@ namespace UnityEngine
             }
 
             return null;
+        }
+
+        /// <summary>The prefab's length of a view's array of Unity objects: Resources/Prefabs/&lt;View&gt;.json holds
+        /// {"field": length}; 0 when not given.</summary>
+        private static int PrefabLength(FieldInfo field)
+        {
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
+            if (!File.Exists(file)) return 0;
+            var length = JObject.Parse(File.ReadAllText(file))[field.Name];
+            return length == null ? 0 : (int)length;
         }
 
         private static bool IsPlainSerializable(Type type)

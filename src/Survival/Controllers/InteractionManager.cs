@@ -53,6 +53,10 @@ namespace Survival.Controllers
         public class Target
         {
             public string Uid;
+            /// <summary>
+            /// The backpack panel its window shows: "NpcBackpack", "ItemGiver" or "Exchange".
+            /// </summary>
+            public string Panel;
             public Dictionary<string, int> Items = new Dictionary<string, int>();
             public Dictionary<string, int> Have = new Dictionary<string, int>();
             public List<Event> Events = new List<Event>();

@@ -69,8 +69,12 @@ namespace Survival.Widgets
             _onClick?.Invoke(index, _storage);
         }
 
+        /// <summary>
+        /// A drag starts by picking its cell, as a click does.
+        /// </summary>
         private void OnBeginDrag(int index)
         {
+            _onClick?.Invoke(index, _storage);
             var cell = _storage.Cells[index];
             if (_dragItem != null && cell.Thing != null)
                 _dragItem.Show(cell.Thing.Icon);

@@ -202,11 +202,7 @@ namespace InteractionObjects.Windows.Managers
         void CloseWithTake()
         {
             _interactionManager.ObjectGiveItem();
-            CloseWindow();
-        }
-        void CloseWindow()
-        {
-            _onBack.Fire();
+            // The window goes back once, in OnEnoughIngredients.
             _stateChange.Fire(ScreenState.None);
         }
     }

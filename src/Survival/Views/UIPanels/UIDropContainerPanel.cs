@@ -1,5 +1,6 @@
 using System;
 using Acme.Gui.Abstractions;
+using Acme.Localization.Components;
 using Containers.Models;
 using Other.UISupport;
 using Survival.Widgets.UI.Button;
@@ -19,17 +20,17 @@ namespace Survival.Views.UIPanels
         [SerializeField]
         private Image _picture;
         [SerializeField]
-        private Text _description;
+        private TextLocalization _description;
         [SerializeField]
         private UISimpleButton _actionButton;
         [SerializeField]
-        private Text _actionText;
+        private TextLocalization _actionText;
         [SerializeField]
         private UISimpleButton _videoButton;
         [SerializeField]
-        private Image[] _icons = new Image[0];
+        private Image[] _icons;
         [SerializeField]
-        private Text[] _texts = new Text[0];
+        private Text[] _texts;
 
         public void Set(Storage storage)
         {
@@ -53,8 +54,8 @@ namespace Survival.Views.UIPanels
         {
             _name.text = name;
             _picture.sprite = picture;
-            _description.text = description;
-            _actionText.text = button;
+            _description.Set("Interface", description);
+            _actionText.Set("Buttons", button);
             _actionButton.Listen(onAction);
             if (onVideo != null)
                 _videoButton.Listen(onVideo);
