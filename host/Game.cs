@@ -191,7 +191,7 @@ namespace Host
                 case Button button:
                     return button.gameObject.activeInHierarchy ? (button.interactable ? "[button]" : "[button, off]") : null;
                 case Component component when component.gameObject.activeInHierarchy:
-                    var texts = component.GetComponentsInChildren<Text>(false).Select(t => "\"" + t.text + "\"").ToArray();
+                    var texts = component.GetComponentsInChildren<Text>(false).Select(Describe).ToArray();
                     var button2 = component.GetComponentInChildren<Button>(false);
                     if (texts.Length == 0 && button2 == null)
                     {

@@ -26,6 +26,7 @@ namespace Survival.Widgets
         public void Initialize(IStorage storage)
         {
             _storage = storage;
+            _cellPrefab.gameObject.SetActive(false);
             while (Cells.Count < storage.Cells.Length)
             {
                 var index = Cells.Count;

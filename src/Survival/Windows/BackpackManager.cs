@@ -38,7 +38,8 @@ namespace Survival.Windows
                 panel.Detach();
             }
 
-            _shown = _panels.Where(p => p.Uid == uid).ToList();
+            // The player's inventory is shown beside a chest's or a stranger's panel.
+            _shown = _panels.Where(p => p.Uid == uid || p.Uid == "InventoryInfoNEW").ToList();
         }
 
         public override void Show()
