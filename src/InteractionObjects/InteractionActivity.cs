@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Survival;
@@ -9,8 +11,9 @@ using Survival.Windows;
 namespace InteractionObjects
 {
     /// <summary>
-    /// The interaction object the player stands at, as the action button reaches it: InteractionEnable
-    /// turns an object on, and the action opens the backpack window on that object's panel.
+    /// The interaction objects the player meets, as the action button reaches them: InteractionEnable
+    /// turns an object on, and the action opens the backpack window on the panel of the latest object
+    /// turned on that is not done yet.
     /// </summary>
     public class InteractionActivity : IActivity
     {
@@ -19,7 +22,7 @@ namespace InteractionObjects
         private readonly ScreenStateChange _screenState;
         private readonly Transitions _transitions;
 
-        private InteractionManager.Target _current;
+        private readonly List<InteractionManager.Target> _enabled = new List<InteractionManager.Target>();
 
         public InteractionActivity(InteractionObjectsDatabase db, InteractionManager interactionManager,
             ScreenStateChange screenState, InteractionObjectsInstaller.InteractionEnable interactionEnable,
@@ -38,14 +41,15 @@ namespace InteractionObjects
 
         public bool IsActual(ScreenState state)
         {
-            return state == ScreenState.None && _current != null;
+            return state == ScreenState.None && Current() != null;
         }
 
         public void Act()
         {
-            _interactionManager.Interact(_current);
+            var target = Current();
+            _interactionManager.Interact(target);
             _screenState.Fire(ScreenState.Backpack);
-            _transitions.Backpack.Fire(_current.Panel);
+            _transitions.Backpack.Fire(target.Panel);
         }
 
         public bool Check()
@@ -55,7 +59,14 @@ namespace InteractionObjects
 
         private void OnInteractionEnable(string uid)
         {
-            _current = _db.Get(uid);
+            var target = _db.Get(uid);
+            _enabled.Remove(target);
+            _enabled.Add(target);
+        }
+
+        private InteractionManager.Target Current()
+        {
+            return _enabled.LastOrDefault(o => !o.Done);
         }
 
         public class Transitions

@@ -21,7 +21,7 @@ namespace Raft.Tests
 
             var call = Assert.Single(EditorBridge.Calls);
             Assert.Equal("StartPushInTime", call.Method);
-            Assert.Equal(new object[] { 125, 12, "Raft", "Your raft misses you!" }, call.Args);
+            Assert.Equal(new object[] { 125, 12, "Raft", "Your raft misses you." }, call.Args);
         }
     }
 }

@@ -6,7 +6,7 @@ namespace Survival.Controllers
     /// <summary>
     /// The interaction object the player is dealing with (a stranger, an unknown container): what
     /// it offers (Items), what it wants (Have) and its current event. When it has given or taken
-    /// its items it moves on to its next event.
+    /// its items it moves on to its next event, or after its last one it is done.
     /// </summary>
     public class InteractionManager
     {
@@ -48,6 +48,8 @@ namespace Survival.Controllers
         {
             if (CurrentObject.Step < CurrentObject.Events.Count - 1)
                 CurrentObject.Step++;
+            else
+                CurrentObject.Done = true;
         }
 
         public class Target
@@ -61,6 +63,10 @@ namespace Survival.Controllers
             public Dictionary<string, int> Have = new Dictionary<string, int>();
             public List<Event> Events = new List<Event>();
             public int Step;
+            /// <summary>
+            /// Set when its last event has given or taken its items.
+            /// </summary>
+            public bool Done;
         }
 
         public class Event
