@@ -1,4 +1,5 @@
 using System.Linq;
+using Acme.Localization.Controllers;
 using Extentons.Bridge;
 using Push.Local;
 using Xunit;
@@ -21,7 +22,8 @@ namespace Raft.Tests
 
             var call = Assert.Single(EditorBridge.Calls);
             Assert.Equal("StartPushInTime", call.Method);
-            Assert.Equal(new object[] { 125, 12, "Raft", "Your raft misses you." }, call.Args);
+            var text = game.Resolve<LocalizationManager>().Get("LocalPush", "0");
+            Assert.Equal(new object[] { 125, 12, "Raft", text }, call.Args);
         }
     }
 }
