@@ -65,13 +65,49 @@ namespace Host
             Frame();
         }
 
+        /// <summary>
+        /// Holds the joystick in a field of an open view, "View.field", pushed to (x, y), each -1..1,
+        /// for the given seconds of frames, then lets it go.
+        /// </summary>
+        public void Stick(string target, float x, float y, float seconds)
+        {
+            var dot = target.IndexOf('.');
+            var view = dot < 0 ? null : Views().LastOrDefault(v => v.GetType().Name == target.Substring(0, dot));
+            var value = view == null ? null : FieldsOf(view).Where(f => f.Name == target.Substring(dot + 1)).Select(f => f.GetValue(view)).FirstOrDefault();
+            var stick = value as GameObject ?? (value as Component)?.gameObject;
+            var drag = stick?.GetComponent<UnityEngine.EventSystems.IDragHandler>();
+            if (drag == null)
+            {
+                throw new ArgumentException(target + " holds no joystick");
+            }
+
+            var pointer = new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(x, y), delta = new Vector2(x, y) };
+            stick.GetComponent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(pointer);
+            drag.OnDrag(pointer);
+            Wait(seconds);
+            stick.GetComponent<UnityEngine.EventSystems.IPointerUpHandler>()?.OnPointerUp(pointer);
+            Frame();
+        }
+
+        /// <summary>The phone's back key: Escape is released during one frame.</summary>
+        public void Back()
+        {
+            Input.KeysUp.Add(KeyCode.Escape);
+            Frame();
+            Input.KeysUp.Clear();
+        }
+
         public void Quit()
         {
             Engine.Send("OnApplicationQuit");
             Engine.Reset();
         }
 
-        /// <summary>Presses the button held in a field of an open view: "View.field".</summary>
+        /// <summary>
+        /// Presses the button held in a field of an open view: "View.field", "View.field[i]" (the i-th of a list)
+        /// or a path through the view's parts, "View.field[i].field"; or taps a placed object of the world,
+        /// "Component.object" (the component on the object of that name).
+        /// </summary>
         public void Tap(string target)
         {
             var dot = target.IndexOf('.');
@@ -81,35 +117,94 @@ namespace Host
             }
 
             var viewName = target.Substring(0, dot);
-            var fieldName = target.Substring(dot + 1);
-            var index = -1;
-            var bracket = fieldName.IndexOf('[');
-            if (bracket > 0)
-            {
-                index = int.Parse(fieldName.Substring(bracket + 1).TrimEnd(']'));
-                fieldName = fieldName.Substring(0, bracket);
-            }
-
             var view = Views().LastOrDefault(v => v.GetType().Name == viewName);
             if (view == null)
             {
-                throw new ArgumentException(viewName + " is not open");
+                TapWorld(viewName, target.Substring(dot + 1));
+                Frame();
+                return;
             }
 
-            var value = FieldsOf(view).Where(f => f.Name == fieldName).Select(f => f.GetValue(view)).FirstOrDefault();
-            if (index >= 0)
+            object value = view;
+            foreach (var part in target.Substring(dot + 1).Split('.'))
             {
-                value = value is IList list && index < list.Count ? list[index] : null;
+                value = Part(value, part);
             }
 
-            var button = ButtonIn(value);
+            // A field of the view (or a path through its parts), or else a button the view made at run time, by its name.
+            var button = ButtonIn(value)
+                ?? view.GetComponentsInChildren<Button>(false).LastOrDefault(b => b.gameObject.name == target.Substring(dot + 1));
             if (button == null)
             {
                 throw new ArgumentException(target + " holds no button");
             }
 
+            // As Unity's event system: press and release (to the nearest handler up the hierarchy),
+            // then the click.
+            var pointer = new UnityEngine.EventSystems.PointerEventData(null);
+            button.GetComponentInParent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(pointer);
+            button.GetComponentInParent<UnityEngine.EventSystems.IPointerUpHandler>()?.OnPointerUp(pointer);
             button.onClick.Invoke();
             Frame();
+        }
+
+        private static object Part(object value, string part)
+        {
+            var bracket = part.IndexOf('[');
+            var name = bracket < 0 ? part : part.Substring(0, bracket);
+            value = value == null ? null : FieldsOf(value).Where(f => f.Name == name).Select(f => f.GetValue(value)).FirstOrDefault();
+            if (bracket < 0)
+            {
+                return value;
+            }
+
+            var index = int.Parse(part.Substring(bracket + 1).TrimEnd(']'), System.Globalization.CultureInfo.InvariantCulture);
+            return value is IList list && index < list.Count ? list[index] : null;
+        }
+
+        private static void TapWorld(string componentName, string objectName)
+        {
+            var target = Engine.Behaviours.FirstOrDefault(b => b.GetType().Name == componentName && b.gameObject.activeInHierarchy
+                && (b.gameObject.name == objectName || b.gameObject.name == objectName + "(Clone)"));
+            if (!(target is UnityEngine.EventSystems.IPointerClickHandler handler))
+            {
+                throw new ArgumentException(componentName + "." + objectName + " is not open nor in the world");
+            }
+
+            handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        }
+
+        /// <summary>Clicks an object of the world by its name (OnMouseUpAsButton, as a tap on its collider).</summary>
+        public void Click(string name)
+        {
+            var target = Engine.Behaviours.LastOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy && Clicker(b) != null);
+            if (target == null)
+            {
+                throw new ArgumentException(name + " is not shown");
+            }
+
+            Clicker(target).Invoke(target, null);
+            Frame();
+        }
+
+        private static MethodInfo Clicker(MonoBehaviour behaviour)
+        {
+            return behaviour.GetType().GetMethod("OnMouseUpAsButton", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        }
+
+        /// <summary>The shown 2D objects of the world (sprites): name, sprite, place, and whether a click reaches them.</summary>
+        private static string World()
+        {
+            var text = new StringBuilder();
+            foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>())
+            {
+                var go = sprite.gameObject;
+                var position = go.transform.position;
+                var click = go.GetComponents<MonoBehaviour>().Any(b => Clicker(b) != null) ? " [click]" : string.Empty;
+                text.AppendLine(FormattableString.Invariant($"  {go.name}: {(sprite.sprite != null ? sprite.sprite.name : "-")} ({position.x:0.#}, {position.y:0.#}){click}"));
+            }
+
+            return text.Length == 0 ? string.Empty : "[World]" + Environment.NewLine + text;
         }
 
         /// <summary>The open windows (bottom to top) and the HUD, with the texts and buttons they show.</summary>
@@ -139,6 +234,7 @@ namespace Host
                 }
             }
 
+            text.Append(World());
             return text.ToString().TrimEnd();
         }
 
@@ -190,8 +286,17 @@ namespace Host
                     return label.gameObject.activeInHierarchy ? "\"" + label.text + "\"" + (label.color == Color.red ? " (red)" : string.Empty) : null;
                 case Button button:
                     return button.gameObject.activeInHierarchy ? (button.interactable ? "[button]" : "[button, off]") : null;
+                case Image image:
+                    return Shown(image) ? "<" + image.sprite.name + ">" : null;
                 case Component component when component.gameObject.activeInHierarchy:
-                    var texts = component.GetComponentsInChildren<Text>(false).Select(Describe).ToArray();
+                    if (component.GetComponentInChildren<Acme.Gui.Abstractions.AbstractPanel>(false) != null)
+                    {
+                        return null; // the panels in it are shown on their own
+                    }
+
+                    var texts = component.GetComponentsInChildren<Graphic>(false)
+                        .Select(g => g is Text t ? Describe(t) : g is Image i && Shown(i) ? "<" + i.sprite.name + ">" : null)
+                        .Where(t => t != null).ToArray();
                     var button2 = component.GetComponentInChildren<Button>(false);
                     if (texts.Length == 0 && button2 == null)
                     {
@@ -226,6 +331,11 @@ namespace Host
             }
 
             return display.Cells[index];
+        }
+
+        private static bool Shown(Image image)
+        {
+            return image.gameObject.activeInHierarchy && image.enabled && image.sprite != null;
         }
     }
 }

@@ -52,11 +52,21 @@ namespace Host
                 case "tap":
                     game.Tap(parts[1]);
                     break;
+                case "click":
+                    game.Click(parts[1]);
+                    break;
                 case "wait":
                     game.Wait(float.Parse(parts[1], CultureInfo.InvariantCulture));
                     break;
                 case "drag":
                     game.Drag(parts[1], int.Parse(parts[2]), parts[3], int.Parse(parts[4]));
+                    break;
+                case "stick":
+                    game.Stick(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture),
+                        float.Parse(parts[3], CultureInfo.InvariantCulture), float.Parse(parts[4], CultureInfo.InvariantCulture));
+                    break;
+                case "back":
+                    game.Back();
                     break;
                 case "pause":
                     game.Pause(true);

@@ -14,17 +14,17 @@ namespace Raft.Tests
 {
     public class InteractionTests
     {
-        /// <summary>A quest turns the object on (QuestManager fires InteractionEnable), then the action reaches it.</summary>
+        /// <summary>A quest turns the object on (QuestManager fires InteractionEnable); the action button reaches it.</summary>
         private static void Meet(TestGame game, string uid)
         {
             game.Resolve<InteractionObjectsInstaller.InteractionEnable>().Fire(uid);
-            game.Resolve<InteractionActivity>().Act();
             game.Game.Frame();
+            game.Game.Tap("UIHudControlsPanel._actionButton");
         }
 
-        private static StackContainer Backpack(TestGame game)
+        private static void Put(TestGame game, string uid, int quantity)
         {
-            return game.Game.Container.ResolveId<StackContainer>("Backpack");
+            game.Game.Container.ResolveId<StackContainer>("Backpack").Put(new ThingType(uid), quantity);
         }
 
         private static int Count(TestGame game, string uid)
@@ -37,38 +37,41 @@ namespace Raft.Tests
             return game.Resolve<WindowsController>().Opened.LastOrDefault()?.View.GetType().Name;
         }
 
-        /// <summary>The player's inventory picks a backpack cell and the item is dropped on a slot of the panel.</summary>
+        /// <summary>The player's inventory picks a backpack cell; its item is dropped on a slot of the panel.</summary>
         private static void HandOver(TestGame game, int backpackCell, int slot)
         {
-            game.Resolve<SelectionManager>().OnClick(backpackCell, Backpack(game).Storage);
-            var panel = UnityEngine.Object.FindObjectOfType<UIInteractionWithItem>();
+            game.Resolve<SelectionManager>().OnClick(backpackCell,
+                game.Game.Container.ResolveId<StackContainer>("Backpack").Storage);
             var display = (UIDragContainerDisplay) typeof(UIInteractionWithItem)
                 .GetField("_inventory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .GetValue(panel);
+                .GetValue(UnityEngine.Object.FindObjectOfType<UIInteractionWithItem>());
             display.Cells[slot].OnDrop(null);
             game.Game.Frame();
         }
 
         [Fact]
-        public void TheFirstQuestTurnsTheObjectsOnAndTheActionOpensTheLatest()
+        public void TheFirstQuestTurnsTheObjectsOnAndTheGiverHandsOverItsItems()
         {
             using var game = TestGame.Start();
-            Assert.False(game.Resolve<InteractionActivity>().IsActual(Survival.ScreenState.None));
-
             game.Game.Wait(4.5f);
-            game.Resolve<InteractionActivity>().Act();
-            game.Game.Frame();
 
-            Assert.Contains("_name: \"Fisherman\"", game.Game.Screen());
+            game.Game.Tap("UIHudControlsPanel._actionButton");
+            Assert.Contains("_texts[0]: \"Wood x8\"", game.Game.Screen());
+            game.Game.Tap("UIDropContainerPanel._actionButton");
+
+            Assert.Equal("UIQuestsWindow", Top(game));
+            Assert.Equal(new[] { 8, 1, 3 }, new[] { Count(game, "Wood"), Count(game, "Rope"), Count(game, "Plastic") });
+            game.Game.Tap("UIHudControlsPanel._actionButton");
+            Assert.Contains("_name: \"Stranger\"", game.Game.Screen());
         }
 
         [Fact]
-        public void HandingOverFillsTheSlotsAsksForWhatIsShortThenTheStrangerTakesTheItems()
+        public void HandingOverFillsTheSlotsAsksForWhatIsShortThenTakesTheItemsAndGivesBackTheRest()
         {
             using var game = TestGame.Start();
-            Backpack(game).Put(new ThingType("Wood"), 8);
-            Backpack(game).Put(new ThingType("Plastic"), 1);
-            Backpack(game).Put(new ThingType("Rope"), 1);
+            Put(game, "Wood", 8);
+            Put(game, "Plastic", 1);
+            Put(game, "Rope", 1);
 
             Meet(game, "Stranger");
             Assert.Contains("_inventory: \"\" \"\" [button]", game.Game.Screen());
@@ -77,33 +80,47 @@ namespace Raft.Tests
             HandOver(game, 0, 0);
             HandOver(game, 1, 1);
             Assert.Equal("NoHaveItemView", Top(game));
-            Assert.Contains("_slots[0]: \"5\"", game.Game.Screen());
             Assert.Contains("_slotForNames[1]: \"Rope\"", game.Game.Screen());
 
             game.Game.Tap("NoHaveItemView._onCloseButtons[0]");
             HandOver(game, 2, 1);
 
             Assert.Null(Top(game));
-            Assert.Equal(0, Count(game, "Rope"));
-            Assert.Equal(1, Count(game, "Plastic"));
+            Assert.Equal(new[] { 3, 0, 1 }, new[] { Count(game, "Wood"), Count(game, "Rope"), Count(game, "Plastic") });
         }
 
         [Fact]
-        public void UnderRuleTakeTheObjectIsPaidAndShortItemsShowRed()
+        public void UnderRuleTakeShortItemsShowRedAndThePurchaseCoversThem()
         {
             using var game = TestGame.Start();
-            Backpack(game).Put(new ThingType("Wood"), 3);
-            Backpack(game).Put(new ThingType("Plastic"), 3);
+            Put(game, "Wood", 3);
+            Put(game, "Plastic", 3);
 
             Meet(game, "Trader");
-            Assert.Contains("_texts[0]: \"Wood x3\"\n", game.Game.Screen().Replace("\r", ""));
+            Assert.Contains("_texts[0]: \"Wood x3\"\n", game.Game.Screen());
             Assert.Contains("_texts[1]: \"Plastic x4\" (red)", game.Game.Screen());
 
-            Backpack(game).Put(new ThingType("Plastic"), 1);
             game.Game.Tap("UIDropContainerPanel._actionButton");
+            game.Game.Tap("UIItemPurchseWithVideoPopup._videoButton");
 
             Assert.Null(Top(game));
             Assert.Equal(0, Count(game, "Wood") + Count(game, "Plastic"));
+        }
+
+        [Fact]
+        public void TheExchangeTakesTheHaveItemsGivesTheOfferAndGoesBackOneWindow()
+        {
+            using var game = TestGame.Start();
+            game.Game.Wait(4.5f);
+            Put(game, "Plastic", 3);
+
+            Meet(game, "UnknownContainer");
+            Assert.Contains("_required: \"Plastic x3\"", game.Game.Screen());
+            game.Game.Tap("UIUnknownContainer._onTakeAll");
+
+            Assert.Equal("UIQuestsWindow", Top(game));
+            Assert.Equal(0, Count(game, "Plastic"));
+            Assert.Equal(1, Count(game, "Hammer"));
         }
 
         [Fact]

@@ -99,5 +99,232 @@ namespace Raft.Tests
             Assert.Equal(coinsLeft, player.Dublon);
             Assert.Null(Top(game));
         }
-    }
+    
+        private static TestGame Die(int coins)
+        {
+            var game = TestGame.Start();
+            Player(game).Death = "Hunger";
+            Player(game).Dublon = coins;
+            game.Resolve<Statistics.StatisticsManager>();
+            game.Resolve<Statistics.Signals.StatisticsAdd>().Fire("player.enemyKills", 3);
+            game.Resolve<LoadLevelManager.LevelManager>().LoadScene("GameOver");
+            game.Game.Frame();
+            return game;
+        }
+
+        [Fact]
+        public void DeathShowsTheCauseAndStatisticsThenTheRespawnWindow()
+        {
+            using var game = Die(0);
+
+            var screen = game.Game.Screen();
+            Assert.Contains("_heading: \"YOU STARVED\"", screen);
+            Assert.Contains("_sharkKills: \"3\"", screen);
+
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            Assert.IsType<RespawnWindowManager>(Top(game));
+            Assert.Contains("_respawnButtons[2]: \"50\" [button]", game.Game.Screen());
+        }
+
+        [Theory]
+        [InlineData(0, 60, RespawnType.Free, 60)]
+        [InlineData(1, 60, RespawnType.Video, 60)]
+        [InlineData(2, 60, RespawnType.Dublon, 10)]
+        public void EachRespawnButtonRespawnsIntoTheGame(int button, int coins, RespawnType type, int coinsLeft)
+        {
+            using var game = Die(coins);
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            game.Game.Tap("RespawnWindowView._respawnButtons[" + button + "]");
+            game.Game.Wait(1);
+
+            Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            var player = game.Resolve<PlayerManager>().LoadData();
+            Assert.True(player.IsDie);
+            Assert.Equal(type, player.RespawnType);
+            Assert.Equal(coinsLeft, player.Dublon);
+        }
+
+        [Fact]
+        public void TooFewCoinsForTheRespawnKeepTheRespawnWindow()
+        {
+            using var game = Die(49);
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            game.Game.Tap("RespawnWindowView._respawnButtons[2]");
+            game.Game.Wait(1);
+
+            Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.IsType<RespawnWindowManager>(Top(game));
+            Assert.Equal(49, Player(game).Dublon);
+        }
+
+        private static Advertising.Enums.Result? ShowVideo(TestGame game)
+        {
+            Advertising.Enums.Result? result = null;
+            game.Resolve<DefaultNamespace.AdvertiseShow>().ShowVideo("test", r => result = r);
+            game.Game.Frame();
+            return result;
+        }
+
+        /// <summary>The parked request's six seconds of waiting, passed on the wall clock it reads.</summary>
+        private static void PassTheVideoWait(TestGame game)
+        {
+            var field = typeof(DefaultNamespace.AdvertiseShow).GetField("_waitingVideoTime",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            field.SetValue(game.Resolve<DefaultNamespace.AdvertiseShow>(), System.DateTime.Now.AddSeconds(-6).Ticks);
+            game.Game.Frame();
+        }
+
+        [Fact]
+        public void AWatchedVideoSucceedsUnderTheSplashThatHidesOnReturn()
+        {
+            using var game = TestGame.Start();
+            var splash = game.Resolve<DefaultNamespace.AdvertiseSplash>();
+
+            Assert.Equal(Advertising.Enums.Result.Success, ShowVideo(game));
+            Assert.True(splash.gameObject.activeSelf);
+
+            game.Game.Pause(true);
+            game.Game.Pause(false);
+            Assert.False(splash.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void WithNoNetworkTheNoInternetAlertShows()
+        {
+            using var game = TestGame.Start();
+            UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.NotReachable;
+            try
+            {
+                Assert.Null(ShowVideo(game));
+                Assert.IsType<AlertAttentionPopupManager>(Top(game));
+            }
+            finally
+            {
+                UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
+            }
+        }
+
+        [Fact]
+        public void WithNoAdTheUnavailableWindowShowsThreeTimesThenTheAlert()
+        {
+            using var game = TestGame.Start();
+            AdvertiseController.Ready = false;
+            try
+            {
+                for (var i = 1; i <= 4; i++)
+                {
+                    Assert.Null(ShowVideo(game));
+                    Assert.Null(Top(game));
+                    PassTheVideoWait(game);
+
+                    if (i < 4) Assert.IsType<DefaultNamespace.Survival.Windows.VideoUnavailablePopup>(Top(game));
+                    else Assert.IsType<AlertAttentionPopupManager>(Top(game));
+                    game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+                }
+            }
+            finally
+            {
+                AdvertiseController.Ready = true;
+            }
+        }
+
+        [Fact]
+        public void TheBannerShowsUnlessAdsWereDisabled()
+        {
+            using var game = TestGame.Start();
+            var banner = game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner();
+            Assert.True(banner.IsShown);
+
+            game.Resolve<DefaultNamespace.AdvertiseShow>().DisableAdvertise();
+            game.Restart();
+
+            Assert.False(game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner().IsShown);
+        }
+
+        [Theory]
+        [InlineData(20, "UINotEnoughSpacePopup._extendButton")]
+        [InlineData(30, "UINotEnoughSpacePopup._videoButton", "YesNoPopup._yesButton")]
+        public void TheNotEnoughSpacePopupEnlargesTheBackpackForCoinsOrAVideo(int coinsLeft, params string[] taps)
+        {
+            using var game = TestGame.Start();
+            Player(game).Dublon = 30;
+            var extended = false;
+            game.Resolve<InventoryObserver.Transitions>().NotEnoughSpace.Fire(new System.Action[] { () => extended = true });
+            game.Game.Frame();
+            Assert.Contains("_cost: \"10\"", game.Game.Screen());
+
+            foreach (var tap in taps)
+            {
+                game.Game.Tap(tap);
+            }
+
+            Assert.True(extended);
+            Assert.Equal(25, game.Game.Container.ResolveId<Containers.IStorage>("Backpack").Cells.Length);
+            Assert.Equal(coinsLeft, Player(game).Dublon);
+            Assert.Null(Top(game));
+        }
+
+        private static void OpenBankFromTheNoAdsWindow(TestGame game)
+        {
+            game.Resolve<DefaultNamespace.AdvertiseShow.Transitions>().DisableAdv.Fire();
+            game.Game.Frame();
+            game.Game.Tap("UIInfoWindowNoAdv._okButton");
+        }
+
+        [Fact]
+        public void TheNoAdsWindowLeadsToTheBank()
+        {
+            using var game = TestGame.Start();
+
+            OpenBankFromTheNoAdsWindow(game);
+
+            Assert.IsType<BankManager>(Top(game));
+            Assert.Contains("_cells[0]: <coins_chest_01> \"100\" \"$0.99\" [button]", game.Game.Screen());
+        }
+
+        [Theory]
+        [InlineData(false, 0)]
+        [InlineData(true, 100)]
+        public void ACoinPackIsPaidByTheMarketAndThenTurnsAdsOff(bool bought, int coins)
+        {
+            using var game = TestGame.Start();
+            OpenBankFromTheNoAdsWindow(game);
+            Acme.Market.MarketController.Approve = bought;
+            try
+            {
+                game.Game.Tap("UIRegularIAPsPanel._cells[0]");
+            }
+            finally
+            {
+                Acme.Market.MarketController.Approve = false;
+            }
+
+            Assert.Equal(coins, Player(game).Dublon);
+            game.Restart();
+            Assert.Equal(!bought, game.Resolve<Acme.Gui.Controllers.AdvertiseManager>().Controller.Banner().IsShown);
+        }
+
+        [Fact]
+        public void TheFreeCoinsVideoGrantsCoinsAndRefillsIn120Seconds()
+        {
+            using var game = TestGame.Start();
+            OpenBankFromTheNoAdsWindow(game);
+
+            game.Game.Tap("UIRegularIAPsPanel._videoCell");
+            game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+
+            Assert.Equal(10, Player(game).Dublon);
+            Assert.Contains("_videoCell: \"0/1\" \"00:01:59\"", game.Game.Screen());
+            game.Game.Wait(120);
+            game.Resolve<Acme.Gui.Signals.OnBackFull>().Fire();
+            OpenBankFromTheNoAdsWindow(game);
+            Assert.Contains("_videoCell: \"1/1\" [button]", game.Game.Screen());
+        }
+}
 }
