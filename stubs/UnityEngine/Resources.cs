@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources and Unity's serializer (Unity is not rebuilt): assets are JSON files in
 // Resources/ next to the running assembly, read with Newtonsoft.Json into public and [SerializeField] fields;
 // new components get blank objects in their null serialized fields, as a prefab's wiring would give them,
-// and their arrays of them the length that Resources/Prefabs/<View>.json gives.
+// and their arrays of them the length (and their objects the other components) that Resources/Prefabs/<View>.json
+// gives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -170,7 +171,13 @@ namespace UnityEngine
             }
 
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (typeof(Object).IsAssignableFrom(type)) return owner == null ? null : BlankObject(type, field.Name, owner);
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                var blank = owner == null ? null : BlankObject(type, field.Name, owner);
+                if (blank is Component component) AddPrefabComponents(field, component.gameObject);
+                return blank;
+            }
+
             if (IsPlainSerializable(type))
             {
                 var instance = Activator.CreateInstance(type, true);
@@ -189,6 +196,18 @@ namespace UnityEngine
             if (!File.Exists(file)) return 0;
             var length = JObject.Parse(File.ReadAllText(file))[field.Name];
             return length == null ? 0 : (int)length;
+        }
+
+        /// <summary>The prefab's other components on a view's blank object: Resources/Prefabs/&lt;View&gt;.json holds
+        /// {"field": ["Animator"]}.</summary>
+        private static void AddPrefabComponents(FieldInfo field, GameObject gameObject)
+        {
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
+            if (!File.Exists(file) || !(JObject.Parse(File.ReadAllText(file))[field.Name] is JArray names)) return;
+            foreach (var name in names)
+            {
+                gameObject.AddComponent(Type.GetType("UnityEngine." + name, true));
+            }
         }
 
         private static bool IsPlainSerializable(Type type)
