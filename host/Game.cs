@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using Acme.Gui;
 using Acme.Gui.Controllers;
+using Survival.Widgets;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -104,8 +105,7 @@ namespace Host
 
         /// <summary>
         /// Presses the button held in a field of an open view: "View.field", "View.field[i]" (the i-th of a list)
-        /// or a path through the view's parts, "View.field[i].field"; or taps a placed object of the world,
-        /// "Component.object" (the component on the object of that name).
+        /// or a path through the view's parts, "View.field[i].field".
         /// </summary>
         public void Tap(string target)
         {
@@ -119,9 +119,7 @@ namespace Host
             var view = Views().LastOrDefault(v => v.GetType().Name == viewName);
             if (view == null)
             {
-                TapWorld(viewName, target.Substring(dot + 1));
-                Frame();
-                return;
+                throw new ArgumentException(viewName + " is not open");
             }
 
             object value = view;
@@ -193,18 +191,6 @@ namespace Host
             }
 
             return value is IList list && index < list.Count ? list[index] : null;
-        }
-
-        private static void TapWorld(string componentName, string objectName)
-        {
-            var target = Engine.Behaviours.FirstOrDefault(b => b.GetType().Name == componentName && b.gameObject.activeInHierarchy
-                && (b.gameObject.name == objectName || b.gameObject.name == objectName + "(Clone)"));
-            if (!(target is UnityEngine.EventSystems.IPointerClickHandler handler))
-            {
-                throw new ArgumentException(componentName + "." + objectName + " is not open nor in the world");
-            }
-
-            handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
         }
 
         /// <summary>Clicks an object of the world by its name (OnMouseUpAsButton, as a tap on its collider).</summary>
@@ -316,7 +302,7 @@ namespace Host
             switch (value)
             {
                 case Text label:
-                    return label.gameObject.activeInHierarchy ? "\"" + label.text + "\"" : null;
+                    return label.gameObject.activeInHierarchy ? "\"" + label.text + "\"" + (label.color == Color.red ? " (red)" : string.Empty) : null;
                 case Button button:
                     return button.gameObject.activeInHierarchy ? (button.interactable ? "[button]" : "[button, off]") : null;
                 case Image image:
@@ -328,7 +314,7 @@ namespace Host
                     }
 
                     var texts = component.GetComponentsInChildren<Graphic>(false)
-                        .Select(g => g is Text t ? "\"" + t.text + "\"" : g is Image i && Shown(i) ? "<" + i.sprite.name + ">" : null)
+                        .Select(g => g is Text t ? Describe(t) : g is Image i && Shown(i) ? "<" + i.sprite.name + ">" : null)
                         .Where(t => t != null).ToArray();
                     var button2 = component.GetComponentInChildren<Button>(false);
                     if (texts.Length == 0 && button2 == null)
@@ -340,6 +326,30 @@ namespace Host
                 default:
                     return null;
             }
+        }
+
+        /// <summary>Drags the item of a cell shown in an open view onto another cell: "View.field i View.field j".</summary>
+        public void Drag(string from, int fromIndex, string to, int toIndex)
+        {
+            var source = CellIn(from, fromIndex);
+            var target = CellIn(to, toIndex);
+            source.OnBeginDrag(null);
+            target.OnDrop(null);
+            Frame();
+        }
+
+        private UIDragCell CellIn(string target, int index)
+        {
+            var dot = target.IndexOf('.');
+            var view = dot < 0 ? null : Views().LastOrDefault(v => v.GetType().Name == target.Substring(0, dot));
+            var display = view == null ? null : FieldsOf(view).Where(f => f.Name == target.Substring(dot + 1))
+                .Select(f => f.GetValue(view)).FirstOrDefault() as UIDragContainerDisplay;
+            if (display == null || index < 0 || index >= display.Cells.Count)
+            {
+                throw new ArgumentException(target + " shows no cell " + index);
+            }
+
+            return display.Cells[index];
         }
 
         private static bool Shown(Image image)

@@ -61,6 +61,9 @@ namespace Host
                 case "hold":
                     game.Hold(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture));
                     break;
+                case "drag":
+                    game.Drag(parts[1], int.Parse(parts[2]), parts[3], int.Parse(parts[4]));
+                    break;
                 case "stick":
                     game.Stick(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture),
                         float.Parse(parts[3], CultureInfo.InvariantCulture), float.Parse(parts[4], CultureInfo.InvariantCulture));

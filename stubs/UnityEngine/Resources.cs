@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Resources and Unity's serializer (Unity is not rebuilt): assets are JSON files in
 // Resources/ next to the running assembly, read with Newtonsoft.Json into public and [SerializeField] fields;
 // new components get blank objects in their null serialized fields, as a prefab's wiring would give them,
-// and their arrays of them the length that Resources/Prefabs/<View>.json gives (or, for an object, the other
-// components the prefab puts on it).
+// and their arrays of them the length (and their objects the other components) that Resources/Prefabs/<View>.json
+// gives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -171,7 +171,13 @@ namespace UnityEngine
             }
 
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (typeof(Object).IsAssignableFrom(type)) return owner == null ? null : PrefabComponents(field, BlankObject(type, field.Name, owner));
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                var blank = owner == null ? null : BlankObject(type, field.Name, owner);
+                if (blank is Component component) AddPrefabComponents(field, component.gameObject);
+                return blank;
+            }
+
             if (IsPlainSerializable(type))
             {
                 var instance = Activator.CreateInstance(type, true);
@@ -186,31 +192,22 @@ namespace UnityEngine
         /// {"field": length}; 0 when not given.</summary>
         private static int PrefabLength(FieldInfo field)
         {
-            var length = Prefab(field);
-            return length != null && length.Type == JTokenType.Integer ? (int)length : 0;
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
+            if (!File.Exists(file)) return 0;
+            var length = JObject.Parse(File.ReadAllText(file))[field.Name];
+            return length == null ? 0 : (int)length;
         }
 
-        /// <summary>The components the prefab has on a view's blank object besides its own:
-        /// Resources/Prefabs/&lt;View&gt;.json holds {"field": ["Animator", ...]}.</summary>
-        private static Object PrefabComponents(FieldInfo field, Object blank)
-        {
-            var gameObject = blank is GameObject go ? go : (blank as Component)?.gameObject;
-            if (gameObject != null && Prefab(field) is JArray components)
-            {
-                foreach (var name in components)
-                {
-                    gameObject.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("UnityEngine." + name))
-                        .First(t => t != null));
-                }
-            }
-
-            return blank;
-        }
-
-        private static JToken Prefab(FieldInfo field)
+        /// <summary>The prefab's other components on a view's blank object: Resources/Prefabs/&lt;View&gt;.json holds
+        /// {"field": ["Animator"]}.</summary>
+        private static void AddPrefabComponents(FieldInfo field, GameObject gameObject)
         {
             var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
-            return File.Exists(file) ? JObject.Parse(File.ReadAllText(file))[field.Name] : null;
+            if (!File.Exists(file) || !(JObject.Parse(File.ReadAllText(file))[field.Name] is JArray names)) return;
+            foreach (var name in names)
+            {
+                gameObject.AddComponent(Type.GetType("UnityEngine." + name, true));
+            }
         }
 
         private static bool IsPlainSerializable(Type type)

@@ -361,7 +361,7 @@ namespace Raft.Tests
         {
             Place(game, "WoodenFoundation", 0.5f);
             var uid = Place(game, station, 0.5f).GetComponent<UIStationComponent>().Uid;
-            game.Game.Tap("UIStationComponent." + station);
+            game.Game.Click(station + "(Clone)");
             return uid;
         }
 

@@ -1,7 +1,16 @@
 using System.Linq;
+using Acme.Gui.Controllers;
+using Containers.Controllers;
+using Survival.Ai.Enemy.Models;
+using Survival.Controllers;
 using Survival.GlobalMap;
+using Survival.GlobalMap.MapView.MapWindowInterface;
+using Survival.Islands;
 using Survival.Islands.Data;
 using Survival.Signals;
+using Survival.Windows;
+using Things.Models;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Raft.Tests
@@ -40,6 +49,165 @@ namespace Raft.Tests
             Assert.Equal(new[] { 1, 2, 3 }, places.Places.Anchors.Select(a => a.Index));
             Assert.Contains(2, places.Places.GetOpenRegions());
             Assert.True(places.IslandIsOpen(new Index(1, 2)));
+        }
+
+        [Fact]
+        public void TheMapShowsTheOpenIslandsCloudsAnchorsAndTheTokenAndAClosedIslandSaysSo()
+        {
+            using var game = TestGame.Start();
+
+            game.Resolve<WindowsController>().Window<MapWindowInterfaceManager>().Fire();
+
+            var screen = game.Game.Screen();
+            Assert.Contains("[UIMapWindowInterface]", screen);
+            Assert.Contains("Island1.1: map_small (5, -5) [click]", screen);
+            Assert.Contains("Island1.2: - (13, 4) [click]", screen);
+            Assert.Contains("Cloud2", screen);
+            Assert.DoesNotContain("Cloud1", screen);
+            Assert.Contains("Anchor1: anchor_open", screen);
+            Assert.Contains("Anchor2: anchor_closed", screen);
+            Assert.Contains("RaftToken: - (-5, 0)", screen);
+            Assert.DoesNotContain("NoIslandYet", screen);
+
+            game.Game.Click("Island1.2");
+
+            Assert.Contains("NoIslandYet: - (13, 4)", game.Game.Screen());
+            game.Game.Wait(2);
+            Assert.DoesNotContain("NoIslandYet", game.Game.Screen());
+        }
+
+        [Fact]
+        public void SailingToAnAnchorMovesTheTokenClosesTheMapAndFindsTheAnchorsIslandsAfterTheTrip()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<WindowsController>().Window<MapWindowInterfaceManager>().Fire();
+
+            game.Game.Click("Anchor1");
+
+            var popup = game.Game.Screen();
+            Assert.Contains("_description: \"HOME WATERS\"", popup);
+            Assert.Contains("_time: \"00:01:00\"", popup);
+            game.Game.Tap("AnchorSwimWindow._ok");
+
+            var screen = game.Game.Screen();
+            Assert.DoesNotContain("AnchorSwimWindow", screen);
+            Assert.DoesNotContain("UIMapWindowInterface", screen);
+            Assert.False(Marked(game, "Tutorialisland"));
+            Assert.Equal(new[] { 1, 2 }, game.Resolve<AvailablePlacesManager>().Places.Anchors.Select(a => a.Index));
+
+            game.Game.Wait(60);
+            Assert.True(Marked(game, "Tutorialisland"));
+            game.Resolve<WindowsController>().Window<MapWindowInterfaceManager>().Fire();
+            screen = game.Game.Screen();
+            Assert.Contains("RaftToken: - (0, 0)", screen);
+            Assert.Contains("Anchor2: anchor_open", screen);
+        }
+
+        [Fact]
+        public void AnIslandIsBuiltOnItsCircleByItsMapDirectionWithItsChestsEnemiesAndTrash()
+        {
+            using var game = TestGame.Start();
+            var fabric = game.Resolve<IslandsFabric>();
+
+            var model = fabric.CreateIsland(new Index(1, 1), () => { }).GetModel();
+
+            Assert.Equal("(282.84, 0.00, -282.84)", model.Position.ToString());
+            Assert.Equal(2, model.Containers.Count);
+            Assert.Equal(DropContainers.Type.Main, model.Containers[0].Container.Type);
+            Assert.Equal("Crab:0", string.Join(",", model.Enemies.Select(e => e.Uid + ":" + e.Place)));
+            Assert.Equal(2, model.Trash.Select(t => t.Place).Distinct().Count());
+            Assert.All(model.Trash, t => Assert.Contains(t.Uid, new[] { "Barrel", "Box" }));
+
+            var tutorial = fabric.CreateTutorialIsland(() => { }).GetModel();
+
+            Assert.Equal("(0.00, 0.00, 400.00)", tutorial.Position.ToString());
+            Assert.Equal(new[] { "Open chest 1", "Open chest 2", "Open chest 4" }, tutorial.Containers.Select(c => c.Container.name));
+        }
+
+        [Fact]
+        public void SailingToAnIslandPaysItsCostRunsTheBoatUnderItsTimerAndLandsThePlayer()
+        {
+            using var game = TestGame.Start();
+            var player = Feed(game);
+            var landed = false;
+            game.Resolve<Quests.Signals.PlayerOnIsland>().Listen((on, index) => landed = on && index.IsTutorial());
+
+            game.Game.Tap("UIHudMarkerView.Tutorialisland");
+            var popup = game.Game.Screen();
+            Assert.Contains("_description: \"SANDBANK\"", popup);
+            Assert.Contains("_time: \"00:00:30\"", popup);
+            Assert.Contains("_trophies[3]: <", popup);
+            Assert.Contains("_water: \"5\"", popup);
+            Assert.Contains("_food: \"5\"", popup);
+            game.Game.Tap("SwimToIslandWindow._ok");
+            game.Game.Wait(1);
+
+            Assert.Equal(45, player.Hunger.Value);
+            Assert.Equal(45, player.Thirst.Value);
+            var screen = game.Game.Screen();
+            Assert.DoesNotContain("SwimToIslandWindow", screen);
+            Assert.Contains("[SwimIslandWindow]", screen);
+            Assert.Contains("_time: \"00:29\"", screen);
+            Assert.True(landed);
+            game.Game.Wait(30);
+
+            Assert.DoesNotContain("SwimIslandWindow", game.Game.Screen());
+            Assert.Equal(1, game.Resolve<AvailablePlacesManager>().Places.Islands.First(i => i.Island.IsTutorial()).VisitCount);
+        }
+
+        [Theory]
+        [InlineData("_freeAcc")]
+        [InlineData("_videoAcc")]
+        public void TheBoatRideIsSpedUpForFreeInTheTutorialOrByVideo(string button)
+        {
+            using var game = TestGame.Start();
+            Feed(game);
+            game.Game.Tap("UIHudMarkerView.Tutorialisland");
+            game.Game.Tap("SwimToIslandWindow._ok");
+            game.Game.Wait(1);
+
+            game.Game.Tap("SwimIslandWindow." + button);
+            game.Game.Wait(1);
+
+            Assert.DoesNotContain("SwimIslandWindow", game.Game.Screen());
+            Assert.Equal(1, game.Resolve<AvailablePlacesManager>().Places.Islands.First(i => i.Island.IsTutorial()).VisitCount);
+        }
+
+        [Theory]
+        [InlineData(false, "IslandConditionsView")]
+        [InlineData(true, "SwimToIslandWindow")]
+        public void AnIslandWithUnmetRequirementsListsThemInsteadOfOfferingTheSail(bool hammer, string window)
+        {
+            using var game = TestGame.Start();
+            if (hammer)
+            {
+                game.Resolve<StackContainer>().Put(new ThingType("Hammer"), 1);
+            }
+
+            var marker = Markers(game).First(b => b.name.StartsWith("Island"));
+            game.Game.Tap("UIHudMarkerView." + marker.name);
+
+            var screen = game.Game.Screen();
+            Assert.Contains("[" + window + "]", screen);
+            Assert.Equal(!hammer, screen.Contains("_placeForCells: <hammer> \"Hammer\" \"1\""));
+        }
+    
+        private static PlayerStatus Feed(TestGame game)
+        {
+            var player = game.Resolve<PlayerStatus>();
+            player.Hunger.SetValue(50);
+            player.Thirst.SetValue(50);
+            return player;
+        }
+
+        private static Button[] Markers(TestGame game)
+        {
+            return game.Resolve<UIHudMarkerView>().GetComponentsInChildren<Button>();
+        }
+
+        private static bool Marked(TestGame game, string marker)
+        {
+            return Markers(game).Any(b => b.name == marker);
         }
     }
 }

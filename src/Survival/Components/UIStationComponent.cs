@@ -1,6 +1,5 @@
 using Survival.Signals;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Zenject;
 
 namespace Survival.Components
@@ -9,7 +8,7 @@ namespace Survival.Components
     /// Marks a placed construction as a station. Station is its kind (e.g. "WaterStorage"); Uid
     /// starts as the kind and the builder makes it unique per placed piece. A tap on it opens it.
     /// </summary>
-    public class UIStationComponent : MonoBehaviour, IPointerClickHandler
+    public class UIStationComponent : MonoBehaviour
     {
         [SerializeField] private string _station;
         [SerializeField] private string _uid;
@@ -24,7 +23,7 @@ namespace Survival.Components
             set => _uid = value;
         }
 
-        public void OnPointerClick(PointerEventData eventData)
+        private void OnMouseUpAsButton()
         {
             _openStation.Fire(this);
         }
