@@ -172,6 +172,23 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void AFreeRespawnRestartsTheTutorialAtTheIndexTheRespawnWindowWrites()
+        {
+            using var game = TestGame.Start();
+            game.Game.Wait(Delay);
+            Stat(game, "player.swimDistance", 3);
+            game.Resolve<LoadLevelManager.LevelManager>().LoadScene("GameOver");
+            game.Game.Frame();
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            game.Game.Tap("RespawnWindowView._respawnButtons[0]");
+            game.Game.Wait(1 + Delay);
+
+            Assert.NotNull(Started(game, "Quest00"));
+        }
+
+        [Fact]
         public void AQuestWithoutStepsIsDoneAtOnceAndTheNextTutorialQuestFollowsWithoutTheWait()
         {
             using var game = TestGame.Start();
