@@ -218,13 +218,13 @@ namespace Raft.Tests
         {
             using var game = TestGame.Start();
             Stat(game, "quest.end.Quest14", 1);
-            Assert.NotNull(Started(game, "Event_Bottles"));
-            Stat(game, "item.add.QuestBottle", 1);
-            Assert.Null(Started(game, "Event_Bottles"));
+            Assert.NotNull(Started(game, "Event_Swim"));
+            Stat(game, "player.swimDistance", 3);
+            Assert.Null(Started(game, "Event_Swim"));
 
             game.Restart();
             Stat(game, "quest.end.Quest14", 1);
-            Assert.Null(Started(game, "Event_Bottles"));
+            Assert.Null(Started(game, "Event_Swim"));
         }
 
         [Fact]
