@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using Acme.Gui;
 using Acme.Gui.Controllers;
+using Survival.Widgets;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -282,7 +283,7 @@ namespace Host
             switch (value)
             {
                 case Text label:
-                    return label.gameObject.activeInHierarchy ? "\"" + label.text + "\"" : null;
+                    return label.gameObject.activeInHierarchy ? "\"" + label.text + "\"" + (label.color == Color.red ? " (red)" : string.Empty) : null;
                 case Button button:
                     return button.gameObject.activeInHierarchy ? (button.interactable ? "[button]" : "[button, off]") : null;
                 case Image image:
@@ -294,7 +295,7 @@ namespace Host
                     }
 
                     var texts = component.GetComponentsInChildren<Graphic>(false)
-                        .Select(g => g is Text t ? "\"" + t.text + "\"" : g is Image i && Shown(i) ? "<" + i.sprite.name + ">" : null)
+                        .Select(g => g is Text t ? Describe(t) : g is Image i && Shown(i) ? "<" + i.sprite.name + ">" : null)
                         .Where(t => t != null).ToArray();
                     var button2 = component.GetComponentInChildren<Button>(false);
                     if (texts.Length == 0 && button2 == null)
@@ -306,6 +307,30 @@ namespace Host
                 default:
                     return null;
             }
+        }
+
+        /// <summary>Drags the item of a cell shown in an open view onto another cell: "View.field i View.field j".</summary>
+        public void Drag(string from, int fromIndex, string to, int toIndex)
+        {
+            var source = CellIn(from, fromIndex);
+            var target = CellIn(to, toIndex);
+            source.OnBeginDrag(null);
+            target.OnDrop(null);
+            Frame();
+        }
+
+        private UIDragCell CellIn(string target, int index)
+        {
+            var dot = target.IndexOf('.');
+            var view = dot < 0 ? null : Views().LastOrDefault(v => v.GetType().Name == target.Substring(0, dot));
+            var display = view == null ? null : FieldsOf(view).Where(f => f.Name == target.Substring(dot + 1))
+                .Select(f => f.GetValue(view)).FirstOrDefault() as UIDragContainerDisplay;
+            if (display == null || index < 0 || index >= display.Cells.Count)
+            {
+                throw new ArgumentException(target + " shows no cell " + index);
+            }
+
+            return display.Cells[index];
         }
 
         private static bool Shown(Image image)

@@ -1,12 +1,128 @@
 using System.Linq;
+using Acme.Gui.Controllers;
+using Acme.Localization.Controllers;
+using Containers.Controllers;
+using DefaultNamespace.InteractionObjects.InteractionWithItems;
 using Extentons.Bridge;
+using InteractionObjects;
 using Push.Local;
+using Survival.Widgets;
+using Things.Models;
 using Xunit;
 
 namespace Raft.Tests
 {
     public class InteractionTests
     {
+        /// <summary>A quest turns the object on (QuestManager fires InteractionEnable); the action button reaches it.</summary>
+        private static void Meet(TestGame game, string uid)
+        {
+            game.Resolve<InteractionObjectsInstaller.InteractionEnable>().Fire(uid);
+            game.Game.Frame();
+            game.Game.Tap("UIHudControlsPanel._actionButton");
+        }
+
+        private static void Put(TestGame game, string uid, int quantity)
+        {
+            game.Game.Container.ResolveId<StackContainer>("Backpack").Put(new ThingType(uid), quantity);
+        }
+
+        private static int Count(TestGame game, string uid)
+        {
+            return game.Resolve<StackContainer>().Count(new ThingType(uid));
+        }
+
+        private static string Top(TestGame game)
+        {
+            return game.Resolve<WindowsController>().Opened.LastOrDefault()?.View.GetType().Name;
+        }
+
+        /// <summary>The player's inventory picks a backpack cell; its item is dropped on a slot of the panel.</summary>
+        private static void HandOver(TestGame game, int backpackCell, int slot)
+        {
+            game.Resolve<SelectionManager>().OnClick(backpackCell,
+                game.Game.Container.ResolveId<StackContainer>("Backpack").Storage);
+            var display = (UIDragContainerDisplay) typeof(UIInteractionWithItem)
+                .GetField("_inventory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(UnityEngine.Object.FindObjectOfType<UIInteractionWithItem>());
+            display.Cells[slot].OnDrop(null);
+            game.Game.Frame();
+        }
+
+        [Fact]
+        public void TheFirstQuestTurnsTheObjectsOnAndTheGiverHandsOverItsItems()
+        {
+            using var game = TestGame.Start();
+            game.Game.Wait(4.5f);
+
+            game.Game.Tap("UIHudControlsPanel._actionButton");
+            Assert.Contains("_texts[0]: \"Wood x8\"", game.Game.Screen());
+            game.Game.Tap("UIDropContainerPanel._actionButton");
+
+            Assert.Equal("UIQuestsWindow", Top(game));
+            Assert.Equal(new[] { 8, 1, 3 }, new[] { Count(game, "Wood"), Count(game, "Rope"), Count(game, "Plastic") });
+            game.Game.Tap("UIHudControlsPanel._actionButton");
+            Assert.Contains("_name: \"Stranger\"", game.Game.Screen());
+        }
+
+        [Fact]
+        public void HandingOverFillsTheSlotsAsksForWhatIsShortThenTakesTheItemsAndGivesBackTheRest()
+        {
+            using var game = TestGame.Start();
+            Put(game, "Wood", 8);
+            Put(game, "Plastic", 1);
+            Put(game, "Rope", 1);
+
+            Meet(game, "Stranger");
+            Assert.Contains("_inventory: \"\" \"\" [button]", game.Game.Screen());
+            Assert.Contains("_itemsName[1]: \"Rope\"", game.Game.Screen());
+
+            HandOver(game, 0, 0);
+            HandOver(game, 1, 1);
+            Assert.Equal("NoHaveItemView", Top(game));
+            Assert.Contains("_slotForNames[1]: \"Rope\"", game.Game.Screen());
+
+            game.Game.Tap("NoHaveItemView._onCloseButtons[0]");
+            HandOver(game, 2, 1);
+
+            Assert.Null(Top(game));
+            Assert.Equal(new[] { 3, 0, 1 }, new[] { Count(game, "Wood"), Count(game, "Rope"), Count(game, "Plastic") });
+        }
+
+        [Fact]
+        public void UnderRuleTakeShortItemsShowRedAndThePurchaseCoversThem()
+        {
+            using var game = TestGame.Start();
+            Put(game, "Wood", 3);
+            Put(game, "Plastic", 3);
+
+            Meet(game, "Trader");
+            Assert.Contains("_texts[0]: \"Wood x3\"\n", game.Game.Screen());
+            Assert.Contains("_texts[1]: \"Plastic x4\" (red)", game.Game.Screen());
+
+            game.Game.Tap("UIDropContainerPanel._actionButton");
+            game.Game.Tap("UIItemPurchseWithVideoPopup._videoButton");
+
+            Assert.Null(Top(game));
+            Assert.Equal(0, Count(game, "Wood") + Count(game, "Plastic"));
+        }
+
+        [Fact]
+        public void TheExchangeTakesTheHaveItemsGivesTheOfferAndGoesBackOneWindow()
+        {
+            using var game = TestGame.Start();
+            game.Game.Wait(4.5f);
+            Put(game, "Plastic", 3);
+
+            Meet(game, "UnknownContainer");
+            Assert.Contains("_required: \"Plastic x3\"", game.Game.Screen());
+            game.Game.Tap("UIUnknownContainer._onTakeAll");
+
+            Assert.Equal("UIQuestsWindow", Top(game));
+            Assert.Equal(0, Count(game, "Plastic"));
+            Assert.Equal(1, Count(game, "Hammer"));
+        }
+
         [Fact]
         public void ARandomPushInTheHourReachesTheBridgeWithItsText()
         {
@@ -21,7 +137,8 @@ namespace Raft.Tests
 
             var call = Assert.Single(EditorBridge.Calls);
             Assert.Equal("StartPushInTime", call.Method);
-            Assert.Equal(new object[] { 125, 12, "Raft", "Your raft misses you!" }, call.Args);
+            var text = game.Resolve<LocalizationManager>().Get("LocalPush", "0");
+            Assert.Equal(new object[] { 125, 12, "Raft", text }, call.Args);
         }
     }
 }
