@@ -1,4 +1,5 @@
 using Boxes;
+using Survival.Views.UIPanels;
 using Survival.Views.UIView;
 using Survival.Windows.Panels;
 using UnityEngine;
@@ -17,6 +18,8 @@ namespace Installers
 
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
             Container.Bind<UIRegularIAPsPanel>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.BindInterfacesAndSelfTo<ChestManagerExtendable>().AsSingle();
+            Container.Bind<UIChestPanelExtendable>().FromNewComponentOnNewGameObject().AsSingle();
 
             Container.BindInterfacesTo<ShopStart>().AsSingle();
         }

@@ -375,15 +375,21 @@ namespace Raft.Tests
             Assert.Null(Top(game));
         }
 
-        /// <summary>A placed "LotteryBox" station opened by the player, as the station's prefab and builder give it.</summary>
-        private static void OpenLotteryBox(TestGame game)
+        /// <summary>A placed station opened by the player, as the station's prefab and builder give it.</summary>
+        private static StationInstance OpenStation(TestGame game, string kind)
         {
-            var station = new UnityEngine.GameObject("LotteryBox").AddComponent<Survival.Components.UIStationComponent>();
+            var station = new UnityEngine.GameObject(kind).AddComponent<Survival.Components.UIStationComponent>();
             typeof(Survival.Components.UIStationComponent).GetField("_station",
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(station, "LotteryBox");
-            station.Uid = "LotteryBox.1";
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(station, kind);
+            station.Uid = kind + ".1";
             game.Resolve<StationManager>().InitializeStation(station);
             game.Resolve<Survival.Signals.OpenStation>().Fire(station);
+            return game.Resolve<StationManager>().Current;
+        }
+
+        private static void OpenLotteryBox(TestGame game)
+        {
+            OpenStation(game, "LotteryBox");
             game.Resolve<WindowsController>().Window<LotteryBoxWindowManager>().Fire();
             game.Game.Frame();
         }
@@ -449,6 +455,31 @@ namespace Raft.Tests
             game.Restart();
             Assert.Equal(0, Player(game).Dublon);
             Assert.False(Player(game).IsDie);
+        }
+
+        [Fact]
+        public void AStationChestGrowsForCoinsThenAfterAYesForAVideo()
+        {
+            using var game = TestGame.Start();
+            Player(game).Dublon = 30;
+            var chest = OpenStation(game, "Chest").StorageInput;
+            var backpack = game.Resolve<WindowsController>().Window<BackpackManager, string>();
+            backpack.Fire("ChestExtendable");
+            game.Game.Frame();
+
+            game.Game.Tap("UIChestPanelExtendable._buyButton");
+            game.Game.Tap("YesNoPopup._yesButton");
+            Assert.Equal(12, chest.Cells.Length);
+            Assert.Equal(20, Player(game).Dublon);
+
+            game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+            backpack.Fire("ChestExtendable");
+            game.Game.Frame();
+            game.Game.Tap("UIChestPanelExtendable._videoButton");
+            game.Game.Tap("YesNoPopup._yesButton");
+            Assert.Equal(16, chest.Cells.Length);
+            Assert.Equal(20, Player(game).Dublon);
+            Assert.DoesNotContain("Button:  [button]", game.Game.Screen().Substring(game.Game.Screen().IndexOf("[UIChestPanelExtendable]")));
         }
 }
 }
