@@ -456,18 +456,31 @@ namespace UnityEngine
             {
                 case Object o:
                     return map.TryGetValue(o, out var mapped) ? mapped : o;
-                case Array array when typeof(Object).IsAssignableFrom(array.GetType().GetElementType()):
+                case Array array when typeof(Object).IsAssignableFrom(array.GetType().GetElementType()) || Plain(array.GetType().GetElementType()):
                     var copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
                     for (var i = 0; i < array.Length; i++) copy.SetValue(Remap(array.GetValue(i), map), i);
                     return copy;
                 case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>)
-                    && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]):
+                    && (typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]) || Plain(value.GetType().GetGenericArguments()[0])):
                     var listCopy = (IList)Activator.CreateInstance(value.GetType());
                     foreach (var item in list) listCopy.Add(Remap(item, map));
                     return listCopy;
+                case object plain when Plain(plain.GetType()):
+                    // As Unity, the clone gets its own copy of the serialized plain objects, with their references remapped.
+                    var plainCopy = plain.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                        ? Activator.CreateInstance(plain.GetType(), true)
+                        : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(plain.GetType());
+                    foreach (var f in Serializer.SerializedFields(plain.GetType())) f.SetValue(plainCopy, Remap(f.GetValue(plain), map));
+                    return plainCopy;
                 default:
                     return value;
             }
+        }
+
+        private static bool Plain(Type type)
+        {
+            return type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
+                && type.IsDefined(typeof(SerializableAttribute), false) && (type.Namespace == null || !type.Namespace.StartsWith("System"));
         }
 
         // ---- coroutines ----

@@ -1,15 +1,20 @@
 using System.Linq;
 using Acme.Gui.Controllers;
+using Construct.Controllers;
 using Containers.Controllers;
+using Quests.Signals;
 using Survival.Ai.Enemy.Models;
 using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.GlobalMap.MapView.MapWindowInterface;
 using Survival.Islands;
 using Survival.Islands.Data;
+using Survival.Islands.View.Windows.Managers;
 using Survival.Signals;
 using Survival.Windows;
 using Things.Models;
+using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.UI;
 using Xunit;
 
@@ -28,7 +33,7 @@ namespace Raft.Tests
             Assert.False(places.IslandIsOpen(new Index(1, 2)));
 
             places.VisitAnchor(1);
-            game.Resolve<TutorialQuestStart>().Fire("Quest8");
+            game.Resolve<TutorialQuestStart>().Fire("Quest8.0");
 
             game.Restart();
             places = game.Resolve<AvailablePlacesManager>();
@@ -192,6 +197,47 @@ namespace Raft.Tests
             Assert.Equal(!hammer, screen.Contains("_placeForCells: <hammer> \"Hammer\" \"1\""));
         }
     
+        [Fact]
+        public void TheNeedWaterPopupLeadsToTheRainCatcherAndTheNoBoatPopupToCraftingTheBoat()
+        {
+            using var game = TestGame.Start();
+            var rainCatcher = game.Resolve<Constructions>().Find("RainCatcher");
+            game.Resolve<Builder>().Create(rainCatcher, rainCatcher.Placement, new Vector3(0, 0, 1), Quaternion.identity);
+            var windows = game.Resolve<WindowsController>();
+            windows.Window<MapWindowInterfaceManager>().Fire();
+            windows.Window<NeedWaterFoodWindowManager, NeedWaterFoodWindowManager.Model>()
+                .Fire(new NeedWaterFoodWindowManager.Model { NeedWater = true, CloseParent = () => { } });
+            Assert.Contains("_button: \"Rain catcher\"", game.Game.Screen());
+
+            game.Game.Tap("NeedWaterFoodWindow._ok");
+
+            Assert.DoesNotContain("UIMapWindowInterface", game.Game.Screen());
+            Assert.Equal("RainCatcher", game.Resolve<StationManager>().Current.Name);
+
+            windows.Window<NoBoatWindowManager, string>().Fire("NoBoat");
+            game.Game.Tap("NoBoatWindow._ok");
+
+            Assert.Contains("[UICraftingWindow]", game.Game.Screen());
+        }
+
+        [Theory]
+        [InlineData(0, "PulseIsland1.2")]
+        [InlineData(1, "PulseAnchor2")]
+        public void AQuestStepPulsesItsIslandOrAnchorOnTheMap(int step, string pulse)
+        {
+            using var game = TestGame.Start();
+            var map = game.Resolve<WindowsController>().Window<MapWindowInterfaceManager>();
+            map.Fire();
+            game.Game.Frame();
+            game.Game.Tap("UIMapWindowInterface._close");
+
+            game.Resolve<QuestSignals>().QuestStepStart.Fire("Quest_Map", step);
+            map.Fire();
+
+            var animators = Object.FindObjectsOfType<Animator>().Where(a => a.name.StartsWith("Pulse"));
+            Assert.Equal(new[] { pulse }, animators.Where(a => a.GetBool(Animator.StringToHash("Pulse"))).Select(a => a.name));
+        }
+
         private static PlayerStatus Feed(TestGame game)
         {
             var player = game.Resolve<PlayerStatus>();
