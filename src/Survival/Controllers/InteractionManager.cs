@@ -6,7 +6,7 @@ namespace Survival.Controllers
     /// <summary>
     /// The interaction object the player is dealing with (a stranger, an unknown container): what
     /// it offers (Items), what it wants (Have) and its current event. When it has given or taken
-    /// its items it moves on to its next event.
+    /// its items it moves on to its next event, or after its last one it is done.
     /// </summary>
     public class InteractionManager
     {
@@ -48,15 +48,25 @@ namespace Survival.Controllers
         {
             if (CurrentObject.Step < CurrentObject.Events.Count - 1)
                 CurrentObject.Step++;
+            else
+                CurrentObject.Done = true;
         }
 
         public class Target
         {
             public string Uid;
+            /// <summary>
+            /// The backpack panel its window shows: "NpcBackpack", "ItemGiver" or "Exchange".
+            /// </summary>
+            public string Panel;
             public Dictionary<string, int> Items = new Dictionary<string, int>();
             public Dictionary<string, int> Have = new Dictionary<string, int>();
             public List<Event> Events = new List<Event>();
             public int Step;
+            /// <summary>
+            /// Set when its last event has given or taken its items.
+            /// </summary>
+            public bool Done;
         }
 
         public class Event

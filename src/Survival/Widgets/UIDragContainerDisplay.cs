@@ -26,6 +26,7 @@ namespace Survival.Widgets
         public void Initialize(IStorage storage)
         {
             _storage = storage;
+            _cellPrefab.gameObject.SetActive(false);
             while (Cells.Count < storage.Cells.Length)
             {
                 var index = Cells.Count;
@@ -69,8 +70,12 @@ namespace Survival.Widgets
             _onClick?.Invoke(index, _storage);
         }
 
+        /// <summary>
+        /// A drag starts by picking its cell, as a click does.
+        /// </summary>
         private void OnBeginDrag(int index)
         {
+            _onClick?.Invoke(index, _storage);
             var cell = _storage.Cells[index];
             if (_dragItem != null && cell.Thing != null)
                 _dragItem.Show(cell.Thing.Icon);
