@@ -4,6 +4,7 @@ using InteractionObjects;
 using InteractionObjects.Windows.InteractionWithItems;
 using InteractionObjects.Windows.Managers;
 using InteractionObjects.Windows.View;
+using LocalPushNotification.StationPush;
 using Push.Local;
 using Survival.Controllers;
 using Survival.Views.UIPanels;
@@ -35,6 +36,7 @@ namespace Installers
 
             Container.Bind<LocalPushController>().AsSingle();
             Container.Bind<LocalPushManager>().AsSingle();
+            Container.Bind<StationPushListener>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
         }
 
         /// <summary>

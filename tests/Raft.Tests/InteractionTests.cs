@@ -2,11 +2,15 @@ using System.Linq;
 using Acme.Gui.Controllers;
 using Acme.Localization.Controllers;
 using Containers.Controllers;
+using DefaultNamespace;
 using DefaultNamespace.InteractionObjects.InteractionWithItems;
 using Extentons.Bridge;
 using InteractionObjects;
 using Push.Local;
+using Survival.GlobalMap;
+using Survival.Islands.Data;
 using Survival.Widgets;
+using Survival.Windows;
 using Things.Models;
 using Xunit;
 
@@ -121,6 +125,47 @@ namespace Raft.Tests
             Assert.Equal("UIQuestsWindow", Top(game));
             Assert.Equal(0, Count(game, "Plastic"));
             Assert.Equal(1, Count(game, "Hammer"));
+        }
+
+        [Fact]
+        public void PausingSchedulesTheStudyTripAndFreeCoinsPushesAndResumingCancelsThem()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<WindowsController>().Window<CraftingStudiedManager, string>().Fire(string.Empty);
+            game.Game.Frame();
+            game.Game.Tap("UICraftRecipesStudiedPanel._slots[3]");
+            game.Game.Wait(0.2f);
+            game.Game.Tap("UICraftStudiedInfoPanel._studyButton");
+            game.Resolve<JourneyManager>().MoveToIsland(new Index(1, 1));
+            EditorBridge.Calls.Clear();
+
+            game.Game.Pause(true);
+
+            var pushes = EditorBridge.Calls.Where(c => c.Method == "StartPush").ToList();
+            Assert.Equal(new[] { 110, 113 }.Concat(Enumerable.Range(114, 10)), pushes.Select(c => (int) c.Args[0]));
+            Assert.Equal("Hook - research is done", pushes[0].Args[3]);
+            Assert.InRange((long) pushes[1].Args[1], 55, 60);
+            EditorBridge.Calls.Clear();
+
+            game.Game.Pause(false);
+
+            Assert.All(EditorBridge.Calls, c => Assert.Equal("StopPush", c.Method));
+            Assert.Equal(Enumerable.Range(100, 26), EditorBridge.Calls.Select(c => (int) c.Args[0]));
+        }
+
+        [Fact]
+        public void APauseWhileAnAdPlaysSchedulesNoPushAndTheReturnClearsTheAdFlag()
+        {
+            using var game = TestGame.Start();
+            var advertise = game.Resolve<AdvertiseShow>();
+            advertise.IsAdvertiseShowNow = true;
+            EditorBridge.Calls.Clear();
+
+            game.Game.Pause(true);
+            Assert.DoesNotContain(EditorBridge.Calls, c => c.Method == "StartPush");
+            game.Game.Pause(false);
+
+            Assert.False(advertise.IsAdvertiseShowNow);
         }
 
         [Fact]
