@@ -7,8 +7,10 @@ using InteractionObjects.Windows.View;
 using LocalPushNotification.StationPush;
 using Push.Local;
 using Survival.Controllers;
+using Survival.Views.Panels;
 using Survival.Views.UIPanels;
 using Survival.Widgets;
+using Survival.Windows.Panels;
 using UnityEngine;
 using Zenject;
 
@@ -31,6 +33,8 @@ namespace Installers
             Container.Bind<UIInteractionWithItem>().FromMethod(c => View<UIInteractionWithItem>(c.Container)).AsSingle();
             Container.Bind<UIDropContainerPanel>().FromMethod(c => View<UIDropContainerPanel>(c.Container)).AsSingle();
             Container.Bind<UIUnknownContainer>().FromMethod(c => View<UIUnknownContainer>(c.Container)).AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryInfoManagerNEW>().AsSingle();
+            Container.Bind<UIInventoryInfoPanelNEW>().FromMethod(c => View<UIInventoryInfoPanelNEW>(c.Container)).AsSingle();
             Container.Bind<UIDragItem>().FromNewComponentOnNewGameObject().AsSingle();
             Container.Bind<InteractableSelecterInventory>().FromNewComponentOnNewGameObject().AsSingle();
 

@@ -3,13 +3,11 @@ using Acme.Gui.Controllers;
 using Acme.Localization.Controllers;
 using Containers.Controllers;
 using DefaultNamespace;
-using DefaultNamespace.InteractionObjects.InteractionWithItems;
 using Extentons.Bridge;
 using InteractionObjects;
 using Push.Local;
 using Survival.GlobalMap;
 using Survival.Islands.Data;
-using Survival.Widgets;
 using Survival.Windows;
 using Things.Models;
 using Xunit;
@@ -41,16 +39,10 @@ namespace Raft.Tests
             return game.Resolve<WindowsController>().Opened.LastOrDefault()?.View.GetType().Name;
         }
 
-        /// <summary>The player's inventory picks a backpack cell; its item is dropped on a slot of the panel.</summary>
+        /// <summary>The player drags an item from a backpack cell onto a slot of the hand-over panel.</summary>
         private static void HandOver(TestGame game, int backpackCell, int slot)
         {
-            game.Resolve<SelectionManager>().OnClick(backpackCell,
-                game.Game.Container.ResolveId<StackContainer>("Backpack").Storage);
-            var display = (UIDragContainerDisplay) typeof(UIInteractionWithItem)
-                .GetField("_inventory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .GetValue(UnityEngine.Object.FindObjectOfType<UIInteractionWithItem>());
-            display.Cells[slot].OnDrop(null);
-            game.Game.Frame();
+            game.Game.Drag("UIInventoryInfoPanelNEW._itemsRight", backpackCell, "UIInteractionWithItem._inventory", slot);
         }
 
         [Fact]
