@@ -1,6 +1,7 @@
 using DefaultNamespace.Survival.Islands;
 using DefaultNamespace.Survival.Islands.View.Windows.View;
 using Markers.Models;
+using Survival.Drawers;
 using Survival.GlobalMap;
 using Survival.GlobalMap.MapView.MapGenerator;
 using Survival.GlobalMap.MapView.MapWindowInterface;
@@ -10,7 +11,6 @@ using Survival.Islands.Data;
 using Survival.Islands.View.Windows.Managers;
 using Survival.Islands.View.Windows.View;
 using Survival.Models;
-using Survival.Windows;
 using UI.Hud;
 using UnityEngine;
 using Zenject;
@@ -50,9 +50,10 @@ namespace Installers
             Container.Bind<Boat>().FromNewComponentOnNewGameObject().AsSingle();
             Container.Bind<SwimIslandWindow>().FromNewComponentOnNewGameObject().AsSingle();
             Container.Bind<Shading>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.Bind<ArmsDrawer>().FromNewComponentOnNewGameObject().AsSingle();
             Container.Bind<ExitFromScene>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<HudMarkerManager>().AsSingle();
-
+            Container.BindInterfacesAndSelfTo<IslandsStart>().AsSingle();
         }
 
         private void Asset<T>(string name) where T : ScriptableObject

@@ -1,14 +1,6 @@
-using System;
-using Construct.Controllers;
-using Construct.Model;
-using LoadLevelManager.Signals;
-using Observer;
 using Quests;
 using Quests.Signals;
 using Quests.UI;
-using Survival.Controllers;
-using Survival.GlobalMap;
-using Survival.Models;
 using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
