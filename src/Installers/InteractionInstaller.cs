@@ -4,10 +4,13 @@ using InteractionObjects;
 using InteractionObjects.Windows.InteractionWithItems;
 using InteractionObjects.Windows.Managers;
 using InteractionObjects.Windows.View;
+using LocalPushNotification.StationPush;
 using Push.Local;
 using Survival.Controllers;
+using Survival.Views.Panels;
 using Survival.Views.UIPanels;
 using Survival.Widgets;
+using Survival.Windows.Panels;
 using UnityEngine;
 using Zenject;
 
@@ -30,11 +33,14 @@ namespace Installers
             Container.Bind<UIInteractionWithItem>().FromMethod(c => View<UIInteractionWithItem>(c.Container)).AsSingle();
             Container.Bind<UIDropContainerPanel>().FromMethod(c => View<UIDropContainerPanel>(c.Container)).AsSingle();
             Container.Bind<UIUnknownContainer>().FromMethod(c => View<UIUnknownContainer>(c.Container)).AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryInfoManagerNEW>().AsSingle();
+            Container.Bind<UIInventoryInfoPanelNEW>().FromMethod(c => View<UIInventoryInfoPanelNEW>(c.Container)).AsSingle();
             Container.Bind<UIDragItem>().FromNewComponentOnNewGameObject().AsSingle();
             Container.Bind<InteractableSelecterInventory>().FromNewComponentOnNewGameObject().AsSingle();
 
             Container.Bind<LocalPushController>().AsSingle();
             Container.Bind<LocalPushManager>().AsSingle();
+            Container.Bind<StationPushListener>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
         }
 
         /// <summary>

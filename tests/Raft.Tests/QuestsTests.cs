@@ -172,6 +172,23 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void AFreeRespawnRestartsTheTutorialAtTheIndexTheRespawnWindowWrites()
+        {
+            using var game = TestGame.Start();
+            game.Game.Wait(Delay);
+            Stat(game, "player.swimDistance", 3);
+            game.Resolve<LoadLevelManager.LevelManager>().LoadScene("GameOver");
+            game.Game.Frame();
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            game.Game.Tap("RespawnWindowView._respawnButtons[0]");
+            game.Game.Wait(1 + Delay);
+
+            Assert.NotNull(Started(game, "Quest00"));
+        }
+
+        [Fact]
         public void AQuestWithoutStepsIsDoneAtOnceAndTheNextTutorialQuestFollowsWithoutTheWait()
         {
             using var game = TestGame.Start();
@@ -201,13 +218,13 @@ namespace Raft.Tests
         {
             using var game = TestGame.Start();
             Stat(game, "quest.end.Quest14", 1);
-            Assert.NotNull(Started(game, "Event_Bottles"));
-            Stat(game, "item.add.QuestBottle", 1);
-            Assert.Null(Started(game, "Event_Bottles"));
+            Assert.NotNull(Started(game, "Event_Swim"));
+            Stat(game, "player.swimDistance", 3);
+            Assert.Null(Started(game, "Event_Swim"));
 
             game.Restart();
             Stat(game, "quest.end.Quest14", 1);
-            Assert.Null(Started(game, "Event_Bottles"));
+            Assert.Null(Started(game, "Event_Swim"));
         }
 
         [Fact]
