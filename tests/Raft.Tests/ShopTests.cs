@@ -479,7 +479,8 @@ namespace Raft.Tests
             game.Game.Tap("YesNoPopup._yesButton");
             Assert.Equal(16, chest.Cells.Length);
             Assert.Equal(20, Player(game).Dublon);
-            Assert.DoesNotContain("Button:  [button]", game.Game.Screen().Substring(game.Game.Screen().IndexOf("[UIChestPanelExtendable]")));
+            var panel = game.Game.Screen().Split("\n[").First(v => v.StartsWith("UIChestPanelExtendable]"));
+            Assert.DoesNotContain("Button:  [button]", panel);
         }
 }
 }
