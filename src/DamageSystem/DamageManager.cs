@@ -1,23 +1,24 @@
-using Survival.Signals;
+using Statistics.Signals;
 using UnityEngine;
 
 namespace DamageSystem
 {
     /// <summary>
-    /// Deals a weapon's damage to what it hit and shows the number where it landed.
+    /// Deals a weapon's damage to the enemy it hit: the HUD shows the number dealt (the statistic
+    /// "show.damage.&lt;enemy&gt;", which the HUD controls turn into the enemy damage text).
     /// </summary>
     public class DamageManager
     {
-        private readonly DamageWithPosition _damageWithPosition;
+        private readonly StatisticsAdd _statisticsAdd;
 
-        public DamageManager(DamageWithPosition damageWithPosition)
+        public DamageManager(StatisticsAdd statisticsAdd)
         {
-            _damageWithPosition = damageWithPosition;
+            _statisticsAdd = statisticsAdd;
         }
 
         public void DoDamage(GameObject target, float damage)
         {
-            _damageWithPosition.Fire(target.name, (int) damage, target.transform.position);
+            _statisticsAdd.Fire("show.damage." + target.name, (int) damage);
         }
     }
 }

@@ -247,13 +247,11 @@ namespace Raft.Tests
             enemy.transform.position = new Vector3(0, 1.6f, 0);
             game.Resolve<Movement>().SetPosition(new Vector3(0, 0, -1));
             game.Resolve<Movement>().LookAt(enemy.transform.position);
-            var hits = new List<string>();
-            game.Resolve<DamageWithPosition>().Listen((name, damage, position) => hits.Add(name + " " + (damage >= 10 && damage <= 20)));
             HoldAxe(game);
 
             Swing(game);
 
-            Assert.Equal(new[] { "Shark True" }, hits);
+            Assert.Matches("_damageText: \"(1\\d|20)\"", game.Game.Screen());
         }
 
         [Theory]
