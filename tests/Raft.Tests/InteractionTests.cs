@@ -62,12 +62,13 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void HandingOverFillsTheSlotsAsksForWhatIsShortThenTakesTheItemsAndGivesBackTheRest()
+        public void HandingOverFillsTheSlotsAsksForWhatIsShortThenTakesTheItemsGivesBackTheRestAndFreesTheAction()
         {
             using var game = TestGame.Start();
             Put(game, "Wood", 8);
             Put(game, "Plastic", 1);
             Put(game, "Rope", 1);
+            game.Resolve<InteractionObjectsInstaller.InteractionEnable>().Fire("Trader");
 
             Meet(game, "Stranger");
             Assert.Contains("_inventory: \"\" \"\" [button]", game.Game.Screen());
@@ -83,6 +84,8 @@ namespace Raft.Tests
 
             Assert.Null(Top(game));
             Assert.Equal(new[] { 3, 0, 1 }, new[] { Count(game, "Wood"), Count(game, "Rope"), Count(game, "Plastic") });
+            game.Game.Tap("UIHudControlsPanel._actionButton");
+            Assert.Contains("_name: \"Trader\"", game.Game.Screen());
         }
 
         [Fact]

@@ -63,6 +63,8 @@ namespace Survival.Windows
 
                 onComplete();
             });
+            // However it closes (its close button or a panel going back), the screen is the game's again.
+            _screenState.Fire(ScreenState.None);
         }
 
         public override void Listen()
