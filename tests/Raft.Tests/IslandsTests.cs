@@ -1,6 +1,8 @@
 using System.Linq;
 using Acme.Gui.Controllers;
 using Construct.Controllers;
+using Observer;
+using Observer.Models;
 using Containers.Controllers;
 using Quests.Signals;
 using Survival.Ai.Enemy.Models;
@@ -161,12 +163,15 @@ namespace Raft.Tests
         }
 
         [Theory]
-        [InlineData("_freeAcc")]
-        [InlineData("_videoAcc")]
-        public void TheBoatRideIsSpedUpForFreeInTheTutorialOrByVideo(string button)
+        [InlineData("_freeAcc", false, 5)]
+        [InlineData("_videoAcc", false, 5)]
+        [InlineData("_coinsAcc", true, 4)]
+        public void TheBoatRideIsSpedUpForFreeInTheTutorialByVideoOrForCoins(string button, bool tutorialDone, int coinsLeft)
         {
             using var game = TestGame.Start();
             Feed(game);
+            ((Observable<bool>)game.Resolve<ObserverManager>().GetObserver<bool>("TutorialDone")).SetValue(tutorialDone);
+            game.Resolve<PlayerManager>().GetPlayerJson().Dublon = 5;
             game.Game.Tap("UIHudMarkerView.Tutorialisland");
             game.Game.Tap("SwimToIslandWindow._ok");
             game.Game.Wait(1);
@@ -176,6 +181,7 @@ namespace Raft.Tests
 
             Assert.DoesNotContain("SwimIslandWindow", game.Game.Screen());
             Assert.Equal(1, game.Resolve<AvailablePlacesManager>().Places.Islands.First(i => i.Island.IsTutorial()).VisitCount);
+            Assert.Equal(coinsLeft, game.Resolve<PlayerManager>().GetPlayerJson().Dublon);
         }
 
         [Theory]
