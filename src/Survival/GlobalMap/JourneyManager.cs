@@ -1,5 +1,6 @@
 using Survival.Islands.Data;
 using Survival.Models;
+using UnityEngine;
 
 namespace Survival.GlobalMap
 {
@@ -12,7 +13,7 @@ namespace Survival.GlobalMap
         private readonly AvailablePlacesManager _places;
         private readonly IslandRequired _required;
 
-        private System.DateTime _tripEnd = System.DateTime.MinValue;
+        private float _tripEnd;
 
         public JourneyManager(AvailablePlacesManager places, IslandRequired required)
         {
@@ -27,21 +28,22 @@ namespace Survival.GlobalMap
 
         public void MoveToIsland(Index island)
         {
-            _tripEnd = System.DateTime.Now.AddSeconds(_required.GetCost(island).Time);
+            _tripEnd = Time.realtimeSinceStartup + _required.GetCost(island).Time;
         }
 
         /// <summary>
-        /// Whole seconds until the running trip ends; 0 when no trip is running.
+        /// Whole seconds until the running trip ends, on the clock of the trip's timer; 0 when no
+        /// trip is running.
         /// </summary>
         public int GetTripRemainingTime()
         {
-            var left = (int) (_tripEnd - System.DateTime.Now).TotalSeconds;
+            var left = (int) (_tripEnd - Time.realtimeSinceStartup);
             return left > 0 ? left : 0;
         }
 
         public void VisitIsland(Index island)
         {
-            _tripEnd = System.DateTime.MinValue;
+            _tripEnd = 0;
             _places.VisitIsland(island);
         }
     }
