@@ -162,6 +162,22 @@ namespace Raft.Tests
             Assert.Equal(1, game.Resolve<AvailablePlacesManager>().Places.Islands.First(i => i.Island.IsTutorial()).VisitCount);
         }
 
+        [Fact]
+        public void AHungryPlayerIsOfferedTheTripsFoodAndWaterBeforeSailing()
+        {
+            using var game = TestGame.Start();
+            game.Game.Tap("UIHudMarkerView.Tutorialisland");
+
+            game.Game.Tap("SwimToIslandWindow._ok");
+            Assert.Contains("[UIItemPurchseWithVideoPopup]", game.Game.Screen());
+            Assert.DoesNotContain("SwimIslandWindow", game.Game.Screen());
+            game.Game.Tap("UIItemPurchseWithVideoPopup._videoButton");
+            game.Game.Wait(1);
+
+            Assert.Contains("[SwimIslandWindow]", game.Game.Screen());
+            Assert.Equal(0, game.Resolve<PlayerStatus>().Hunger.Value);
+        }
+
         [Theory]
         [InlineData("_freeAcc", false, 5)]
         [InlineData("_videoAcc", false, 5)]
