@@ -105,8 +105,7 @@ namespace Host
 
         /// <summary>
         /// Presses the button held in a field of an open view: "View.field", "View.field[i]" (the i-th of a list)
-        /// or a path through the view's parts, "View.field[i].field"; or taps a placed object of the world,
-        /// "Component.object" (the component on the object of that name).
+        /// or a path through the view's parts, "View.field[i].field".
         /// </summary>
         public void Tap(string target)
         {
@@ -120,9 +119,7 @@ namespace Host
             var view = Views().LastOrDefault(v => v.GetType().Name == viewName);
             if (view == null)
             {
-                TapWorld(viewName, target.Substring(dot + 1));
-                Frame();
-                return;
+                throw new ArgumentException(viewName + " is not open");
             }
 
             object value = view;
@@ -139,10 +136,38 @@ namespace Host
                 throw new ArgumentException(target + " holds no button");
             }
 
-            // As Unity's event system: press and release (to the nearest handler up the hierarchy),
-            // then the click.
+            Press(button, 0f);
+        }
+
+        /// <summary>Holds the button of "View.field" (as tap finds it) down for S seconds of frames, then lets go.</summary>
+        public void Hold(string target, float seconds)
+        {
+            var dot = target.IndexOf('.');
+            var view = dot < 0 ? null : Views().LastOrDefault(v => v.GetType().Name == target.Substring(0, dot));
+            object value = view;
+            foreach (var part in view == null ? new string[0] : target.Substring(dot + 1).Split('.'))
+            {
+                value = Part(value, part);
+            }
+
+            var button = ButtonIn(value);
+            if (button == null)
+            {
+                throw new ArgumentException(target + " holds no button");
+            }
+
+            Press(button, seconds);
+        }
+
+        /// <summary>
+        /// As Unity's event system: press, held for the seconds given, and release (to the nearest
+        /// handler up the hierarchy), then the click.
+        /// </summary>
+        private void Press(Button button, float seconds)
+        {
             var pointer = new UnityEngine.EventSystems.PointerEventData(null);
             button.GetComponentInParent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(pointer);
+            Wait(seconds);
             button.GetComponentInParent<UnityEngine.EventSystems.IPointerUpHandler>()?.OnPointerUp(pointer);
             button.onClick.Invoke();
             Frame();
@@ -158,20 +183,14 @@ namespace Host
                 return value;
             }
 
+            // The i-th of a list, or the i-th child of a part of the view (a cell made at run time).
             var index = int.Parse(part.Substring(bracket + 1).TrimEnd(']'), System.Globalization.CultureInfo.InvariantCulture);
-            return value is IList list && index < list.Count ? list[index] : null;
-        }
-
-        private static void TapWorld(string componentName, string objectName)
-        {
-            var target = Engine.Behaviours.FirstOrDefault(b => b.GetType().Name == componentName && b.gameObject.activeInHierarchy
-                && (b.gameObject.name == objectName || b.gameObject.name == objectName + "(Clone)"));
-            if (!(target is UnityEngine.EventSystems.IPointerClickHandler handler))
+            if (value is Component component)
             {
-                throw new ArgumentException(componentName + "." + objectName + " is not open nor in the world");
+                return index < component.transform.childCount ? component.transform.GetChild(index) : null;
             }
 
-            handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            return value is IList list && index < list.Count ? list[index] : null;
         }
 
         /// <summary>Clicks an object of the world by its name (OnMouseUpAsButton, as a tap on its collider).</summary>

@@ -1,10 +1,12 @@
 using Construct.Controllers;
 using Construct.Model;
 using DefaultNamespace.RatingRaft;
+using Regions.Managers;
 using Survival.Activities;
 using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.Models;
+using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIPanels;
 using Survival.Windows.Panels;
@@ -22,6 +24,10 @@ namespace Installers
         {
             Panel<CraftRecipesStudiedManager, UICraftRecipesStudiedPanel>();
             Panel<CraftStudiedInfoManager, UICraftStudiedInfoPanel>();
+            Panel<RecipesUpgradableManager, UIRecipesUpgradablePanel>();
+            Panel<StationUpgradableManager, UIStationUpgradablePanel>();
+            Container.Bind<ProcessesManager>().AsSingle();
+            Container.Bind<RadarManager>().AsSingle();
 
             Container.Bind<Builder>().AsSingle();
             Container.Bind<BuilderPreviewManager>().AsSingle();
@@ -30,7 +36,14 @@ namespace Installers
             Container.Bind<RatingRaftManager>().AsSingle().NonLazy();
 
             Container.Bind<AudioPlayer>().FromNewComponentOnNewGameObject().AsSingle();
-            Container.BindInterfacesAndSelfTo<Build>().AsSingle().NonLazy();
+            // Build looks through the main camera, the player's, which comes with the player's body.
+            Container.BindInterfacesAndSelfTo<Build>().FromMethod(c =>
+            {
+                c.Container.Resolve<Movement>();
+                return c.Container.Instantiate<Build>();
+            }).AsSingle().NonLazy();
+            Container.Bind<BuilderHelper>().AsSingle().NonLazy();
+            Container.Bind<PlayerTurn>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<Axe>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<CraftingStart>().AsSingle();

@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Acme.Gui.Controllers;
 using Construct.Controllers;
 using Construct.Model;
 using Containers.Controllers;
 using DefaultNamespace.RatingRaft;
 using Manufactures;
-using Survival;
-using Survival.Activities;
 using Survival.Components;
 using Survival.Controllers;
+using Survival.GlobalMap;
 using Survival.Signals;
-using Survival.Windows;
+using Survival.Views;
+using Survival.Views.Panels;
+using Survival.Widgets;
 using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
@@ -98,7 +98,23 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void ACraftedBuildingIsPlacedWhereThePlayerLooksAndChargedOnPlacing()
+        public void CraftingAnItemPutsItOnTheBeltForItsIngredientsAndExperience()
+        {
+            using var game = TestGame.Start();
+            var container = game.Resolve<StackContainer>();
+            container.Put(new ThingType { Uid = "Plastic" }, 3);
+            OpenCrafting(game);
+            Select(game, Rope);
+
+            game.Game.Tap("UICraftStudiedInfoPanel._craftButton");
+
+            Assert.Equal(1, container.Count("Plastic"));
+            Assert.Equal(1, game.Game.Container.ResolveId<StackContainer>("Belt").Count("Rope"));
+            Assert.Equal(5, game.Resolve<PlayerManager>().GetPlayerJson().CurrentExpirience);
+        }
+
+        [Fact]
+        public void ACraftedBuildingIsPlacedOnTheNearestFreeSpotAndChargedOnPlacing()
         {
             using var game = TestGame.Start();
             var container = game.Resolve<StackContainer>();
@@ -108,19 +124,20 @@ namespace Raft.Tests
             Select(game, Foundation);
 
             game.Game.Tap("UICraftStudiedInfoPanel._craftButton");
+            game.Game.Wait(1);
 
             Assert.DoesNotContain("UICraftingWindow", game.Game.Screen());
-            LookAt(0.5f);
-            var build = game.Resolve<Build>();
-            Assert.True(build.IsActual(ScreenState.Game));
-            Assert.Equal("function_icon_build", build.Icon);
             Assert.Equal(5, container.Count("Wood"));
-            build.Press();
-            build.Release();
+            game.Game.Tap("UIHudControlsPanel._replaceButton");
+            game.Game.Hold("UIHudControlsPanel._actionButton", 0.5f);
 
-            Assert.Equal(new[] { "WoodenFoundation" }, game.Resolve<Builder>().GetBuildedItems());
+            var piece = game.Resolve<Builder>().GetFirst("WoodenFoundation");
+            Assert.Equal(new Vector3(0.5f, 0, 0.5f), Abs(piece.transform.position));
             Assert.Equal(3, container.Count("Wood"));
             Assert.Equal(4, container.Count("Rope"));
+            game.Game.Hold("UIHudControlsPanel._actionButton", 0.5f);
+            Assert.Single(game.Resolve<Builder>().GetBuildedItems());
+            Assert.DoesNotContain("UICraftingWindow", game.Game.Screen());
 
             game.Restart();
 
@@ -206,18 +223,17 @@ namespace Raft.Tests
             using var game = TestGame.Start();
             Place(game, "WoodenFoundation", 0.5f);
             Place(game, "WoodenFoundation", 1.5f);
-            var refunds = new List<string>();
-            game.Resolve<AddItem>().Listen((uid, count) => refunds.Add(uid + " " + count));
-            var axe = HoldAxe(game);
-            LookAt(1.5f);
+            HoldAxe(game);
+            LookAt(game, 1.5f);
 
-            Swing(game, axe);
-            Swing(game, axe);
+            Swing(game);
+            Swing(game);
             Assert.Equal(2, game.Resolve<Builder>().GetBuildedItems().Count);
-            Swing(game, axe);
+            Swing(game);
 
             Assert.Single(game.Resolve<Builder>().GetBuildedItems());
-            Assert.Equal(new[] { "Wood 1", "Rope 1" }, refunds);
+            Assert.Equal(1, game.Resolve<StackContainer>().Count("Wood"));
+            Assert.Equal(1, game.Resolve<StackContainer>().Count("Rope"));
         }
 
         [Fact]
@@ -228,40 +244,157 @@ namespace Raft.Tests
             enemy.tag = "Enemy";
             enemy.layer = LayerMask.NameToLayer("Enemy");
             enemy.AddComponent<BoxCollider>();
-            enemy.transform.position = new Vector3(0, 1.7f, 0);
-            Camera.main.transform.position = new Vector3(0, 1.7f, -1);
-            Camera.main.transform.rotation = Quaternion.identity;
+            enemy.transform.position = new Vector3(0, 1.6f, 0);
+            game.Resolve<Movement>().SetPosition(new Vector3(0, 0, -1));
+            game.Resolve<Movement>().LookAt(enemy.transform.position);
             var hits = new List<string>();
             game.Resolve<DamageWithPosition>().Listen((name, damage, position) => hits.Add(name + " " + (damage >= 10 && damage <= 20)));
-            var axe = HoldAxe(game);
+            HoldAxe(game);
 
-            Swing(game, axe);
+            Swing(game);
 
             Assert.Equal(new[] { "Shark True" }, hits);
         }
 
-        private static Axe HoldAxe(TestGame game)
+        [Theory]
+        [InlineData(0, "Fish", true)]
+        [InlineData(1, "SaltWater", false)]
+        public void ACookedMealOrDrinkIsCollectedIntoHungerOrThirst(int recipe, string consumed, bool food)
         {
-            var container = game.Resolve<StackContainer>();
-            container.Put(new ThingType { Uid = "Axe" }, 1);
-            container.Select(0);
-            return game.Resolve<Axe>();
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = consumed }, 1);
+            game.Resolve<PlayerManager>().GetPlayerJson().Dublon = 10;
+            var bonfire = OpenStation(game, "Bonfire");
+
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[" + recipe + "]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            game.Game.Wait(1);
+
+            Assert.Equal(0, game.Resolve<StackContainer>().Count(consumed));
+            Assert.Matches("_slots\\[0\\]: \"00:00:[12]\\d\"", game.Game.Screen());
+            Assert.Equal(1, Entry(game, bonfire, "ProcessCount"));
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._speedUpButton");
+            game.Game.Tap("SpeedUpPopup._dublonsButton");
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._takeButton");
+
+            var status = game.Resolve<PlayerStatus>();
+            Assert.Equal(food ? 20 : 0, status.Hunger.Value);
+            Assert.Equal(food ? 0 : 30, status.Thirst.Value);
+            Assert.Equal(1, Entry(game, bonfire, "Cell0"));
         }
 
-        private static void Swing(TestGame game, Axe axe)
+        [Fact]
+        public void AMealForAFullPlayerStaysInItsSlotAndAsksForAFoodStorage()
         {
-            Assert.True(axe.IsActual(ScreenState.Game));
-            axe.Check();
-            axe.Press();
-            axe.Release();
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Fish" }, 1);
+            game.Resolve<PlayerManager>().GetPlayerJson().Dublon = 10;
+            game.Resolve<PlayerStatus>().Hunger.SetValue(100);
+            OpenStation(game, "Bonfire");
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._speedUpButton");
+            game.Game.Tap("SpeedUpPopup._dublonsButton");
+
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._takeButton");
+
+            Assert.Contains("[UIGoToStatusStoragePopup]", game.Game.Screen());
+            Assert.Contains("_slots[0]: \"TAKE\"", game.Game.Screen());
+        }
+
+        [Fact]
+        public void ARadarCooksARegionWhichCoinsSpeedUpAndTakingItOpensTheRegion()
+        {
+            using var game = TestGame.Start();
+            var container = game.Resolve<StackContainer>();
+            container.Put(new ThingType { Uid = "Plastic" }, 2);
+            var player = game.Resolve<PlayerManager>().GetPlayerJson();
+            player.Dublon = 2000;
+            var radar = OpenStation(game, "Radar");
+            Assert.Contains("_names[0]: \"Region.2\"", game.Game.Screen());
+
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            game.Game.Wait(1);
+
+            Assert.Equal(0, container.Count("Plastic"));
+            Assert.Contains("_slots[0]: \"03:46", game.Game.Screen());
+            Assert.Equal(1, Entry(game, radar, "ProcessCount"));
+
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._speedUpButton");
+            Assert.Contains("_dublonsCost: \"1667\"", game.Game.Screen());
+            game.Game.Tap("SpeedUpPopup._dublonsButton");
+
+            Assert.Equal(333, player.Dublon);
+            Assert.Contains("_slots[0]: \"WATCH VIDEO\"", game.Game.Screen());
+
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._takeButton");
+
+            Assert.DoesNotContain("UIStationWindow", game.Game.Screen());
+            Assert.True(game.Resolve<AvailablePlacesManager>().Places.Regions.Find(r => r.Index == 2).Open);
+        }
+
+        [Fact]
+        public void TheFirstSlotIsBoughtForAVideoAndTheNextForCoins()
+        {
+            using var game = TestGame.Start();
+            var player = game.Resolve<PlayerManager>().GetPlayerJson();
+            player.Dublon = 50;
+            var bonfire = OpenStation(game, "Bonfire");
+
+            game.Game.Tap("UIStationUpgradablePanel._slots[1]._buyButton");
+            game.Game.Tap("YesNoPopup._yesButton");
+
+            Assert.Equal(1, Entry(game, bonfire, "Cell1"));
+            Assert.Contains("_slots[2]: \"40\"", game.Game.Screen());
+
+            game.Game.Tap("UIStationUpgradablePanel._slots[2]._buyButton");
+
+            Assert.Equal(1, Entry(game, bonfire, "Cell2"));
+            Assert.Equal(10, player.Dublon);
+            game.Game.Tap("UIStationUpgradablePanel._slots[3]._buyButton");
+            Assert.Equal(0, Entry(game, bonfire, "Cell3"));
+        }
+
+        /// <summary>Places the station on a foundation and taps it.</summary>
+        private static string OpenStation(TestGame game, string station)
+        {
+            Place(game, "WoodenFoundation", 0.5f);
+            var uid = Place(game, station, 0.5f).GetComponent<UIStationComponent>().Uid;
+            game.Game.Click(station + "(Clone)");
+            return uid;
+        }
+
+        private static long Entry(TestGame game, string station, string key)
+        {
+            return game.Resolve<StationManager>().FindInstance(station).Data.First(d => d.Key == key).Value;
+        }
+
+        private static void HoldAxe(TestGame game)
+        {
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Axe" }, 1);
+            UnityEngine.Object.FindObjectOfType<UIHudBeltPanel>().GetComponentInChildren<UIDragContainerDisplay>().Cells[0]
+                .GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+            game.Game.Frame();
+        }
+
+        private static void Swing(TestGame game)
+        {
+            game.Game.Hold("UIHudControlsPanel._actionButton", 0.1f);
             game.Game.Wait(0.6f);
         }
 
-        /// <summary>The player stands before the raft and looks down at the spot z on the deck.</summary>
-        private static void LookAt(float z)
+        private static Vector3 Abs(Vector3 v)
         {
-            Camera.main.transform.position = new Vector3(0, 1.7f, z - 1.7f);
-            Camera.main.transform.rotation = Quaternion.Euler(45, 0, 0);
+            return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
+        }
+
+        /// <summary>The player stands before the raft and looks down at the spot z on the deck.</summary>
+        private static void LookAt(TestGame game, float z)
+        {
+            var body = game.Resolve<Movement>();
+            body.SetPosition(new Vector3(0, 0, z - 1.6f));
+            body.LookAt(new Vector3(0, 0, z));
         }
 
         private static ConstructionInstance Place(TestGame game, string uid, float z)
@@ -283,8 +416,7 @@ namespace Raft.Tests
 
         private static void OpenCrafting(TestGame game)
         {
-            game.Resolve<WindowsController>().Window<CraftingStudiedManager, string>().Fire(string.Empty);
-            game.Game.Frame();
+            game.Game.Tap("UIHudControlsPanel._craftingButton");
         }
 
         private static void Select(TestGame game, string slot)

@@ -19,6 +19,8 @@ namespace Survival.Views
         [SerializeField]
         private float _waterLevel = -1f;
         [SerializeField]
+        private float _eyeHeight = 1.6f;
+        [SerializeField]
         private float _raftSize = 3f;
 
         private readonly List<GameObject> _ladders = new List<GameObject>();
@@ -26,6 +28,17 @@ namespace Survival.Views
         private float _pitch;
 
         public Vector3 Position => transform.position;
+
+        /// <summary>
+        /// The camera sits at the player's eyes: the main camera, that the player looks through.
+        /// </summary>
+        private void Awake()
+        {
+            _camera.localPosition = new Vector3(0, _eyeHeight, 0);
+            _camera.tag = "MainCamera";
+            if (_camera.GetComponent<Camera>() == null)
+                _camera.gameObject.AddComponent<Camera>();
+        }
 
         public Vector3 Velocity { get; private set; }
 

@@ -46,10 +46,13 @@ namespace Survival.Windows
 
         public override void Hide(Action onComplete)
         {
+            // Closed by its button or with every window (a crafted building goes to placing), the
+            // screen is the game's again.
             base.Hide(() =>
             {
                 _recipes.Detach();
                 _info.Detach();
+                _screenState.Fire(ScreenState.None);
                 onComplete();
             });
         }
