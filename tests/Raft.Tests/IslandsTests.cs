@@ -1,9 +1,9 @@
 using System.Linq;
 using Acme.Gui.Controllers;
 using Construct.Controllers;
+using Containers.Controllers;
 using Observer;
 using Observer.Models;
-using Containers.Controllers;
 using Quests.Signals;
 using Survival.Ai.Enemy.Models;
 using Survival.Controllers;
@@ -16,9 +16,9 @@ using Survival.Signals;
 using Survival.Windows;
 using Things.Models;
 using UnityEngine;
-using Object = UnityEngine.Object;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Raft.Tests
 {
