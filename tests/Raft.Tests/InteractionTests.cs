@@ -10,6 +10,9 @@ using Survival.GlobalMap;
 using Survival.Islands.Data;
 using Survival.Windows;
 using Things.Models;
+using Construct.Controllers;
+using Survival.Signals;
+using UnityEngine;
 using Xunit;
 
 namespace Raft.Tests
@@ -146,6 +149,28 @@ namespace Raft.Tests
 
             Assert.All(EditorBridge.Calls, c => Assert.Equal("StopPush", c.Method));
             Assert.Equal(Enumerable.Range(100, 26), EditorBridge.Calls.Select(c => (int) c.Args[0]));
+        }
+
+        [Fact]
+        public void PausingSchedulesAPushForACookingStation()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Fish" }, 1);
+            foreach (var (uid, z) in new[] { ("WoodenFoundation", 0.5f), ("Bonfire", 0.5f) })
+            {
+                var construction = game.Resolve<Constructions>().Find(uid);
+                game.Resolve<Builder>().Create(construction, construction.Placement, new Vector3(0, 0, z), Quaternion.identity);
+            }
+            game.Game.Click("Bonfire(Clone)");
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            EditorBridge.Calls.Clear();
+
+            game.Game.Pause(true);
+
+            var push = EditorBridge.Calls.First(c => c.Method == "StartPush");
+            Assert.Equal(new object[] { 100, "Bonfire", "Your meal is ready" }, new[] { push.Args[0], push.Args[2], push.Args[3] });
+            Assert.InRange((long) push.Args[1], 1, 30);
         }
 
         [Fact]
