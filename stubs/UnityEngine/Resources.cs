@@ -272,7 +272,7 @@ namespace UnityEngine
 
         // Unity-object values in JSON: a string is the asset of that name in Resources/ (a blank one if there is
         // none); an object fills a new asset of the field's type or of the type named by its "$type" (full or short
-        // name). As in a prefab, an object written inside another is its child; "$components" ("components") adds components
+        // name). As in a prefab, an object written inside another is its child; "$components" adds more components
         // to its GameObject, "$children" more children, "$position" [x, y, z] sets its local position, "$active" its
         // active state. A GameObject or Transform field takes the GameObject or Transform of the component written there.
         private class UnityObjectConverter : JsonConverter
@@ -316,7 +316,7 @@ namespace UnityEngine
                 {
                     var target = asset is Component c && !(c is Transform) ? (object)c : asset;
                     if (!(asset is GameObject)) Populate(serializer, json, target);
-                    foreach (var extra in Take(json, "$components").Concat(Take(json, "components")))
+                    foreach (var extra in Take(json, "$components"))
                     {
                         Populate(serializer, extra, go.AddComponent(FindType((string)extra["$type"])));
                     }
