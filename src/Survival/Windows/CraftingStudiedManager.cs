@@ -1,5 +1,5 @@
 using System;
-using Acme.Gui.Abstractions;
+using System.Collections.Generic;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Survival.Signals;
@@ -12,10 +12,8 @@ namespace Survival.Windows
     /// The crafting window: the list of recipes and the details of the selected one. It is
     /// opened with the uid of the recipe to point at (empty for none).
     /// </summary>
-    public class CraftingStudiedManager : AbstractWindowManager, IOpen<string>
+    public class CraftingStudiedManager : PanelsWindowManager, IOpen<string>
     {
-        private readonly UICraftingWindow _view;
-        private readonly OnBack _onBack;
         private readonly ScreenStateChange _screenState;
         private readonly CraftRecipesStudiedManager _recipes;
         private readonly CraftStudiedInfoManager _info;
@@ -23,25 +21,18 @@ namespace Survival.Windows
         private string _recipe;
 
         public CraftingStudiedManager(UICraftingWindow view, OnBack onBack, ScreenStateChange screenState,
-            CraftRecipesStudiedManager recipes, CraftStudiedInfoManager info) : base(view)
+            CraftRecipesStudiedManager recipes, CraftStudiedInfoManager info) : base(view, onBack)
         {
-            _view = view;
-            _onBack = onBack;
             _screenState = screenState;
             _recipes = recipes;
             _info = info;
         }
 
+        protected override IEnumerable<IPanel> Panels => new IPanel[] { _recipes, _info };
+
         public void Open(string recipe)
         {
             _recipe = recipe;
-        }
-
-        public override void Show()
-        {
-            _recipes.Attach(_view.PanelsRoot);
-            _info.Attach(_view.PanelsRoot);
-            base.Show();
         }
 
         public override void Hide(Action onComplete)
@@ -50,8 +41,6 @@ namespace Survival.Windows
             // screen is the game's again.
             base.Hide(() =>
             {
-                _recipes.Detach();
-                _info.Detach();
                 _screenState.Fire(ScreenState.None);
                 onComplete();
             });
@@ -59,22 +48,13 @@ namespace Survival.Windows
 
         public override void Listen()
         {
-            _view.Listen(OnClose);
-            _recipes.Listen();
-            _info.Listen();
+            base.Listen();
             _recipes.FocusOnRecipie(_recipe, _info);
         }
 
-        public override void Unlisten()
+        protected override void OnClose()
         {
-            base.Unlisten();
-            _recipes.Unlisten();
-            _info.Unlisten();
-        }
-
-        private void OnClose()
-        {
-            _onBack.Fire();
+            base.OnClose();
             _screenState.Fire(ScreenState.None);
         }
     }

@@ -1,5 +1,5 @@
 using System;
-using Acme.Gui.Abstractions;
+using System.Collections.Generic;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Survival.Controllers;
@@ -13,10 +13,8 @@ namespace Survival.Windows
     /// The window of the station the player opened (StationManager.Current): its recipes and its
     /// production slots. It is opened with the recipe to point at (empty for none).
     /// </summary>
-    public class StationWindowManager : AbstractWindowManager, IOpen<string>
+    public class StationWindowManager : PanelsWindowManager, IOpen<string>
     {
-        private readonly UIStationWindow _view;
-        private readonly OnBack _onBack;
         private readonly ScreenStateChange _screenState;
         private readonly StationManager _stationManager;
         private readonly RecipesUpgradableManager _recipes;
@@ -26,15 +24,15 @@ namespace Survival.Windows
 
         public StationWindowManager(UIStationWindow view, OnBack onBack, ScreenStateChange screenState,
             StationManager stationManager, RecipesUpgradableManager recipes, StationUpgradableManager station)
-            : base(view)
+            : base(view, onBack)
         {
-            _view = view;
-            _onBack = onBack;
             _screenState = screenState;
             _stationManager = stationManager;
             _recipes = recipes;
             _station = station;
         }
+
+        protected override IEnumerable<IPanel> Panels => new IPanel[] { _recipes, _station };
 
         public void Open(string recipe)
         {
@@ -45,8 +43,6 @@ namespace Survival.Windows
         public override void Show()
         {
             _recipes.SetStation(_stationManager.Current, _recipe);
-            _recipes.Attach(_view.PanelsRoot);
-            _station.Attach(_view.PanelsRoot);
             base.Show();
         }
 
@@ -54,30 +50,9 @@ namespace Survival.Windows
         {
             base.Hide(() =>
             {
-                _recipes.Detach();
-                _station.Detach();
                 _screenState.Fire(ScreenState.None);
                 onComplete();
             });
-        }
-
-        public override void Listen()
-        {
-            _view.Listen(OnClose);
-            _recipes.Listen();
-            _station.Listen();
-        }
-
-        public override void Unlisten()
-        {
-            base.Unlisten();
-            _recipes.Unlisten();
-            _station.Unlisten();
-        }
-
-        private void OnClose()
-        {
-            _onBack.Fire();
         }
     }
 }
