@@ -1,7 +1,9 @@
 using DefaultNamespace.Survival.StopTraining;
 using Quests.UI;
 using Survival.Activities;
+using Survival.Components.Tags;
 using Survival.Controllers;
+using Survival.Drawers;
 using Survival.Map;
 using Survival.Models;
 using Survival.Views;
@@ -32,6 +34,9 @@ namespace Installers
             Container.Bind<IActivity>().To<Consume>().AsSingle();
             Container.Bind<IActivity>().To<Boat>().AsSingle();
             Container.BindInstance(new Boat.Settings());
+            Container.BindInterfacesAndSelfTo<Hook>().AsSingle();
+            Container.Bind<HookDrawer>().FromComponentInNewPrefab(Resources.Load<HookDrawer>("Hook")).AsSingle();
+            Object.Instantiate(Resources.Load<GameObject>("Sea"));
 
             Container.Bind<Movement>().FromMethod(_ => Player()).AsSingle();
             Container.BindInstance(Resources.Load<MovementControllerSettings>("MovementControllerSettings"));
@@ -52,11 +57,14 @@ namespace Installers
             Container.Bind<TView>().FromNewComponentOnNewGameObject().AsSingle();
         }
 
-        /// <summary>The player's body, as the scene holds it: tagged, with a collider.</summary>
+        /// <summary>The player's body, as the scene holds it: tagged, with a collider and the hand that throws the hook.</summary>
         private static Movement Player()
         {
             var player = new GameObject("Player") { tag = "Player" };
             player.AddComponent<CapsuleCollider>();
+            var hand = new GameObject("Hand").AddComponent<HandTag>().transform;
+            hand.SetParent(player.transform, false);
+            hand.localPosition = new Vector3(0, 1.4f, 0);
             return player.AddComponent<Movement>();
         }
 

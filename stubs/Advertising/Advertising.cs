@@ -1,6 +1,6 @@
-// Stand-in for the ads SDK (Advertising.*): a rewarded video "plays" at once and reports that it was watched to
-// the end, a banner only remembers that it is shown. With env RAFT_ADS=none, or AdvertiseController.Ready = false
-// set by a test, no ad is ready and a video reports Result.NoAdvertise.
+// Stand-in for the ads SDK (Advertising.*): a rewarded video "plays" at once (the app loses and regains focus) and
+// reports that it was watched to the end, a banner only remembers that it is shown. With env RAFT_ADS=none, or
+// AdvertiseController.Ready = false set by a test, no ad is ready and a video reports Result.NoAdvertise.
 using System;
 
 namespace Advertising.Enums
@@ -56,9 +56,18 @@ namespace Advertising
             return AdvertiseController.Ready;
         }
 
+        /// A video that plays covers the app, which loses focus until it ends, as on a phone.
         public void Show(Action<Result> onComplete)
         {
-            onComplete(AdvertiseController.Ready ? Result.Success : Result.NoAdvertise);
+            if (!AdvertiseController.Ready)
+            {
+                onComplete(Result.NoAdvertise);
+                return;
+            }
+
+            UnityEngine.Engine.Send("OnApplicationFocus", false);
+            UnityEngine.Engine.Send("OnApplicationFocus", true);
+            onComplete(Result.Success);
         }
     }
 

@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine's scene components and assets (Unity is not rebuilt): Animator, AudioSource,
 // ParticleSystem, LineRenderer, renderers and colliders keep what is set on them; art (Sprite, AudioClip, Material,
-// Mesh, Texture) is a blank placeholder with a name; Camera.main always exists; Physics rays hit enabled box and sphere colliders (nothing else of physics).
+// Mesh, Texture) is a blank placeholder with a name; Camera.main always exists; Physics rays and sphere overlaps
+// meet enabled box and sphere colliders (nothing else of physics).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -217,14 +219,18 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
+        [SerializeField] private Vector3 m_Size = Vector3.one;
+
         public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
+        public Vector3 size { get => m_Size; set => m_Size = value; }
     }
 
     public class SphereCollider : Collider
     {
+        [SerializeField] private float m_Radius = 0.5f;
+
         public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
+        public float radius { get => m_Radius; set => m_Radius = value; }
     }
 
     public class CapsuleCollider : Collider
@@ -361,7 +367,10 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return false; }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = default; return false; }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
         {
@@ -455,7 +464,21 @@ namespace UnityEngine
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
         public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
+        /// <summary>The enabled box and sphere colliders on the layers of the mask whose bounding sphere meets this one.</summary>
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+        {
+            return Engine.FindObjects(typeof(Collider)).Cast<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy
+                && (layerMask & (1 << c.gameObject.layer)) != 0 && Bound(c) >= 0f
+                && Vector3.Distance(c.transform.position, position) <= radius + Bound(c)).ToArray();
+        }
+
+        private static float Bound(Collider collider)
+        {
+            var s = collider.transform.lossyScale;
+            var scale = Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+            if (collider is SphereCollider sphere) return sphere.radius * scale;
+            return collider is BoxCollider box ? box.size.magnitude * 0.5f * scale : -1f;
+        }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
         {

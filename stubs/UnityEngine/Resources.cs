@@ -80,7 +80,7 @@ namespace UnityEngine
         {
             ContractResolver = new UnityContractResolver(),
             ObjectCreationHandling = ObjectCreationHandling.Replace,
-            Converters = { new UnityObjectConverter() }
+            Converters = { new UnityObjectConverter(), new LayerMaskConverter() }
         };
 
         private static readonly HashSet<Type> _engineBases = new HashSet<Type>
@@ -270,11 +270,33 @@ namespace UnityEngine
             }
         }
 
+        // A LayerMask in JSON is the list of its layers' names.
+        private class LayerMaskConverter : JsonConverter
+        {
+            public override bool CanWrite => false;
+
+            public override bool CanConvert(Type objectType)
+            {
+                return objectType == typeof(LayerMask);
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                return (LayerMask)LayerMask.GetMask(JArray.Load(reader).Select(n => (string)n).ToArray());
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                throw new NotSupportedException();
+            }
+        }
+
         // Unity-object values in JSON: a string is the asset of that name in Resources/ (a blank one if there is
         // none); an object fills a new asset of the field's type or of the type named by its "$type" (full or short
         // name). As in a prefab, an object written inside another is its child; "$components" adds more components
         // to its GameObject, "$children" more children, "$position" [x, y, z] sets its local position, "$active" its
-        // active state. A GameObject or Transform field takes the GameObject or Transform of the component written there.
+        // active state, "$tag" and "$layer" (by name) its tag and layer. A GameObject
+        // or Transform field takes the GameObject or Transform of the component written there.
         private class UnityObjectConverter : JsonConverter
         {
             public override bool CanWrite => false;
@@ -329,6 +351,8 @@ namespace UnityEngine
                     var position = json["$position"];
                     if (position != null) go.transform.localPosition = new Vector3((float)position[0], (float)position[1], (float)position[2]);
                     if (json["$active"] != null) go._activeSelf = (bool)json["$active"];
+                    if (json["$tag"] != null) go.tag = (string)json["$tag"];
+                    if (json["$layer"] != null) go.layer = LayerMask.NameToLayer((string)json["$layer"]);
                 }
                 finally
                 {

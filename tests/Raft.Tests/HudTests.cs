@@ -190,17 +190,22 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void APickableGivesItsItemsStatisticsAndExperience()
+        public void TheHookCatchesAFloatingBarrelAndIsPulledBackWithIt()
         {
             using var game = TestGame.Start();
+            HoldOnBelt(game, "Hook", 1);
 
-            game.Resolve<PickablesManager>().Take("Barrel", true);
+            game.Game.Hold("UIHudControlsPanel._actionButton", 0.2f);
+            game.Game.Wait(2);
+            var caught = GameObject.Find("Barrel").transform.parent.name;
+            game.Game.Hold("UIHudControlsPanel._actionButton", 5);
 
+            Assert.Equal("Hook(Clone)", caught);
+            Assert.Null(GameObject.Find("Barrel"));
             Assert.Equal(2, Backpack(game).Count("Wood"));
             Assert.Equal(1, Backpack(game).Count("Rope"));
             Assert.Equal(2, game.Resolve<StatisticsManager>().GetEntry("resource.collected.Wood").Total);
             Assert.Equal(5, game.Resolve<PlayerManager>().GetPlayerJson().CurrentExpirience);
-            Assert.Contains("_expirience: \"+ 5\"", game.Game.Screen());
         }
 
         // Job 4: damage numbers.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Acme.Gui.Controllers;
 using Advertising;
@@ -201,12 +202,15 @@ namespace Raft.Tests
         {
             using var game = TestGame.Start();
             var splash = game.Resolve<DefaultNamespace.AdvertiseSplash>();
+            var logs = new List<string>();
+            UnityEngine.Application.LogCallback log = (message, trace, type) => logs.Add(message);
+            UnityEngine.Application.logMessageReceived += log;
 
             Assert.Equal(Advertising.Enums.Result.Success, ShowVideo(game));
-            Assert.True(splash.gameObject.activeSelf);
+            UnityEngine.Application.logMessageReceived -= log;
 
-            game.Game.Pause(true);
-            game.Game.Pause(false);
+            Assert.Contains(logs, l => l.Contains("SHOW SPLASH"));
+            Assert.Contains(logs, l => l.Contains("HIDE SPLASH"));
             Assert.False(splash.gameObject.activeSelf);
         }
 

@@ -8,6 +8,7 @@ namespace Things.Enums
         None,
         Axe,
         Hammer,
-        MetalHammer
+        MetalHammer,
+        Hook
     }
 }
