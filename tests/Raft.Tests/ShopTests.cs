@@ -394,7 +394,6 @@ namespace Raft.Tests
         private static void OpenLotteryBox(TestGame game)
         {
             OpenStation(game, "LotteryBox");
-            game.Resolve<WindowsController>().Window<LotteryBoxWindowManager>().Fire();
             game.Game.Frame();
         }
 
@@ -467,8 +466,6 @@ namespace Raft.Tests
             using var game = TestGame.Start();
             Player(game).Dublon = 30;
             var chest = OpenStation(game, "Chest").StorageInput;
-            var backpack = game.Resolve<WindowsController>().Window<BackpackManager, string>();
-            backpack.Fire("ChestExtendable");
             game.Game.Frame();
 
             game.Game.Tap("UIChestPanelExtendable._buyButton");
@@ -477,7 +474,7 @@ namespace Raft.Tests
             Assert.Equal(20, Player(game).Dublon);
 
             game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
-            backpack.Fire("ChestExtendable");
+            OpenStation(game, "Chest");
             game.Game.Frame();
             game.Game.Tap("UIChestPanelExtendable._videoButton");
             game.Game.Tap("YesNoPopup._yesButton");

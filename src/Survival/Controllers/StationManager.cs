@@ -20,7 +20,8 @@ namespace Survival.Controllers
     /// Keeps an instance for every placed station: its storages, recipes, upgrades and saved
     /// numbers. The numbers live in the player's save (UidEntries names the station of each of
     /// Entries), so a rebuilt station finds its slots, timers and level again. Current is the
-    /// station the player opened last; a station with production slots opens in its window.
+    /// station the player opened last; a station with production slots opens in its window, the
+    /// lottery box in the lottery window and a station with storage alone as a chest beside the backpack.
     /// </summary>
     public class StationManager
     {
@@ -30,6 +31,8 @@ namespace Survival.Controllers
         private readonly Items _items;
         private readonly AnalyticsManager _analytics;
         private readonly OpenSignal<StationWindowManager, string> _window;
+        private readonly OpenSignal<BackpackManager, string> _chest;
+        private readonly OpenSignal<LotteryBoxWindowManager> _lottery;
 
         private readonly Dictionary<string, StationInstance> _instances = new Dictionary<string, StationInstance>();
         private readonly Dictionary<UIStationComponent, string> _uids = new Dictionary<UIStationComponent, string>();
@@ -43,6 +46,8 @@ namespace Survival.Controllers
             _items = items;
             _analytics = analytics;
             _window = windows.Window<StationWindowManager, string>();
+            _chest = windows.Window<BackpackManager, string>();
+            _lottery = windows.Window<LotteryBoxWindowManager>();
             openStation.Listen(OnOpenStation);
         }
 
@@ -146,8 +151,14 @@ namespace Survival.Controllers
         private void OnOpenStation(UIStationComponent component)
         {
             Current = FindInstance(component.Uid);
-            if (Current != null && Current.Data.Any(d => d.Key.Contains("Cell")))
+            if (Current == null)
+                return;
+            if (Current.Data.Any(d => d.Key.Contains("Cell")))
                 _window.Fire(string.Empty);
+            else if (Current.Name == "LotteryBox")
+                _lottery.Fire();
+            else if (Current.StorageInput.Cells.Length > 0)
+                _chest.Fire("ChestExtendable");
         }
 
         private StationRecipe CreateRecipe(StationRecipe recipe)
