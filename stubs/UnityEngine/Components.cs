@@ -397,8 +397,7 @@ namespace UnityEngine
             foreach (var o in Engine.FindObjects(typeof(Collider)))
             {
                 var collider = (Collider)o;
-                if (!collider.enabled || !collider.gameObject.activeInHierarchy || (layerMask & (1 << collider.gameObject.layer)) == 0
-                    || collider.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)
+                if (!Meets(collider, layerMask) || collider.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)
                 {
                     continue;
                 }
@@ -419,8 +418,7 @@ namespace UnityEngine
             var t = collider.transform;
             if (collider is SphereCollider sphere)
             {
-                var s = t.lossyScale;
-                var radius = sphere.radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                var radius = Bound(sphere);
                 var toCenter = t.TransformPoint(sphere.center) - ray.origin;
                 var along = Vector3.Dot(toCenter, ray.direction);
                 var miss = toCenter.sqrMagnitude - along * along - radius * radius;
@@ -467,11 +465,20 @@ namespace UnityEngine
         /// <summary>The enabled box and sphere colliders on the layers of the mask whose bounding sphere meets this one.</summary>
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
-            return Engine.FindObjects(typeof(Collider)).Cast<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy
-                && (layerMask & (1 << c.gameObject.layer)) != 0 && Bound(c) >= 0f
-                && Vector3.Distance(c.transform.position, position) <= radius + Bound(c)).ToArray();
+            return Engine.FindObjects(typeof(Collider)).Cast<Collider>().Where(c => Meets(c, layerMask)).Where(c =>
+            {
+                var bound = Bound(c);
+                return bound >= 0f && Vector3.Distance(c.transform.position, position) <= radius + bound;
+            }).ToArray();
         }
 
+        /// <summary>Enabled, in an active object and on one of the mask's layers.</summary>
+        private static bool Meets(Collider collider, int layerMask)
+        {
+            return collider.enabled && collider.gameObject.activeInHierarchy && (layerMask & (1 << collider.gameObject.layer)) != 0;
+        }
+
+        /// <summary>The scaled radius of a sphere collider, or of the sphere around a box; -1 for other colliders.</summary>
         private static float Bound(Collider collider)
         {
             var s = collider.transform.lossyScale;
