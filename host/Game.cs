@@ -81,6 +81,8 @@ namespace Host
                 throw new ArgumentException(target + " holds no joystick");
             }
 
+            RequireShown(target, stick.transform);
+
             var pointer = new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(x, y), delta = new Vector2(x, y) };
             stick.GetComponent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(pointer);
             drag.OnDrag(pointer);
@@ -136,6 +138,7 @@ namespace Host
                 throw new ArgumentException(target + " holds no button");
             }
 
+            RequireShown(target, button);
             Press(button, 0f);
         }
 
@@ -156,6 +159,7 @@ namespace Host
                 throw new ArgumentException(target + " holds no button");
             }
 
+            RequireShown(target, button);
             Press(button, seconds);
         }
 
@@ -349,7 +353,18 @@ namespace Host
                 throw new ArgumentException(target + " shows no cell " + index);
             }
 
+            RequireShown(target, display.Cells[index]);
+
             return display.Cells[index];
+        }
+
+        /// <summary>A touch reaches only a control that is shown (and, for a button, interactable), as on a phone.</summary>
+        private static void RequireShown(string target, Component control)
+        {
+            if (!control.gameObject.activeInHierarchy || control is Selectable selectable && !selectable.interactable)
+            {
+                throw new ArgumentException(target + " is not shown");
+            }
         }
 
         private static bool Shown(Image image)

@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Resources and Unity's serializer (Unity is not rebuilt): assets are JSON files in
 // Resources/ next to the running assembly, read with Newtonsoft.Json into public and [SerializeField] fields;
 // new components get blank objects in their null serialized fields, as a prefab's wiring would give them,
-// and their arrays of them the length (and their objects the other components) that Resources/Prefabs/<View>.json
-// gives.
+// and their arrays of them the length (and their objects the other components, parent and active state) that
+// Resources/Prefabs/<View>.json gives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -136,6 +136,7 @@ namespace UnityEngine
         {
             if (_depth > MaxDepth) return;
             _depth++;
+            var filled = new List<FieldInfo>();
             try
             {
                 foreach (var f in SerializedFields(target.GetType()))
@@ -149,8 +150,12 @@ namespace UnityEngine
                     }
 
                     var blank = Blank(f, owner);
-                    if (blank != null) f.SetValue(target, blank);
+                    if (blank == null) continue;
+                    f.SetValue(target, blank);
+                    filled.Add(f);
                 }
+
+                foreach (var f in filled) PlacePrefabObject(target, f);
             }
             finally
             {
@@ -208,6 +213,28 @@ namespace UnityEngine
             {
                 gameObject.AddComponent(Type.GetType("UnityEngine." + name, true));
             }
+        }
+
+        /// <summary>Where the prefab puts a view's blank object: Resources/Prefabs/&lt;View&gt;.json holds
+        /// {"field": {"$parent": "otherField", "$active": false}}.</summary>
+        private static void PlacePrefabObject(object target, FieldInfo field)
+        {
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
+            if (!File.Exists(file) || !(JObject.Parse(File.ReadAllText(file))[field.Name] is JObject place)) return;
+            var go = GameObjectOf(field.GetValue(target));
+            if (go == null) return;
+            if (place["$parent"] != null)
+            {
+                var parent = SerializedFields(target.GetType()).First(f => f.Name == (string)place["$parent"]).GetValue(target);
+                go.transform.SetParent(GameObjectOf(parent).transform, false);
+            }
+
+            if (place["$active"] != null) go.SetActive((bool)place["$active"]);
+        }
+
+        private static GameObject GameObjectOf(object value)
+        {
+            return value as GameObject ?? (value as Component)?.gameObject;
         }
 
         private static bool IsPlainSerializable(Type type)

@@ -128,7 +128,7 @@ namespace Raft.Tests
 
             game.Game.Tap("UINotEnoughSpacePopup._extendButton");
 
-            Assert.Equal(left == 0 ? 0 : 1, game.Resolve<WindowsController>().OpenWindows());
+            Assert.Equal(left == 0 ? 1 : 2, game.Resolve<WindowsController>().OpenWindows());
             game.Restart();
             Assert.Equal(left, game.Resolve<PlayerManager>().GetPlayerJson().Dublon);
             Assert.Equal(cells, game.Game.Container.ResolveId<StackContainer>("Backpack").Storage.Cells.Length);

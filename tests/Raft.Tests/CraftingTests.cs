@@ -98,6 +98,21 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void TheHiddenCraftButtonOfALockedRecipeCannotBePressed()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Plastic" }, 4);
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Rope" }, 2);
+            OpenCrafting(game);
+            Select(game, Hook);
+
+            var error = Assert.Throws<ArgumentException>(() => game.Game.Tap("UICraftStudiedInfoPanel._craftButton"));
+
+            Assert.Equal("UICraftStudiedInfoPanel._craftButton is not shown", error.Message);
+            Assert.Equal(0, game.Game.Container.ResolveId<StackContainer>("Belt").Count("Hook"));
+        }
+
+        [Fact]
         public void CraftingAnItemPutsItOnTheBeltForItsIngredientsAndExperience()
         {
             using var game = TestGame.Start();

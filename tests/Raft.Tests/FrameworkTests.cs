@@ -22,17 +22,17 @@ namespace Raft.Tests
             using var game = TestGame.Start();
             var windows = game.Resolve<WindowsController>();
             game.Resolve<InventoryObserver.Transitions>().NotEnoughSpace.Fire(() => { }, () => { });
-            Assert.Equal(1, windows.OpenWindows());
+            Assert.Equal(2, windows.OpenWindows());
 
             game.Game.Tap("UINotEnoughSpacePopup._videoButton");
-            Assert.Equal(2, windows.OpenWindows());
+            Assert.Equal(3, windows.OpenWindows());
             Assert.Contains("Watch a video for one more cell?", game.Game.Screen());
 
             game.Resolve<OnBack>().Fire();
-            Assert.Equal(1, windows.OpenWindows());
+            Assert.Equal(2, windows.OpenWindows());
             game.Game.Tap("UINotEnoughSpacePopup._videoButton");
             game.Resolve<OnBackFull>().Fire();
-            Assert.Equal(0, windows.OpenWindows());
+            Assert.Equal(1, windows.OpenWindows());
         }
 
         [Theory]
@@ -79,7 +79,7 @@ namespace Raft.Tests
             }
 
             Assert.Equal(coins, game.Resolve<PlayerManager>().GetPlayerJson().Dublon);
-            Assert.Equal(bought ? 1 : 0, game.Resolve<WindowsController>().OpenWindows());
+            Assert.Equal(bought ? 2 : 1, game.Resolve<WindowsController>().OpenWindows());
         }
     }
 }

@@ -50,23 +50,26 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void TheBackKeyOpensTheExitWindowOnlyWhileOneWindowIsOpen()
+        public void TheBackKeyOpensTheExitWindowOnlyOnTheBareHud()
         {
             using var game = TestGame.Start();
 
-            game.Game.Back();
-            var alone = game.Game.Screen();
             game.Game.Tap("UIHudControlsPanel._mapButton");
             game.Game.Back();
+            var overMap = game.Game.Screen();
+            game.Game.Tap("UIMapWindowInterface._close");
+            game.Game.Back();
 
-            Assert.DoesNotContain("[UIExitFromGameView]", alone);
+            Assert.DoesNotContain("[UIExitFromGameView]", overMap);
             Assert.Contains("[UIExitFromGameView]", game.Game.Screen());
         }
 
         [Fact]
-        public void OnAnIslandTheHomeButtonOpensTheWayBack()
+        public void OnAnIslandTheHomeButtonOpensTheWayBackOnceTheTutorialIsDone()
         {
             using var game = TestGame.Start();
+            game.Resolve<Acme.Cloud.DataService.Interfaces.IDataService>().SetInt(Quests.TutorialManager.AWAIT_INDEX, -2);
+            game.Restart();
             game.Resolve<MovementController>().SetPosition(new Vector3(400, 0, 0));
             game.Game.Frame();
             var hud = game.Game.Screen();
@@ -317,7 +320,7 @@ namespace Raft.Tests
         }
 
         /// <summary>An item crafted onto the belt, then its cell tapped on the HUD belt.</summary>
-        private static void HoldOnBelt(TestGame game, string uid, int quantity)
+        internal static void HoldOnBelt(TestGame game, string uid, int quantity)
         {
             Belt(game).Put(new ThingType(uid), quantity);
             Object.FindObjectOfType<UIHudBeltPanel>().GetComponentInChildren<UIDragContainerDisplay>().Cells[0]

@@ -429,9 +429,12 @@ namespace Raft.Tests
         public void ACaughtCoinChestOffersItsCoinsForAVideo()
         {
             using var game = TestGame.Start();
+            Assert.DoesNotContain("_buttonDubli", game.Game.Screen());
 
-            game.Resolve<Survival.Signals.AddSpecialItem>().Fire("Dublon");
-            game.Game.Frame();
+            HudTests.HoldOnBelt(game, "Hook", 1);
+            game.Game.Hold("UIHudControlsPanel._actionButton", 0.2f);
+            game.Game.Wait(2);
+            game.Game.Hold("UIHudControlsPanel._actionButton", 5);
             Assert.Matches("_dublonTime: \"0[12]:[0-9]{2}\"", game.Game.Screen());
             game.Game.Tap("UIHudControlsPanel._buttonDubli");
             var offer = System.Text.RegularExpressions.Regex.Match(game.Game.Screen(), "_text: \"\\+([0-9]+) coins\"");
@@ -440,6 +443,7 @@ namespace Raft.Tests
 
             Assert.Equal(int.Parse(offer.Groups[1].Value), Player(game).Dublon);
             Assert.DoesNotContain("_buttonDubli", game.Game.Screen());
+            Assert.DoesNotContain("_dublonTime", game.Game.Screen());
         }
 
         [Fact]

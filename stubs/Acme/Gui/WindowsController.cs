@@ -44,9 +44,10 @@ namespace Acme.Gui.Controllers
         /// Stand-in-only: the open windows, bottom to top.
         public IEnumerable<AbstractWindowManager> Opened => _stack.Select(e => e.Manager).ToList();
 
+        /// The open windows, counting the scene's HUD as the root window beneath them.
         public int OpenWindows()
         {
-            return _stack.Count;
+            return _stack.Count + (UnityEngine.Object.FindObjectOfType<UIHudController>() != null ? 1 : 0);
         }
 
         public OpenSignal<TManager> Window<TManager>() where TManager : AbstractWindowManager
