@@ -89,7 +89,7 @@ namespace Installers
             Container.Bind<SelectionManager>().AsSingle();
 
             Container.Bind<PlayerManager>().AsSingle();
-            Container.Bind<PlayerStatus>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PlayerStatus>().AsSingle();
             Container.Bind<StationManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AdvertiseShow>().AsSingle();
             Container.Bind<AdvertiseSplash>().FromNewComponentOnNewGameObject().AsSingle();

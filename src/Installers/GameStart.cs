@@ -4,13 +4,15 @@ using LoadLevelManager.Signals;
 using Save.Models;
 using Statistics.Signals;
 using Survival.Controllers;
+using UnityEngine.SceneManagement;
 using Zenject;
 
 namespace Installers
 {
     /// <summary>
-    /// Starts the loaded game: loads the player, or creates a new one, and tells the scene's
-    /// managers that the game launched; when the scene unloads it fires UnloadLevel and saves.
+    /// Starts the loaded game: loads the player, or creates a new one with hunger, thirst and
+    /// health full, and tells the scene's managers that the game launched; when the scene unloads
+    /// it fires UnloadLevel and saves.
     /// </summary>
     public class GameStart : IInitializable, IDisposable
     {
@@ -32,20 +34,38 @@ namespace Installers
         {
             if (_playerManager.IsNewPlayer)
             {
-                var player = _playerManager.Create();
-                // Unity's serializer never leaves a saved status null: a new player starts with
-                // the default (empty) hunger, thirst and health.
-                player.Hunger = new Status();
-                player.Thirst = new Status();
-                player.Health = new Status();
+                Fill(_playerManager.Create());
                 _playerManager.Save();
             }
             else
             {
                 _playerManager.Load();
+                // A player back from the respawn window begins the game alive and full (the
+                // "GameOver" scene, which shares this start, keeps the dead player).
+                var player = _playerManager.GetPlayerJson();
+                if (player.IsDie && SceneManager.GetActiveScene().name == "Game")
+                {
+                    player.IsDie = false;
+                    Fill(player);
+                    _playerManager.Save();
+                }
             }
 
             _statisticsInc.Fire("player.gameLaunch");
+        }
+
+        private static void Fill(PlayerJson player)
+        {
+            player.Hunger = Full();
+            player.Thirst = Full();
+            player.Health = Full();
+        }
+
+        private static Status Full()
+        {
+            var status = new Status();
+            status.SetValue(status.Max);
+            return status;
         }
 
         public void Dispose()

@@ -1,21 +1,90 @@
+using Acme.Gui.Signals;
+using LoadLevelManager;
 using Save.Models;
+using Spreadsheets.Stepables;
+using Survival.Signals;
+using UnityEngine;
+using Zenject;
 
 namespace Survival.Controllers
 {
     /// <summary>
-    /// The player's hunger and thirst as kept in the player's save.
+    /// The player's hunger, thirst and health as kept in the player's save. Hunger and thirst lose
+    /// a point every so many seconds of play; an empty one hurts instead, and empty health is death.
     /// </summary>
-    public class PlayerStatus
+    public class PlayerStatus : IInitializable, IStepable
     {
         private readonly PlayerManager _playerManager;
+        private readonly StatusesSettings _settings;
+        private readonly Damage _damage;
+        private readonly Pause _pause;
+        private readonly LevelManager _levelManager;
+        private bool _isPause;
 
-        public PlayerStatus(PlayerManager playerManager)
+        public PlayerStatus(PlayerManager playerManager, StatusesSettings settings, Damage damage, Pause pause,
+            LevelManager levelManager)
         {
             _playerManager = playerManager;
+            _settings = settings;
+            _damage = damage;
+            _pause = pause;
+            _levelManager = levelManager;
         }
 
         public Status Hunger => _playerManager.GetPlayerJson().Hunger;
 
         public Status Thirst => _playerManager.GetPlayerJson().Thirst;
+
+        public Status Health => _playerManager.GetPlayerJson().Health;
+
+        /// <summary>
+        /// Paused with the game, and while the player is dead (the "GameOver" scene).
+        /// </summary>
+        public bool IsPaused => _isPause || _playerManager.GetPlayerJson().IsDie;
+
+        public void Initialize()
+        {
+            _pause.Listen(OnPause);
+        }
+
+        private void OnPause(bool pause)
+        {
+            _isPause = pause;
+        }
+
+        public void Step()
+        {
+            Step(Hunger, "Hunger", _settings.HungerSeconds);
+            Step(Thirst, "Thirst", _settings.ThirstSeconds);
+        }
+
+        private void Step(Status status, string cause, float seconds)
+        {
+            status.Timer += Time.deltaTime;
+            if (status.Timer < seconds || IsPaused)
+            {
+                return;
+            }
+
+            status.Timer -= seconds;
+            if (status.Value > 0)
+            {
+                status.Change(-1);
+                return;
+            }
+
+            _damage.Fire(cause, _settings.Damage);
+            Health.Change(-_settings.Damage);
+            if (Health.Value > 0)
+            {
+                return;
+            }
+
+            var player = _playerManager.GetPlayerJson();
+            player.IsDie = true;
+            player.Death = cause;
+            _playerManager.Save();
+            _levelManager.LoadScene("GameOver");
+        }
     }
 }
