@@ -262,6 +262,8 @@ namespace Raft.Tests
             using var game = TestGame.Start();
             game.Resolve<StackContainer>().Put(new ThingType { Uid = consumed }, 1);
             game.Resolve<PlayerManager>().GetPlayerJson().Dublon = 10;
+            game.Resolve<PlayerStatus>().Hunger.SetValue(0);
+            game.Resolve<PlayerStatus>().Thirst.SetValue(0);
             var bonfire = OpenStation(game, "Bonfire");
 
             game.Game.Tap("UIRecipesUpgradablePanel._slots[" + recipe + "]");

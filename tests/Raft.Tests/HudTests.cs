@@ -81,6 +81,7 @@ namespace Raft.Tests
         public void TheActionButtonDrinksTheHeldItem()
         {
             using var game = TestGame.Start();
+            game.Resolve<PlayerStatus>().Thirst.SetValue(0);
             HoldOnBelt(game, "QuestBottle", 2);
 
             game.Game.Tap("UIHudControlsPanel._actionButton");
@@ -93,6 +94,7 @@ namespace Raft.Tests
         public void NothingIsDrunkWhileThePauseWindowIsOpen()
         {
             using var game = TestGame.Start();
+            game.Resolve<PlayerStatus>().Thirst.SetValue(0);
             HoldOnBelt(game, "QuestBottle", 2);
             game.Game.Tap("UIHudControlsPanel._pauseButton");
 
@@ -227,6 +229,50 @@ namespace Raft.Tests
             }
 
             Assert.Contains("_amount: \"-12\"", game.Game.Screen());
+        }
+
+        // Hunger and thirst.
+
+        [Theory]
+        [InlineData("Hunger")]
+        [InlineData("Thirst")]
+        public void AnEmptyHungerOrThirstHurtsEachStepOnTheHud(string empty)
+        {
+            using var game = TestGame.Start();
+            var status = game.Resolve<PlayerStatus>();
+            var settings = game.Resolve<StatusesSettings>();
+            (empty == "Hunger" ? status.Hunger : status.Thirst).SetValue(0);
+
+            game.Game.Wait((empty == "Hunger" ? settings.HungerSeconds : settings.ThirstSeconds) + 0.5f);
+
+            Assert.Contains("_amount: \"-" + settings.Damage + "\"", game.Game.Screen());
+            Assert.Equal(status.Health.Max - settings.Damage, status.Health.Value);
+        }
+
+        [Fact]
+        public void ANewPlayersFullHungerCountsDownThroughARestart()
+        {
+            using var game = TestGame.Start();
+            var seconds = game.Resolve<StatusesSettings>().HungerSeconds;
+
+            game.Game.Wait(seconds / 2);
+            game.Restart();
+            game.Game.Wait(seconds / 2 + 0.5f);
+
+            var hunger = game.Resolve<PlayerStatus>().Hunger;
+            Assert.Equal(hunger.Max - 1, hunger.Value);
+        }
+
+        [Fact]
+        public void NothingIsLostWhileThePauseWindowIsOpen()
+        {
+            using var game = TestGame.Start();
+            game.Game.Tap("UIHudControlsPanel._pauseButton");
+
+            game.Game.Wait(game.Resolve<StatusesSettings>().HungerSeconds + 0.5f);
+
+            Assert.True(game.Resolve<PlayerStatus>().Hunger.IsMaximum);
+            Assert.True(game.Resolve<PlayerStatus>().Thirst.IsMaximum);
         }
 
         // Job 5: experience and level.

@@ -166,6 +166,8 @@ namespace Raft.Tests
         public void AHungryPlayerIsOfferedTheTripsFoodAndWaterBeforeSailing()
         {
             using var game = TestGame.Start();
+            game.Resolve<PlayerStatus>().Hunger.SetValue(0);
+            game.Resolve<PlayerStatus>().Thirst.SetValue(0);
             game.Game.Tap("UIHudMarkerView.Tutorialisland");
 
             game.Game.Tap("SwimToIslandWindow._ok");

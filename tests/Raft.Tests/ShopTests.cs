@@ -117,15 +117,17 @@ namespace Raft.Tests
             Assert.Null(Top(game));
         }
     
+        /// <summary>A hungry player with one step's health left plays through hunger's next step.</summary>
         private static TestGame Die(int coins)
         {
             var game = TestGame.Start();
-            Player(game).Death = "Hunger";
             Player(game).Dublon = coins;
             game.Resolve<Statistics.StatisticsManager>();
             game.Resolve<Statistics.Signals.StatisticsAdd>().Fire("player.enemyKills", 3);
-            game.Resolve<LoadLevelManager.LevelManager>().LoadScene("GameOver");
-            game.Game.Frame();
+            var settings = game.Resolve<StatusesSettings>();
+            game.Resolve<PlayerStatus>().Hunger.SetValue(0);
+            game.Resolve<PlayerStatus>().Health.SetValue(settings.Damage);
+            game.Game.Wait(settings.HungerSeconds + 1);
             return game;
         }
 
@@ -160,9 +162,10 @@ namespace Raft.Tests
 
             Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             var player = game.Resolve<PlayerManager>().LoadData();
-            Assert.True(player.IsDie);
+            Assert.False(player.IsDie);
             Assert.Equal(type, player.RespawnType);
             Assert.Equal(coinsLeft, player.Dublon);
+            Assert.True(player.Hunger.IsMaximum && player.Thirst.IsMaximum && player.Health.IsMaximum);
         }
 
         [Fact]
@@ -178,6 +181,19 @@ namespace Raft.Tests
             Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.IsType<RespawnWindowManager>(Top(game));
             Assert.Equal(49, Player(game).Dublon);
+        }
+
+        [Fact]
+        public void TheRespawnWindowsBankButtonOpensTheBank()
+        {
+            using var game = Die(0);
+            game.Game.Tap("StatisticsWindowView._next");
+            game.Game.Wait(1);
+
+            game.Game.Tap("RespawnWindowView._bank");
+
+            Assert.IsType<BankManager>(Top(game));
+            Assert.Contains("[UIRegularIAPsPanel]", game.Game.Screen());
         }
 
         private static Advertising.Enums.Result? ShowVideo(TestGame game)
