@@ -1,5 +1,6 @@
 using System;
 using Acme.Cloud.DataService.Interfaces;
+using LoadLevelManager;
 using LoadLevelManager.Signals;
 using Save.Models;
 using Statistics.Signals;
@@ -20,10 +21,12 @@ namespace Installers
         private readonly StatisticsInc _statisticsInc;
         private readonly UnloadLevel _unloadLevel;
         private readonly IDataService _dataService;
+        private readonly LevelManager _levelManager;
 
         public GameStart(PlayerManager playerManager, StatisticsInc statisticsInc, UnloadLevel unloadLevel,
-            IDataService dataService)
+            IDataService dataService, LevelManager levelManager)
         {
+            _levelManager = levelManager;
             _dataService = dataService;
             _playerManager = playerManager;
             _statisticsInc = statisticsInc;
@@ -41,9 +44,14 @@ namespace Installers
             {
                 _playerManager.Load();
                 // A player back from the respawn window begins the game alive and full (the
-                // "GameOver" scene, which shares this start, keeps the dead player).
+                // "GameOver" scene, which shares this start, keeps the dead player); one who left
+                // the game over screen without choosing a way back goes back to it.
                 var player = _playerManager.GetPlayerJson();
-                if (player.IsDie && SceneManager.GetActiveScene().name == "Game")
+                if (player.IsDie && player.RespawnType == RespawnType.None && SceneManager.GetActiveScene().name == "Game")
+                {
+                    _levelManager.LoadScene("GameOver");
+                }
+                else if (player.IsDie && SceneManager.GetActiveScene().name == "Game")
                 {
                     player.IsDie = false;
                     Fill(player);

@@ -147,6 +147,19 @@ namespace Raft.Tests
             Assert.Contains("_respawnButtons[2]: \"50\" [button]", game.Game.Screen());
         }
 
+        [Fact]
+        public void ARestartBeforeAWayBackIsChosenReturnsToTheGameOverScreen()
+        {
+            using var game = Die(0);
+
+            game.Restart();
+            game.Game.Wait(1);
+
+            Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Contains("_heading: \"YOU STARVED\"", game.Game.Screen());
+            Assert.True(Player(game).IsDie);
+        }
+
         [Theory]
         [InlineData(0, 60, RespawnType.Free, 60)]
         [InlineData(1, 60, RespawnType.Video, 60)]

@@ -61,7 +61,7 @@ namespace Survival.Controllers
         private void Step(Status status, string cause, float seconds)
         {
             status.Timer += Time.deltaTime;
-            if (status.Timer < seconds || IsPaused)
+            if (status.Timer < seconds)
             {
                 return;
             }
@@ -83,6 +83,7 @@ namespace Survival.Controllers
             var player = _playerManager.GetPlayerJson();
             player.IsDie = true;
             player.Death = cause;
+            player.RespawnType = RespawnType.None;
             _playerManager.Save();
             _levelManager.LoadScene("GameOver");
         }
