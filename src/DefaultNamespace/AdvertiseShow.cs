@@ -292,12 +292,12 @@ namespace DefaultNamespace
         {
             public readonly Acme.Gui.Signals.OpenSignal<global::Survival.Windows.AlertAttentionPopupManager, string> Alert;
             public readonly Acme.Gui.Signals.OpenSignal<global::Survival.Windows.NoAdvManager> DisableAdv;
-            public readonly Acme.Gui.Signals.OpenSignal<Survival.Windows.VideoUnavailablePopup> VideoUnavailable;
+            public readonly Acme.Gui.Signals.OpenSignal<global::Survival.Windows.NoAdvManager> VideoUnavailable;
             public Transitions(WindowsController windows)
             {
                 Alert = windows.Window<global::Survival.Windows.AlertAttentionPopupManager, string>();
                 DisableAdv = windows.Window<global::Survival.Windows.NoAdvManager>();
-                VideoUnavailable = windows.Window<Survival.Windows.VideoUnavailablePopup>();
+                VideoUnavailable = windows.Window<global::Survival.Windows.NoAdvManager>();
             }
         }
 

@@ -243,7 +243,7 @@ namespace Raft.Tests
                     Assert.Null(Top(game));
                     PassTheVideoWait(game);
 
-                    if (i < 4) Assert.IsType<DefaultNamespace.Survival.Windows.VideoUnavailablePopup>(Top(game));
+                    if (i < 4) Assert.IsType<NoAdvManager>(Top(game));
                     else Assert.IsType<AlertAttentionPopupManager>(Top(game));
                     game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
                 }
@@ -290,15 +290,25 @@ namespace Raft.Tests
             Assert.Null(Top(game));
         }
 
+        /// <summary>A video asked for while no ad is available shows the no-ads window, whose OK opens the bank.</summary>
         private static void OpenBankFromTheNoAdsWindow(TestGame game)
         {
-            game.Resolve<DefaultNamespace.AdvertiseShow.Transitions>().DisableAdv.Fire();
-            game.Game.Frame();
+            AdvertiseController.Ready = false;
+            try
+            {
+                ShowVideo(game);
+                PassTheVideoWait(game);
+            }
+            finally
+            {
+                AdvertiseController.Ready = true;
+            }
+
             game.Game.Tap("UIInfoWindowNoAdv._okButton");
         }
 
         [Fact]
-        public void TheNoAdsWindowLeadsToTheBank()
+        public void WithNoAdAVideoRequestShowsTheNoAdsWindowThatLeadsToTheBank()
         {
             using var game = TestGame.Start();
 
