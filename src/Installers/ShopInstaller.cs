@@ -1,6 +1,7 @@
 using Boxes;
 using Survival.Views.UIPanels;
 using Survival.Views.UIView;
+using Survival.Windows;
 using Survival.Windows.Panels;
 using UnityEngine;
 using Zenject;
@@ -20,6 +21,17 @@ namespace Installers
             Container.Bind<UIRegularIAPsPanel>().FromNewComponentOnNewGameObject().AsSingle();
             Container.BindInterfacesAndSelfTo<ChestManagerExtendable>().AsSingle();
             Container.Bind<UIChestPanelExtendable>().FromNewComponentOnNewGameObject().AsSingle();
+
+            // The lottery window the window stack opens is the one the stepper steps; its view starts hidden.
+            Container.BindInterfacesAndSelfTo<LotteryBoxWindowManager>().AsSingle();
+            Container.Bind<UILotteryBoxWindow>().FromMethod(c =>
+            {
+                var view = new GameObject(nameof(UILotteryBoxWindow));
+                view.SetActive(false);
+                view.AddComponent<UILotteryBoxWindow>();
+                c.Container.InjectGameObject(view);
+                return view.GetComponent<UILotteryBoxWindow>();
+            }).AsSingle();
 
             Container.BindInterfacesTo<ShopStart>().AsSingle();
         }

@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Resources and Unity's serializer (Unity is not rebuilt): assets are JSON files in
 // Resources/ next to the running assembly, read with Newtonsoft.Json into public and [SerializeField] fields;
 // new components get blank objects in their null serialized fields, as a prefab's wiring would give them,
-// and their arrays of them the length (and their objects the other components) that Resources/Prefabs/<View>.json
-// gives.
+// and their arrays of them the length (and their objects the other components, or a hidden start) that
+// Resources/Prefabs/<View>.json gives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -198,12 +198,14 @@ namespace UnityEngine
             return length == null ? 0 : (int)length;
         }
 
-        /// <summary>The prefab's other components on a view's blank object: Resources/Prefabs/&lt;View&gt;.json holds
-        /// {"field": ["Animator"]}.</summary>
+        /// <summary>The prefab's other components on a view's blank object, or that it starts hidden:
+        /// Resources/Prefabs/&lt;View&gt;.json holds {"field": ["Animator"]} or {"field": {"$active": false}}.</summary>
         private static void AddPrefabComponents(FieldInfo field, GameObject gameObject)
         {
             var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
-            if (!File.Exists(file) || !(JObject.Parse(File.ReadAllText(file))[field.Name] is JArray names)) return;
+            var prefab = File.Exists(file) ? JObject.Parse(File.ReadAllText(file))[field.Name] : null;
+            if (prefab is JObject json && json["$active"] != null) gameObject._activeSelf = (bool)json["$active"];
+            if (!(prefab is JArray names)) return;
             foreach (var name in names)
             {
                 gameObject.AddComponent(Type.GetType("UnityEngine." + name, true));

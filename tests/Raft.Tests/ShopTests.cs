@@ -436,6 +436,28 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void AClosedLotteryBoxShowsItsCooldownAndNoOpenButtonsAlsoAfterARestart()
+        {
+            using var game = TestGame.Start();
+            var box = game.Resolve<Survival.Signals.Constructions>().Find("LotteryBox");
+            game.Resolve<Construct.Controllers.Builder>().Create(box, box.Placement, new UnityEngine.Vector3(0, 0, 1), UnityEngine.Quaternion.identity);
+            game.Game.Click("LotteryBox(Clone)");
+            game.Game.Tap("UILotteryBoxWindow._close");
+
+            for (var restart = 0; restart < 2; restart++)
+            {
+                game.Game.Click("LotteryBox(Clone)");
+                game.Game.Wait(1);
+
+                var screen = game.Game.Screen();
+                Assert.Matches("_timer: \"Available in 00:(09:5[0-9]|10:00)\"", screen);
+                Assert.DoesNotContain("_open", screen);
+                game.Game.Tap("UILotteryBoxWindow._cross");
+                game.Restart();
+            }
+        }
+
+        [Fact]
         public void ACaughtCoinChestOffersItsCoinsForAVideo()
         {
             using var game = TestGame.Start();
