@@ -178,6 +178,26 @@ namespace Raft.Tests
             Assert.Equal(0, game.Resolve<PlayerStatus>().Hunger.Value);
         }
 
+        [Fact]
+        public void AfterTheTutorialTheBoatMarkerOnALandedIslandTakesThePlayerBackToTheRaft()
+        {
+            using var game = TestGame.Start();
+            Feed(game);
+            game.Resolve<Quests.TutorialManager>().GetJson().IsTutorialDone = true;
+            Assert.DoesNotContain(Markers(game), b => b.name.StartsWith("Boat"));
+            game.Game.Tap("UIHudMarkerView.Tutorialisland");
+            game.Game.Tap("SwimToIslandWindow._ok");
+            game.Game.Wait(31);
+
+            var boat = Markers(game).Single(b => b.name.StartsWith("Boat")).name;
+            game.Game.Tap("UIHudMarkerView." + boat);
+            Assert.Contains("_header: \"Back to the raft\"", game.Game.Screen());
+            game.Game.Tap("YesNoPopup._yesButton");
+
+            Assert.Equal(Vector3.zero, game.Resolve<MovementController>().GetPosition());
+            Assert.DoesNotContain(Markers(game), b => b.name.StartsWith("Boat"));
+        }
+
         [Theory]
         [InlineData("_freeAcc", false, 5)]
         [InlineData("_videoAcc", false, 5)]

@@ -478,9 +478,23 @@ namespace Survival.Islands
             _spawing.CreateResources(_model, emodel);
             _model.InMoving = false;
 
+            // The island's boat gets its HUD marker, taken away on the way back to the raft.
+            if (_boatView != null)
+            {
+                CreateBoatMarker();
+                _playerOnIsland.Listen(OnPlayerOnIsland);
+            }
+
             _save();
             _analyticsRaft.OnIslandStart();
             _navigator.ShowNearInteractionObject();
+        }
+
+        private void OnPlayerOnIsland(bool onIsland, Data.Index island)
+        {
+            if (onIsland) return;
+            _playerOnIsland.Unlisten(OnPlayerOnIsland);
+            DestroyMarkers();
         }
 
         /// <summary>
