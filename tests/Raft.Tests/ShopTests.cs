@@ -272,7 +272,7 @@ namespace Raft.Tests
                     Assert.Null(Top(game));
                     PassTheVideoWait(game);
 
-                    if (i < 4) Assert.IsType<DefaultNamespace.Survival.Windows.VideoUnavailablePopup>(Top(game));
+                    if (i < 4) Assert.IsType<NoAdvManager>(Top(game));
                     else Assert.IsType<AlertAttentionPopupManager>(Top(game));
                     game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
                 }
@@ -319,15 +319,25 @@ namespace Raft.Tests
             Assert.Null(Top(game));
         }
 
+        /// <summary>A video asked for while no ad is available shows the no-ads window, whose OK opens the bank.</summary>
         private static void OpenBankFromTheNoAdsWindow(TestGame game)
         {
-            game.Resolve<DefaultNamespace.AdvertiseShow.Transitions>().DisableAdv.Fire();
-            game.Game.Frame();
+            AdvertiseController.Ready = false;
+            try
+            {
+                ShowVideo(game);
+                PassTheVideoWait(game);
+            }
+            finally
+            {
+                AdvertiseController.Ready = true;
+            }
+
             game.Game.Tap("UIInfoWindowNoAdv._okButton");
         }
 
         [Fact]
-        public void TheNoAdsWindowLeadsToTheBank()
+        public void WithNoAdAVideoRequestShowsTheNoAdsWindowThatLeadsToTheBank()
         {
             using var game = TestGame.Start();
 
@@ -452,6 +462,28 @@ namespace Raft.Tests
             OpenLotteryBox(game);
             Assert.Contains("_timer:", game.Game.Screen());
             Assert.DoesNotContain("_open", game.Game.Screen());
+        }
+
+        [Fact]
+        public void AClosedLotteryBoxShowsItsCooldownAndNoOpenButtonsAlsoAfterARestart()
+        {
+            using var game = TestGame.Start();
+            var box = game.Resolve<Survival.Signals.Constructions>().Find("LotteryBox");
+            game.Resolve<Construct.Controllers.Builder>().Create(box, box.Placement, new UnityEngine.Vector3(0, 0, 1), UnityEngine.Quaternion.identity);
+            game.Game.Click("LotteryBox(Clone)");
+            game.Game.Tap("UILotteryBoxWindow._close");
+
+            for (var restart = 0; restart < 2; restart++)
+            {
+                game.Game.Click("LotteryBox(Clone)");
+                game.Game.Wait(1);
+
+                var screen = game.Game.Screen();
+                Assert.Matches("_timer: \"Available in 00:(09:5[0-9]|10:00)\"", screen);
+                Assert.DoesNotContain("_open", screen);
+                game.Game.Tap("UILotteryBoxWindow._cross");
+                game.Restart();
+            }
         }
 
         [Fact]
