@@ -218,6 +218,25 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void ATappedFishNetShowsItsCatchWhichIsTakenIntoTheBackpack()
+        {
+            using var game = TestGame.Start();
+            Place(game, "WoodenFoundation", 0.5f);
+            var output = Output(game, Place(game, "FishNet", 0.5f));
+            game.Game.Wait(10.5f);
+
+            game.Game.Click("FishNet(Clone)");
+            var panel = game.Game.Screen().Split("\n[").First(v => v.StartsWith("UIChestPanelExtendable]"));
+            Assert.Contains("_chest: ", panel);
+            var caught = output[0].Thing.Uid.Uid;
+            var amount = output[0].Quantity;
+            game.Game.Drag("UIChestPanelExtendable._chest", 0, "UIInventoryInfoPanelNEW._itemsRight", 0);
+
+            Assert.True(output[0].IsEmpty());
+            Assert.Equal(amount, game.Resolve<StackContainer>().Count(caught));
+        }
+
+        [Fact]
         public void ThreeAxeHitsDismantleABuildingAndRefundHalfItsIngredients()
         {
             using var game = TestGame.Start();

@@ -21,7 +21,8 @@ namespace Survival.Controllers
     /// numbers. The numbers live in the player's save (UidEntries names the station of each of
     /// Entries), so a rebuilt station finds its slots, timers and level again. Current is the
     /// station the player opened last; a station with production slots opens in its window, the
-    /// lottery box in the lottery window and a station with storage alone as a chest beside the backpack.
+    /// lottery box in the lottery window and a station with storage alone (a chest, or a net or rain
+    /// catcher with only its output) as a chest beside the backpack.
     /// </summary>
     public class StationManager
     {
@@ -157,7 +158,7 @@ namespace Survival.Controllers
                 _window.Fire(string.Empty);
             else if (Current.Name == "LotteryBox")
                 _lottery.Fire();
-            else if (Current.StorageInput.Cells.Length > 0)
+            else if (Current.StorageInput.Cells.Length > 0 || Current.StorageOutput.Cells.Length > 0)
                 _chest.Fire("ChestExtendable");
         }
 

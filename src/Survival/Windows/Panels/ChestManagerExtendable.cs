@@ -16,7 +16,8 @@ using UnityEngine;
 namespace Survival.Windows.Panels
 {
     /// <summary>
-    /// Chest panel that can enlarge the station's input storage with coins or an ad.
+    /// Chest panel that can enlarge the station's input storage (or the output of a station without
+    /// input) with coins or an ad.
     /// </summary>
     public class ChestManagerExtendable : IBackpack, IPanel
     {
@@ -54,8 +55,11 @@ namespace Survival.Windows.Panels
         public void Attach(Transform parent)
         {
             _view.Attach(parent);
-            // The storage is read at attach time, so it follows the current station.
-            _storage = _stationManager.Current.StorageInput;
+            // The storage is read at attach time, so it follows the current station; a station with
+            // no input (a net, a rain catcher) shows its output.
+            _storage = _stationManager.Current.StorageInput.Cells.Length > 0
+                ? _stationManager.Current.StorageInput
+                : _stationManager.Current.StorageOutput;
             _view.SetInventory(_storage);
         }
 
