@@ -211,7 +211,10 @@ namespace Host
             return behaviour.GetType().GetMethod("OnMouseUpAsButton", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
 
-        /// <summary>The shown 2D objects of the world (sprites): name, sprite, place, and whether a click reaches them.</summary>
+        /// <summary>
+        /// The shown 2D objects of the world (sprites): name, sprite, place, and whether a click reaches them;
+        /// then the other objects a click reaches (a collider and a click handler, as a placed station or a chest).
+        /// </summary>
         private static string World()
         {
             var text = new StringBuilder();
@@ -221,6 +224,13 @@ namespace Host
                 var position = go.transform.position;
                 var click = go.GetComponents<MonoBehaviour>().Any(b => Clicker(b) != null) ? " [click]" : string.Empty;
                 text.AppendLine(FormattableString.Invariant($"  {go.name}: {(sprite.sprite != null ? sprite.sprite.name : "-")} ({position.x:0.#}, {position.y:0.#}){click}"));
+            }
+
+            foreach (var go in UnityEngine.Object.FindObjectsOfType<Collider>().Select(c => c.gameObject).Distinct()
+                .Where(g => g.GetComponent<SpriteRenderer>() == null && g.GetComponents<MonoBehaviour>().Any(b => Clicker(b) != null)))
+            {
+                var position = go.transform.position;
+                text.AppendLine(FormattableString.Invariant($"  {go.name}: - ({position.x:0.#}, {position.y:0.#}, {position.z:0.#}) [click]"));
             }
 
             return text.Length == 0 ? string.Empty : "[World]" + Environment.NewLine + text;

@@ -260,6 +260,39 @@ namespace Raft.Tests
             Assert.Equal(new[] { pulse }, animators.Where(a => a.GetBool(Animator.StringToHash("Pulse"))).Select(a => a.name));
         }
 
+        [Fact]
+        public void TheMainChestOfALandedIslandOpensTheMainBoxWhoseLastPrizeTakesTheChestAway()
+        {
+            using var game = TestGame.Start();
+            Feed(game);
+            var backpack = game.Resolve<StackContainer>();
+            backpack.Put(new ThingType("Hammer"), 1);
+            var player = game.Resolve<PlayerManager>().GetPlayerJson();
+            player.Dublon = 19;
+            game.Game.Tap("UIHudMarkerView." + Markers(game).First(b => b.name.StartsWith("Island")).name);
+            game.Game.Tap("SwimToIslandWindow._ok");
+            game.Game.Wait(61);
+            Assert.Contains("MainChest(Clone): - (", game.Game.Screen());
+
+            game.Game.Click("MainChest(Clone)");
+            var prizes = System.Text.RegularExpressions.Regex.Matches(game.Game.Screen(), "_prizes\\[[0-9]\\]: <[^>]+> <[^>]+> \"([0-9]+)\"");
+            Assert.Equal(3, prizes.Count);
+            game.Game.Tap("UIMainBoxOpenView._open"); // free
+            game.Game.Tap("UIMainBoxPrizeOpen._againButton");
+            game.Game.Tap("UIMainBoxOpenView._open"); // video
+            game.Game.Tap("UIMainBoxPrizeOpen._againButton");
+            Assert.Contains("_cost: \"20\"", game.Game.Screen());
+            game.Game.Tap("UIMainBoxOpenView._open"); // too few coins
+            Assert.Contains("_prizes[0]", game.Game.Screen());
+            player.Dublon = 25;
+            game.Game.Tap("UIMainBoxOpenView._open");
+            game.Game.Tap("UIMainBoxOpenView._close[0]");
+
+            Assert.Equal(5, player.Dublon);
+            Assert.Equal(1 + prizes.Sum(m => int.Parse(m.Groups[1].Value)), new[] { "Hammer", "Axe", "Rope", "Wood" }.Sum(backpack.Count));
+            Assert.DoesNotContain("MainChest", game.Game.Screen());
+        }
+
         private static PlayerStatus Feed(TestGame game)
         {
             var player = game.Resolve<PlayerStatus>();

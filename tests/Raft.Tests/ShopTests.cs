@@ -3,7 +3,6 @@ using System.Linq;
 using Acme.Gui.Controllers;
 using Advertising;
 using Containers.Controllers;
-using Containers.Models;
 using ItemsPurchase;
 using ItemsPurchase.Signals;
 using Save.Models;
@@ -345,38 +344,6 @@ namespace Raft.Tests
             game.Resolve<Acme.Gui.Signals.OnBackFull>().Fire();
             OpenBankFromTheNoAdsWindow(game);
             Assert.Contains("_videoCell: \"1/1\" [button]", game.Game.Screen());
-        }
-
-        [Fact]
-        public void EachMainBoxStepCostsItsPriceAndGivesOnePrizeThenTheBoxIsRemoved()
-        {
-            using var game = TestGame.Start();
-            Player(game).Dublon = 30;
-            var storage = new Storage(new Storage.Settings { Uid = "MainBox", Size = 3 });
-            storage.Cells[0].Put(game.Resolve<Items>().Get("Wood"), 3);
-            storage.Cells[1].Put(game.Resolve<Items>().Get("Rope"), 2);
-            storage.Cells[2].Put(game.Resolve<Items>().Get("Hammer"), 1);
-            var removed = false;
-            game.Resolve<DropContainers.Models.RemoveDropContainer>().Listen(() => removed = true);
-            game.Resolve<WindowsController>().Window<MainBoxOpenManager, Container>()
-                .Fire(new Container { Uid = "MainChest", ItemsToDrop = storage });
-            game.Game.Frame();
-
-            game.Game.Tap("UIMainBoxOpenView._open"); // free
-            game.Game.Tap("UIMainBoxPrizeOpen._againButton");
-            game.Game.Tap("UIMainBoxOpenView._open"); // video
-            game.Game.Tap("UIMainBoxPrizeOpen._againButton");
-            Assert.Contains("_cost: \"20\"", game.Game.Screen());
-            game.Game.Tap("UIMainBoxOpenView._open"); // coins
-            Assert.False(removed);
-            game.Game.Tap("UIMainBoxOpenView._close[0]");
-
-            Assert.True(removed);
-            Assert.All(storage.Cells, Assert.Null);
-            Assert.Equal(10, Player(game).Dublon);
-            var backpack = game.Resolve<StackContainer>();
-            Assert.Equal(new[] { 3, 2, 1 }, new[] { backpack.Count("Wood"), backpack.Count("Rope"), backpack.Count("Hammer") });
-            Assert.Null(Top(game));
         }
 
         /// <summary>A placed station opened by the player, as the station's prefab and builder give it.</summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DefaultNamespace;
 using DefaultNamespace.Survival.Islands;
+using Survival.Ai.Enemy.Models;
 using Survival.Islands.Data;
 using UnityEngine;
 using Zenject;
@@ -36,14 +37,18 @@ namespace Markers.Models
         }
 
         /// <summary>
-        /// Each drop container of the island takes the drop place of its number.
+        /// Each drop container of the island takes the drop place of its number, and can take itself
+        /// off the island's list.
         /// </summary>
         public void Create(EnvironmentModel environment, IslandModel model)
         {
             var spawned = Get(_resources, model.id);
             for (var i = 0; i < model.Containers.Count && i < environment.GetMaxDropPlaces(); i++)
             {
-                spawned.Add(Spawn(model.Containers[i].Container.gameObject, environment.GetDropPlace(i)));
+                var container = model.Containers[i];
+                var chest = Spawn(container.Container.gameObject, environment.GetDropPlace(i));
+                chest.GetComponent<DropContainerComponent>().RemoveFromIsland = () => model.Containers.Remove(container);
+                spawned.Add(chest);
             }
         }
 
