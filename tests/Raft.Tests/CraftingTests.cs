@@ -226,14 +226,13 @@ namespace Raft.Tests
             game.Game.Wait(10.5f);
 
             game.Game.Click("FishNet(Clone)");
-            var panel = game.Game.Screen().Split("\n[").First(v => v.StartsWith("UIChestPanelExtendable]"));
-            Assert.Contains("_chest: ", panel);
-            var caught = output[0].Thing.Uid.Uid;
+            var caught = output[0].Thing;
             var amount = output[0].Quantity;
+            Assert.Contains("_chest: <" + caught.Icon + "> \"" + amount + "\"", game.Game.Screen());
             game.Game.Drag("UIChestPanelExtendable._chest", 0, "UIInventoryInfoPanelNEW._itemsRight", 0);
 
             Assert.True(output[0].IsEmpty());
-            Assert.Equal(amount, game.Resolve<StackContainer>().Count(caught));
+            Assert.Equal(amount, game.Resolve<StackContainer>().Count(caught.Uid.Uid));
         }
 
         [Fact]

@@ -264,14 +264,9 @@ namespace Raft.Tests
         public void TheMainChestOfALandedIslandOpensTheMainBoxWhoseLastPrizeTakesTheChestAway()
         {
             using var game = TestGame.Start();
-            Feed(game);
-            var backpack = game.Resolve<StackContainer>();
-            backpack.Put(new ThingType("Hammer"), 1);
             var player = game.Resolve<PlayerManager>().GetPlayerJson();
             player.Dublon = 19;
-            game.Game.Tap("UIHudMarkerView." + Markers(game).First(b => b.name.StartsWith("Island")).name);
-            game.Game.Tap("SwimToIslandWindow._ok");
-            game.Game.Wait(61);
+            Land(game);
             Assert.Contains("MainChest(Clone): - (", game.Game.Screen());
 
             game.Game.Click("MainChest(Clone)");
@@ -289,8 +284,41 @@ namespace Raft.Tests
             game.Game.Tap("UIMainBoxOpenView._close[0]");
 
             Assert.Equal(5, player.Dublon);
+            var backpack = game.Resolve<StackContainer>();
             Assert.Equal(1 + prizes.Sum(m => int.Parse(m.Groups[1].Value)), new[] { "Hammer", "Axe", "Rope", "Wood" }.Sum(backpack.Count));
             Assert.DoesNotContain("MainChest", game.Game.Screen());
+        }
+
+        [Fact]
+        public void AMainBoxClosedHalfwayKeepsItsPrizesAndStepForTheNextTapOnItsChest()
+        {
+            using var game = TestGame.Start();
+            Land(game);
+            game.Game.Click("MainChest(Clone)");
+            game.Game.Tap("UIMainBoxOpenView._open");
+            game.Game.Tap("UIMainBoxPrizeOpen._againButton");
+            var box = MainBox(game);
+            Assert.Contains("_cost: \"0\"", box);
+            game.Game.Tap("UIMainBoxOpenView._close[0]");
+
+            game.Game.Click("MainChest(Clone)");
+
+            Assert.Equal(box, MainBox(game));
+        }
+
+        private static string MainBox(TestGame game)
+        {
+            return game.Game.Screen().Split("\n[").First(v => v.StartsWith("UIMainBoxOpenView]"));
+        }
+
+        /// <summary>Sails to the island past the tutorial one, with the hammer it asks for, and lands.</summary>
+        private static void Land(TestGame game)
+        {
+            Feed(game);
+            game.Resolve<StackContainer>().Put(new ThingType("Hammer"), 1);
+            game.Game.Tap("UIHudMarkerView." + Markers(game).First(b => b.name.StartsWith("Island")).name);
+            game.Game.Tap("SwimToIslandWindow._ok");
+            game.Game.Wait(61);
         }
 
         private static PlayerStatus Feed(TestGame game)
