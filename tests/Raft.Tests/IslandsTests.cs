@@ -282,6 +282,67 @@ namespace Raft.Tests
             Assert.Equal(new[] { pulse }, animators.Where(a => a.GetBool(Animator.StringToHash("Pulse"))).Select(a => a.name));
         }
 
+        [Fact]
+        public void TheMainChestOfALandedIslandOpensTheMainBoxWhoseLastPrizeTakesTheChestAway()
+        {
+            using var game = TestGame.Start();
+            var player = game.Resolve<PlayerManager>().GetPlayerJson();
+            player.Dublon = 19;
+            Land(game);
+            Assert.Contains("MainChest(Clone): - (", game.Game.Screen());
+
+            game.Game.Click("MainChest(Clone)");
+            var prizes = System.Text.RegularExpressions.Regex.Matches(game.Game.Screen(), "_prizes\\[[0-9]\\]: <[^>]+> <[^>]+> \"([0-9]+)\"");
+            Assert.Equal(3, prizes.Count);
+            game.Game.Tap("UIMainBoxOpenView._open"); // free
+            game.Game.Tap("UIMainBoxPrizeOpen._againButton");
+            game.Game.Tap("UIMainBoxOpenView._open"); // video
+            game.Game.Tap("UIMainBoxPrizeOpen._againButton");
+            Assert.Contains("_cost: \"20\"", game.Game.Screen());
+            game.Game.Tap("UIMainBoxOpenView._open"); // too few coins
+            Assert.Contains("_prizes[0]", game.Game.Screen());
+            player.Dublon = 25;
+            game.Game.Tap("UIMainBoxOpenView._open");
+            game.Game.Tap("UIMainBoxOpenView._close[0]");
+
+            Assert.Equal(5, player.Dublon);
+            var backpack = game.Resolve<StackContainer>();
+            Assert.Equal(1 + prizes.Sum(m => int.Parse(m.Groups[1].Value)), new[] { "Hammer", "Axe", "Rope", "Wood" }.Sum(backpack.Count));
+            Assert.DoesNotContain("MainChest", game.Game.Screen());
+        }
+
+        [Fact]
+        public void AMainBoxClosedHalfwayKeepsItsPrizesAndStepForTheNextTapOnItsChest()
+        {
+            using var game = TestGame.Start();
+            Land(game);
+            game.Game.Click("MainChest(Clone)");
+            game.Game.Tap("UIMainBoxOpenView._open");
+            game.Game.Tap("UIMainBoxPrizeOpen._againButton");
+            var box = MainBox(game);
+            Assert.Contains("_cost: \"0\"", box);
+            game.Game.Tap("UIMainBoxOpenView._close[0]");
+
+            game.Game.Click("MainChest(Clone)");
+
+            Assert.Equal(box, MainBox(game));
+        }
+
+        private static string MainBox(TestGame game)
+        {
+            return game.Game.Screen().Split("\n[").First(v => v.StartsWith("UIMainBoxOpenView]"));
+        }
+
+        /// <summary>Sails to the island past the tutorial one, with the hammer it asks for, and lands.</summary>
+        private static void Land(TestGame game)
+        {
+            Feed(game);
+            game.Resolve<StackContainer>().Put(new ThingType("Hammer"), 1);
+            game.Game.Tap("UIHudMarkerView." + Markers(game).First(b => b.name.StartsWith("Island")).name);
+            game.Game.Tap("SwimToIslandWindow._ok");
+            game.Game.Wait(61);
+        }
+
         private static PlayerStatus Feed(TestGame game)
         {
             var player = game.Resolve<PlayerStatus>();
