@@ -198,6 +198,7 @@ namespace Raft.Tests
 
             Assert.Equal(Vector3.zero, game.Resolve<MovementController>().GetPosition());
             Assert.DoesNotContain(Markers(game), b => b.name.StartsWith("Boat"));
+            Assert.Contains(Markers(game), b => b.name == "Tutorialisland");
         }
 
         [Theory]

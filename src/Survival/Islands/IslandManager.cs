@@ -478,7 +478,8 @@ namespace Survival.Islands
             _spawing.CreateResources(_model, emodel);
             _model.InMoving = false;
 
-            // The island's boat gets its HUD marker, taken away on the way back to the raft.
+            // The island's boat gets its HUD marker, taken away on the way back to the raft (the
+            // island's own marker stays, so it can be sailed to again).
             if (_boatView != null)
             {
                 CreateBoatMarker();
@@ -494,7 +495,7 @@ namespace Survival.Islands
         {
             if (onIsland) return;
             _playerOnIsland.Unlisten(OnPlayerOnIsland);
-            DestroyMarkers();
+            _unlistenMarker.Fire(_boatMarker);
         }
 
         /// <summary>
