@@ -81,15 +81,15 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void TheActionButtonDrinksTheHeldItem()
+        public void TheActionButtonDrinksTheHeldItemUpToAFullThirst()
         {
             using var game = TestGame.Start();
-            game.Resolve<PlayerStatus>().Thirst.SetValue(0);
+            game.Resolve<PlayerStatus>().Thirst.SetValue(80);
             HoldOnBelt(game, "QuestBottle", 2);
 
             game.Game.Tap("UIHudControlsPanel._actionButton");
 
-            Assert.Equal(30, game.Resolve<PlayerStatus>().Thirst.Value);
+            Assert.Equal(100, game.Resolve<PlayerStatus>().Thirst.Value);
             Assert.Equal(1, Belt(game).Count("QuestBottle"));
         }
 

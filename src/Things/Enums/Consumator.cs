@@ -24,8 +24,8 @@ namespace Things.Enums
 
         public void Consume(Cell cell)
         {
-            _playerStatus.Hunger.Value += cell.Thing.OnConsume.Hunger;
-            _playerStatus.Thirst.Value += cell.Thing.OnConsume.Thirst;
+            _playerStatus.Hunger.Change(cell.Thing.OnConsume.Hunger);
+            _playerStatus.Thirst.Change(cell.Thing.OnConsume.Thirst);
             cell.Quantity--;
             if (cell.Quantity <= 0)
             {
