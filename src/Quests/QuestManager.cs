@@ -652,8 +652,7 @@ namespace Quests
                 }
                 else
                 {
-                    steps[i++] = new StepProgress(condition.Key, 0, (int)condition.Value, false);
-                    continue;
+                    steps[i] = new StepProgress(condition.Key, 0, (int)condition.Value, false);
                 }
 
                 var summa = ConditionValue(condition, tracking.Value);
