@@ -10,7 +10,7 @@ namespace Survival.Views.UIView
 {
     /// <summary>
     /// One quest in the quest list: its icon, the progress of its conditions, a "new" mark and the
-    /// button that takes the reward once every condition is met.
+    /// button that takes the reward once the quest is done.
     /// </summary>
     public class UINewQuestCell : MonoBehaviour
     {
@@ -28,7 +28,7 @@ namespace Survival.Views.UIView
             _icon.SetSprite(quest.Icon);
             _progress.text = string.Join("\n", quest.Conditions.Select(c => $"{c.Count}/{c.Max}"));
             _new.SetActive(quest.State == QuestsNewManager.State.New);
-            _takeButton.gameObject.SetActive(quest.Conditions.All(c => c.Count >= c.Max));
+            _takeButton.gameObject.SetActive(quest.State == QuestsNewManager.State.Done);
         }
 
         public void Listen(Action onTake)
