@@ -211,7 +211,7 @@ namespace Host
             return behaviour.GetType().GetMethod("OnMouseUpAsButton", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
 
-        /// <summary>The shown 2D objects of the world (sprites): name, sprite, place, and whether a click reaches them.</summary>
+        /// <summary>The shown 2D objects of the world (sprites): name, sprite, place, and whether a click reaches them; then the animations that pulse.</summary>
         private static string World()
         {
             var text = new StringBuilder();
@@ -221,6 +221,11 @@ namespace Host
                 var position = go.transform.position;
                 var click = go.GetComponents<MonoBehaviour>().Any(b => Clicker(b) != null) ? " [click]" : string.Empty;
                 text.AppendLine(FormattableString.Invariant($"  {go.name}: {(sprite.sprite != null ? sprite.sprite.name : "-")} ({position.x:0.#}, {position.y:0.#}){click}"));
+            }
+
+            foreach (var animator in UnityEngine.Object.FindObjectsOfType<Animator>().Where(a => a.GetBool("Pulse")))
+            {
+                text.AppendLine("  " + animator.name + ": pulsing");
             }
 
             return text.Length == 0 ? string.Empty : "[World]" + Environment.NewLine + text;
