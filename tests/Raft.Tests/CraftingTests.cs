@@ -354,6 +354,21 @@ namespace Raft.Tests
             Assert.Equal(0, Entry(game, bonfire, "Cell3"));
         }
 
+        [Fact]
+        public void CookingWhileTheOpenSlotIsBusyAsksToBuyASlot()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Fish" }, 2);
+            OpenStation(game, "Bonfire");
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+
+            Assert.Contains("_description: \"All slots are busy. Buy one more slot.\"", game.Game.Screen());
+        }
+
         /// <summary>Places the station on a foundation and taps it.</summary>
         private static string OpenStation(TestGame game, string station)
         {

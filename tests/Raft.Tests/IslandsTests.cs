@@ -1,10 +1,11 @@
 using System.Linq;
+using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Controllers;
 using Construct.Controllers;
 using Containers.Controllers;
 using Observer;
 using Observer.Models;
-using Quests.Signals;
+using Quests;
 using Survival.Ai.Enemy.Models;
 using Survival.Controllers;
 using Survival.GlobalMap;
@@ -242,22 +243,20 @@ namespace Raft.Tests
             Assert.Contains("[UICraftingWindow]", game.Game.Screen());
         }
 
-        [Theory]
-        [InlineData(0, "PulseIsland1.2")]
-        [InlineData(1, "PulseAnchor2")]
-        public void AQuestStepPulsesItsIslandOrAnchorOnTheMap(int step, string pulse)
+        [Fact]
+        public void DuringTheTutorialsAnchorQuestTheMapPulsesItsAnchor()
         {
             using var game = TestGame.Start();
-            var map = game.Resolve<WindowsController>().Window<MapWindowInterfaceManager>();
-            map.Fire();
-            game.Game.Frame();
+            game.Resolve<IDataService>().SetInt(TutorialManager.AWAIT_INDEX, 6);
+            game.Restart();
+            game.Game.Tap("UIHudControlsPanel._mapButton");
             game.Game.Tap("UIMapWindowInterface._close");
+            game.Game.Wait(4.3f);
 
-            game.Resolve<QuestSignals>().QuestStepStart.Fire("Quest_Map", step);
-            map.Fire();
+            game.Game.Tap("UIQuestsWindow._closeButton");
+            game.Game.Tap("UIHudControlsPanel._mapButton");
 
-            var animators = Object.FindObjectsOfType<Animator>().Where(a => a.name.StartsWith("Pulse"));
-            Assert.Equal(new[] { pulse }, animators.Where(a => a.GetBool(Animator.StringToHash("Pulse"))).Select(a => a.name));
+            Assert.Contains("PulseAnchor1: pulsing", game.Game.Screen());
         }
 
         private static PlayerStatus Feed(TestGame game)

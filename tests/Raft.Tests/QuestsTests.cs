@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
+using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
 using Assets.Scripts.Quests;
 using Containers.Controllers;
@@ -128,13 +130,55 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void TheJournalListsEachStepOfAQuestOnce()
+        public void TheJournalListsEachStepOfAQuestOnceWithTheCountsHeld()
         {
             using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType("Wood"), 2);
             Awake(game, "Quest1");
             game.Game.Tap("UINewHudQuestPanel._questButton");
 
-            Assert.Contains("_quests: \"Stock up: Plastic 0/1, Wood 0/3\"", game.Game.Screen());
+            Assert.Contains("_quests: \"Stock up: Plastic 0/1, Wood 2/3\"", game.Game.Screen());
+        }
+
+        [Fact]
+        public void AQuestWithAHiddenStepOpenOffersNoTakeButtonAndPaysWhenItIsDone()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType("Hammer"), 1);
+            Awake(game, "Quest2");
+            Stat(game, "player.swimDistance", 1);
+            game.Game.Tap("UINewHudQuestPanel._questButton");
+            Assert.Matches(new Regex("_cells\\[0\\]: <quest> \"1/1\"$", RegexOptions.Multiline), game.Game.Screen());
+
+            game.Game.Tap("UIQuestsWindow._closeButton");
+            Stat(game, "craft.item.Hammer", 1);
+
+            Assert.Equal(2, game.Resolve<StackContainer>().Count("Plastic"));
+            Assert.Null(Journal(game, "Quest2"));
+        }
+
+        [Fact]
+        public void QuestEventsCarryTheQuestsShortEnglishName()
+        {
+            using var game = TestGame.Start();
+            game.Game.Wait(Delay);
+            Stat(game, "player.swimDistance", 3);
+
+            Assert.Equal(new[] { "first_swim.start", "first_swimSub1.finish", "first_swim.finish" }, QuestEvents(game));
+        }
+
+        [Fact]
+        public void EachQuestOfTheRegionLineSendsItsOwnStartEvent()
+        {
+            using var game = TestGame.Start();
+            TutorialAt(game, 14);
+            Assert.Contains("third_region.start", QuestEvents(game));
+
+            Stat(game, "3.island.arrived", 1);
+            game.Restart();
+            game.Game.Wait(Delay);
+
+            Assert.Contains("fourth_region.start", QuestEvents(game));
         }
 
         [Fact]
@@ -276,6 +320,12 @@ namespace Raft.Tests
             game.Game.Frame();
 
             Assert.Equal(home, game.Game.Screen().Contains("_homeButton"));
+        }
+
+        /// <summary>The quest events sent so far, by the key they carry.</summary>
+        private static IEnumerable<string> QuestEvents(TestGame game)
+        {
+            return game.Resolve<AnalyticsManager>().Events.Where(e => e.Name == "game.quest.steps").Select(e => e.Parameters.Keys.Single());
         }
 
         /// <summary>Whether the highlight of a HUD button shows.</summary>
