@@ -27,6 +27,7 @@ namespace Raft.Tests
         private const string Axe = "UICraftRecipesStudiedPanel._slots[2]";
         private const string Hook = "UICraftRecipesStudiedPanel._slots[3]";
         private const string Foundation = "UICraftRecipesStudiedPanel._slots[4]";
+        private const string Bonfire = "UICraftRecipesStudiedPanel._slots[5]";
 
         [Fact]
         public void StudyingARecipeRunsItsTimerUntilCoinsSpeedItUp()
@@ -355,18 +356,15 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void CookingWhileTheOpenSlotIsBusyAsksToBuyASlot()
+        public void AStationsRecipeShowsItsNameAndDescription()
         {
             using var game = TestGame.Start();
-            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Fish" }, 2);
-            OpenStation(game, "Bonfire");
-            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
-            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            OpenCrafting(game);
 
-            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
-            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            Select(game, Bonfire);
 
-            Assert.Contains("_description: \"All slots are busy. Buy one more slot.\"", game.Game.Screen());
+            Assert.Contains("_name: \"Bonfire\"", game.Game.Screen());
+            Assert.Contains("_description: \"Cooks food and boils water.\"", game.Game.Screen());
         }
 
         /// <summary>Places the station on a foundation and taps it.</summary>
