@@ -217,7 +217,8 @@ namespace Host
 
         /// <summary>
         /// The shown 2D objects of the world (sprites): name, sprite, place, and whether a click reaches them;
-        /// then the other objects a click reaches (a collider and a click handler, as a placed station or a chest).
+        /// then the other objects a click reaches (a collider and a click handler, as a placed station or a chest)
+        /// and the animations that pulse.
         /// </summary>
         private static string World()
         {
@@ -235,6 +236,11 @@ namespace Host
             {
                 var position = go.transform.position;
                 text.AppendLine(FormattableString.Invariant($"  {go.name}: - ({position.x:0.#}, {position.y:0.#}, {position.z:0.#}) [click]"));
+            }
+
+            foreach (var animator in UnityEngine.Object.FindObjectsOfType<Animator>().Where(a => a.GetBool("Pulse")))
+            {
+                text.AppendLine("  " + animator.name + ": pulsing");
             }
 
             return text.Length == 0 ? string.Empty : "[World]" + Environment.NewLine + text;

@@ -27,6 +27,7 @@ namespace Raft.Tests
         private const string Axe = "UICraftRecipesStudiedPanel._slots[2]";
         private const string Hook = "UICraftRecipesStudiedPanel._slots[3]";
         private const string Foundation = "UICraftRecipesStudiedPanel._slots[4]";
+        private const string Bonfire = "UICraftRecipesStudiedPanel._slots[5]";
 
         [Fact]
         public void StudyingARecipeRunsItsTimerUntilCoinsSpeedItUp()
@@ -387,6 +388,18 @@ namespace Raft.Tests
             Assert.Equal(10, player.Dublon);
             game.Game.Tap("UIStationUpgradablePanel._slots[3]._buyButton");
             Assert.Equal(0, Entry(game, bonfire, "Cell3"));
+        }
+
+        [Fact]
+        public void AStationsRecipeShowsItsNameAndDescription()
+        {
+            using var game = TestGame.Start();
+            OpenCrafting(game);
+
+            Select(game, Bonfire);
+
+            Assert.Contains("_name: \"Bonfire\"", game.Game.Screen());
+            Assert.Contains("_description: \"Cooks food and boils water.\"", game.Game.Screen());
         }
 
         /// <summary>Places the station on a foundation and taps it.</summary>
