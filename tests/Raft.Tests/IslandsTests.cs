@@ -267,13 +267,11 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void DuringTheTutorialsAnchorQuestTheMapPulsesItsAnchor()
+        public void DuringTheTutorialsAnchorQuestTheMapPulsesItsAnchorThoughNotOpenedBefore()
         {
             using var game = TestGame.Start();
             game.Resolve<IDataService>().SetInt(TutorialManager.AWAIT_INDEX, 6);
             game.Restart();
-            game.Game.Tap("UIHudControlsPanel._mapButton");
-            game.Game.Tap("UIMapWindowInterface._close");
             game.Game.Wait(4.3f);
 
             game.Game.Tap("UIQuestsWindow._closeButton");
