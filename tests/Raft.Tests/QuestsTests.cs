@@ -158,6 +158,19 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void AHammerCraftedBeforeItsQuestFinishesTheQuestOnceItWakes()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType("Hammer"), 1);
+            Stat(game, "craft.item.Hammer", 1);
+
+            Awake(game, "Quest2");
+
+            Assert.Equal(2, game.Resolve<StackContainer>().Count("Plastic"));
+            Assert.Null(Journal(game, "Quest2"));
+        }
+
+        [Fact]
         public void QuestEventsCarryTheQuestsShortEnglishName()
         {
             using var game = TestGame.Start();
