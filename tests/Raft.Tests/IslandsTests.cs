@@ -307,6 +307,8 @@ namespace Raft.Tests
             var backpack = game.Resolve<StackContainer>();
             Assert.Equal(1 + prizes.Sum(m => int.Parse(m.Groups[1].Value)), new[] { "Hammer", "Axe", "Rope", "Wood" }.Sum(backpack.Count));
             Assert.DoesNotContain("MainChest", game.Game.Screen());
+            game.Game.Tap("UIHudControlsPanel._backpackButton");
+            Assert.Contains("[UIBackpackWindow]", game.Game.Screen()); // the player stands on the island
         }
 
         [Fact]

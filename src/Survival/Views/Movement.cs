@@ -22,6 +22,8 @@ namespace Survival.Views
         private float _eyeHeight = 1.6f;
         [SerializeField]
         private float _raftSize = 3f;
+        [SerializeField]
+        private float _islandDistance = 300f;
 
         private readonly List<GameObject> _ladders = new List<GameObject>();
         private float _yaw;
@@ -69,10 +71,15 @@ namespace Survival.Views
             transform.position = position;
         }
 
+        /// <summary>
+        /// The raft's deck, and an island's ground out where MovementController counts the player on
+        /// an island; the water elsewhere.
+        /// </summary>
         private float Ground(Vector3 position)
         {
             var onRaft = Mathf.Abs(position.x) <= _raftSize && Mathf.Abs(position.z) <= _raftSize;
-            return onRaft ? _groundLevel : _waterLevel - 0.5f;
+            var onIsland = new Vector2(position.x, position.z).magnitude >= _islandDistance;
+            return onRaft || onIsland ? _groundLevel : _waterLevel - 0.5f;
         }
 
         public bool IsSwimming()
