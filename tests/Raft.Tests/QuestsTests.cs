@@ -181,20 +181,6 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void EachQuestOfTheRegionLineSendsItsOwnStartEvent()
-        {
-            using var game = TestGame.Start();
-            TutorialAt(game, 14);
-            Assert.Contains("third_region.start", QuestEvents(game));
-
-            Stat(game, "3.island.arrived", 1);
-            game.Restart();
-            game.Game.Wait(Delay);
-
-            Assert.Contains("fourth_region.start", QuestEvents(game));
-        }
-
-        [Fact]
         public void HeldInventoryStepsAreLeftOutOfTheTutorialStepsAndFinishTheQuestAtOnce()
         {
             using var game = TestGame.Start();
@@ -301,12 +287,14 @@ namespace Raft.Tests
             using var game = TestGame.Start();
             TutorialAt(game, 14);
             Assert.NotNull(Started(game, "Quest_Swim_3"));
+            Assert.Contains("third_region.start", QuestEvents(game));
 
-            Stat(game, "3.island.arrived", 1);
+            Stat(game, "1.3.island.arrived", 1);
             game.Restart();
             game.Game.Wait(Delay);
             Assert.Null(Started(game, "Quest_Swim_3"));
             Assert.NotNull(Started(game, "Quest_Swim_4"));
+            Assert.Contains("fourth_region.start", QuestEvents(game)); // each with its own name
         }
 
         [Theory]
