@@ -478,10 +478,11 @@ namespace Survival.Islands
             _spawing.CreateResources(_model, emodel);
             _model.InMoving = false;
 
-            // The island's boat gets its HUD marker, taken away on the way back to the raft (the
-            // island's own marker stays, so it can be sailed to again).
+            // The landed island's boat shows, with its HUD marker, taken away on the way back to the
+            // raft (the island's own marker stays, so it can be sailed to again).
             if (_boatView != null)
             {
+                _boatView.gameObject.SetActive(true);
                 CreateBoatMarker();
                 _playerOnIsland.Listen(OnPlayerOnIsland);
             }
