@@ -238,10 +238,11 @@ namespace Quests
                 // that index.
                 if (index < _currentQuest) return;
 
-                _questSignals.Awake.Fire(quest);
-                // Reaching here means the quest awoke, so there is no pending index to resume.
+                // Reaching here means the quest awakes, so there is no pending index to resume (a
+                // quest done at once stores the next one's from its Start).
                 _service.SetInt(AWAIT_INDEX, -1);
                 _delayCall = null;
+                _questSignals.Awake.Fire(quest);
 
                 // Guards against firing the start signal twice when the same quest is restarted.
                 if (_lastQuestStarted != quest)

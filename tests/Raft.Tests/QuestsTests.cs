@@ -243,6 +243,22 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void ARestartAfterATutorialQuestDoneOnWakingResumesTheNextOne()
+        {
+            using var game = TestGame.Start();
+            Save(game).SetInt(TutorialManager.AWAIT_INDEX, 1);
+            game.Restart();
+            game.Resolve<StackContainer>().Put(new ThingType("Plastic"), 1);
+            game.Resolve<StackContainer>().Put(new ThingType("Wood"), 3);
+            game.Game.Wait(Delay); // Quest1 wakes and is done at once
+
+            game.Restart();
+
+            Assert.False(game.Resolve<TutorialManager>().TutorDone());
+            Assert.Equal(2, game.Resolve<TutorialManager>().CurrentTutorial());
+        }
+
+        [Fact]
         public void TheTutorialIsDoneWhenItsEndQuestIsDone()
         {
             using var game = TestGame.Start();
