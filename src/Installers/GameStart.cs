@@ -47,15 +47,18 @@ namespace Installers
                 // "GameOver" scene, which shares this start, keeps the dead player); one who left
                 // the game over screen without choosing a way back goes back to it.
                 var player = _playerManager.GetPlayerJson();
-                if (player.IsDie && player.RespawnType == RespawnType.None && SceneManager.GetActiveScene().name == "Game")
+                if (player.IsDie && SceneManager.GetActiveScene().name == "Game")
                 {
-                    _levelManager.LoadScene("GameOver");
-                }
-                else if (player.IsDie && SceneManager.GetActiveScene().name == "Game")
-                {
-                    player.IsDie = false;
-                    Fill(player);
-                    _playerManager.Save();
+                    if (player.RespawnType == RespawnType.None)
+                    {
+                        _levelManager.LoadScene("GameOver");
+                    }
+                    else
+                    {
+                        player.IsDie = false;
+                        Fill(player);
+                        _playerManager.Save();
+                    }
                 }
             }
 

@@ -197,18 +197,32 @@ namespace UnityEngine
         /// {"field": length}; 0 when not given.</summary>
         private static int PrefabLength(FieldInfo field)
         {
-            var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
-            if (!File.Exists(file)) return 0;
-            var length = JObject.Parse(File.ReadAllText(file))[field.Name];
+            var length = PrefabEntry(field);
             return length == null ? 0 : (int)length;
+        }
+
+        // The prefab data of each view, read once: Resources/Prefabs/<View>.json, or null when there is none.
+        private static readonly Dictionary<string, JObject> _prefabs = new Dictionary<string, JObject>();
+
+        /// <summary>What Resources/Prefabs/&lt;View&gt;.json says of a view's field, or null.</summary>
+        private static JToken PrefabEntry(FieldInfo field)
+        {
+            var view = field.DeclaringType.Name;
+            if (!_prefabs.TryGetValue(view, out var prefab))
+            {
+                var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", view + ".json");
+                prefab = File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : null;
+                _prefabs[view] = prefab;
+            }
+
+            return prefab?[field.Name];
         }
 
         /// <summary>The prefab's other components on a view's blank object: Resources/Prefabs/&lt;View&gt;.json holds
         /// {"field": ["Animator"]}.</summary>
         private static void AddPrefabComponents(FieldInfo field, GameObject gameObject)
         {
-            var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
-            if (!File.Exists(file) || !(JObject.Parse(File.ReadAllText(file))[field.Name] is JArray names)) return;
+            if (!(PrefabEntry(field) is JArray names)) return;
             foreach (var name in names)
             {
                 gameObject.AddComponent(Type.GetType("UnityEngine." + name, true));
@@ -219,8 +233,7 @@ namespace UnityEngine
         /// {"field": {"$parent": "otherField", "$active": false}}.</summary>
         private static void PlacePrefabObject(object target, FieldInfo field)
         {
-            var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs", field.DeclaringType.Name + ".json");
-            if (!File.Exists(file) || !(JObject.Parse(File.ReadAllText(file))[field.Name] is JObject place)) return;
+            if (!(PrefabEntry(field) is JObject place)) return;
             var go = GameObjectOf(field.GetValue(target));
             if (go == null) return;
             if (place["$parent"] != null)
