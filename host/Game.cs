@@ -327,7 +327,7 @@ namespace Host
                     return button.gameObject.activeInHierarchy ? (button.interactable ? "[button]" : "[button, off]") : null;
                 case Image image:
                     return Shown(image) ? "<" + image.sprite.name + ">" : null;
-                case Component component when component.gameObject.activeInHierarchy:
+                case Component component when component.gameObject.activeInHierarchy && component.gameObject.scene.IsValid():
                     if (component.GetComponentInChildren<Acme.Gui.Abstractions.AbstractPanel>(false) != null)
                     {
                         return null; // the panels in it are shown on their own

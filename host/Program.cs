@@ -12,6 +12,9 @@ namespace Host
         public static int Main(string[] args)
         {
             var game = Game.Boot();
+            // Application.Quit (the exit dialog's OK) ends the app, as on a phone.
+            var quit = false;
+            UnityEngine.Application.quitting += () => quit = true;
             Console.WriteLine(game.Screen());
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -35,6 +38,11 @@ namespace Host
                 catch (Exception e) when (e is ArgumentException || e is InvalidOperationException)
                 {
                     Console.WriteLine("! " + e.Message);
+                }
+
+                if (quit)
+                {
+                    break;
                 }
 
                 Console.WriteLine(game.Screen());

@@ -216,7 +216,8 @@ namespace UnityEngine
         public bool activeInHierarchy => !_destroyed && _activeSelf && (_transform._parent == null || _transform._parent.gameObject.activeInHierarchy);
         public int layer { get; set; }
         public bool isStatic { get; set; }
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
+        // A prefab asset is in no scene: its scene is not valid.
+        public SceneManagement.Scene scene => _isAsset ? default : SceneManagement.SceneManager.GetActiveScene();
 
         public string tag
         {

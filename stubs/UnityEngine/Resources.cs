@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Resources and Unity's serializer (Unity is not rebuilt): assets are JSON files in
 // Resources/ next to the running assembly, read with Newtonsoft.Json into public and [SerializeField] fields;
 // new components get blank objects in their null serialized fields, as a prefab's wiring would give them,
-// and their arrays of them the length (and their objects the other components, parent and active state) that
-// Resources/Prefabs/<View>.json gives.
+// and their arrays of them the length (and their objects the other components, parent and active state, or
+// that they are prefab assets) that Resources/Prefabs/<View>.json gives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -178,7 +178,8 @@ namespace UnityEngine
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (typeof(Object).IsAssignableFrom(type))
             {
-                var blank = owner == null ? null : BlankObject(type, field.Name, owner);
+                var asset = PrefabEntry(field) is JObject place && place["$asset"] != null && (bool)place["$asset"];
+                var blank = owner == null ? null : BlankObject(type, field.Name, owner, asset);
                 if (blank is Component component) AddPrefabComponents(field, component.gameObject);
                 return blank;
             }
@@ -259,14 +260,18 @@ namespace UnityEngine
             return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
         }
 
-        private static Object BlankObject(Type type, string name, GameObject owner)
+        // A prefab asset ({"field": {"$asset": true}}, e.g. a view's cell template) is no child of the view.
+        private static Object BlankObject(Type type, string name, GameObject owner, bool asset = false)
         {
             if (type.IsAbstract || type == typeof(Object) || type == typeof(Component)) return null;
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                var child = new GameObject(name, owner._isAsset);
-                child.transform._parent = owner.transform;
-                owner.transform._children.Add(child.transform);
+                var child = new GameObject(name, asset || owner._isAsset);
+                if (!asset)
+                {
+                    child.transform._parent = owner.transform;
+                    owner.transform._children.Add(child.transform);
+                }
                 if (type == typeof(GameObject)) return child;
                 if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
                 return child.AddComponent(type);

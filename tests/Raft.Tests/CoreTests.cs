@@ -118,7 +118,7 @@ namespace Raft.Tests
         }
 
         [Theory]
-        [InlineData(10, 25, 0)]
+        [InlineData(10, 17, 0)]
         [InlineData(9, 12, 9)]
         public void ExtendingTheBackpackTakesTheCoinsOrIsRefusedWhenShort(int coins, int cells, int left)
         {

@@ -26,7 +26,7 @@ namespace Raft.Tests
 
             game.Game.Tap("UINotEnoughSpacePopup._videoButton");
             Assert.Equal(3, windows.OpenWindows());
-            Assert.Contains("Watch a video for one more cell?", game.Game.Screen());
+            Assert.Contains("Watch a video for more cells?", game.Game.Screen());
 
             game.Resolve<OnBack>().Fire();
             Assert.Equal(2, windows.OpenWindows());

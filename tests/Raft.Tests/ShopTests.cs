@@ -313,7 +313,7 @@ namespace Raft.Tests
             }
 
             Assert.True(extended);
-            Assert.Equal(25, game.Game.Container.ResolveId<Containers.IStorage>("Backpack").Cells.Length);
+            Assert.Equal(17, game.Game.Container.ResolveId<Containers.IStorage>("Backpack").Cells.Length);
             Assert.Equal(coinsLeft, Player(game).Dublon);
             Assert.Null(Top(game));
         }

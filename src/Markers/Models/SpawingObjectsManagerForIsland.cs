@@ -10,8 +10,8 @@ namespace Markers.Models
 {
     /// <summary>
     /// Spawns what lies on an island (trash, drop containers, grass) at its EnvironmentModel's
-    /// places, keyed by the island's id so it can be removed with the island; and the animals around
-    /// an island being approached.
+    /// places, keyed by the island's id so it can be removed with the island (a later landing finds
+    /// what was spawned on the first); and the animals around an island being approached.
     /// </summary>
     public class SpawingObjectsManagerForIsland
     {
@@ -19,6 +19,7 @@ namespace Markers.Models
         private readonly TrashPrefabs _trashPrefabs;
         private readonly Dictionary<string, List<GameObject>> _trash = new Dictionary<string, List<GameObject>>();
         private readonly Dictionary<string, List<GameObject>> _resources = new Dictionary<string, List<GameObject>>();
+        private readonly Dictionary<string, List<GameObject>> _grass = new Dictionary<string, List<GameObject>>();
         private GameObject _animals;
 
         public SpawingObjectsManagerForIsland(DiContainer container, TrashPrefabs trashPrefabs)
@@ -42,6 +43,11 @@ namespace Markers.Models
         /// </summary>
         public void Create(EnvironmentModel environment, IslandModel model)
         {
+            if (_resources.ContainsKey(model.id))
+            {
+                return;
+            }
+
             var spawned = Get(_resources, model.id);
             for (var i = 0; i < model.Containers.Count && i < environment.GetMaxDropPlaces(); i++)
             {
@@ -54,7 +60,12 @@ namespace Markers.Models
 
         public void CreateResources(IslandModel model, EnvironmentModel environment)
         {
-            var spawned = Get(_resources, model.id);
+            if (_grass.ContainsKey(model.id))
+            {
+                return;
+            }
+
+            var spawned = Get(_grass, model.id);
             foreach (var place in environment.GetResourcePlaces())
             {
                 spawned.Add(Spawn(_trashPrefabs.GetRandomGrass(), place));
@@ -80,6 +91,7 @@ namespace Markers.Models
         public void DestroyResourcesOnIsland(string id)
         {
             Destroy(_resources, id);
+            Destroy(_grass, id);
         }
 
         private GameObject Spawn(GameObject prefab, Transform place)

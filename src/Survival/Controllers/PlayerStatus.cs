@@ -2,6 +2,7 @@ using Acme.Gui.Signals;
 using LoadLevelManager;
 using Save.Models;
 using Spreadsheets.Stepables;
+using Statistics.Signals;
 using Survival.Signals;
 using UnityEngine;
 using Zenject;
@@ -11,6 +12,7 @@ namespace Survival.Controllers
     /// <summary>
     /// The player's hunger, thirst and health as kept in the player's save. Hunger and thirst lose
     /// a point every so many seconds of play; an empty one hurts instead, and empty health is death.
+    /// The seconds of play are recorded, a whole second at a time, as the "player.gameTime" statistic.
     /// </summary>
     public class PlayerStatus : IInitializable, IStepable
     {
@@ -19,16 +21,19 @@ namespace Survival.Controllers
         private readonly Damage _damage;
         private readonly Pause _pause;
         private readonly LevelManager _levelManager;
+        private readonly StatisticsAdd _statisticsAdd;
         private bool _isPause;
+        private float _playTime;
 
         public PlayerStatus(PlayerManager playerManager, StatusesSettings settings, Damage damage, Pause pause,
-            LevelManager levelManager)
+            LevelManager levelManager, StatisticsAdd statisticsAdd)
         {
             _playerManager = playerManager;
             _settings = settings;
             _damage = damage;
             _pause = pause;
             _levelManager = levelManager;
+            _statisticsAdd = statisticsAdd;
         }
 
         public Status Hunger => _playerManager.GetPlayerJson().Hunger;
@@ -54,6 +59,14 @@ namespace Survival.Controllers
 
         public void Step()
         {
+            _playTime += Time.deltaTime;
+            if (_playTime >= 1)
+            {
+                var seconds = (int)_playTime;
+                _playTime -= seconds;
+                _statisticsAdd.Fire("player.gameTime", seconds);
+            }
+
             Step(Hunger, "Hunger", _settings.HungerSeconds);
             Step(Thirst, "Thirst", _settings.ThirstSeconds);
         }

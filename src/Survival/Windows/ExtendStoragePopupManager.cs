@@ -49,13 +49,16 @@ namespace Survival.Windows
             _view.Listen(OnYes, OnNo);
         }
 
+        /// <summary>
+        /// The storage is extended before the popup closes, so the panel it uncovers reads the new size.
+        /// </summary>
         private void OnYes()
         {
-            _onBack.Fire();
             foreach (var action in _data.Actions)
             {
                 action();
             }
+            _onBack.Fire();
         }
 
         private void OnNo()

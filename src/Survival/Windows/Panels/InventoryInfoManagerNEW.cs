@@ -1,6 +1,7 @@
 using Containers;
 using Containers.Controllers;
 using Containers.Models;
+using Survival.Controllers;
 using Survival.Views.Panels;
 using Survival.Widgets;
 using UnityEngine;
@@ -20,15 +21,18 @@ namespace Survival.Windows.Panels
         private readonly IStorage _backpack;
         private readonly IStorage _belt;
         private readonly UIDragItem _dragItem;
+        private readonly PlayerManager _playerManager;
 
         public InventoryInfoManagerNEW(UIInventoryInfoPanelNEW view, SelectionManager selection,
-            [Inject(Id = "Backpack")] IStorage backpack, [Inject(Id = "Belt")] IStorage belt, UIDragItem dragItem)
+            [Inject(Id = "Backpack")] IStorage backpack, [Inject(Id = "Belt")] IStorage belt, UIDragItem dragItem,
+            PlayerManager playerManager)
         {
             _view = view;
             _selection = selection;
             _backpack = backpack;
             _belt = belt;
             _dragItem = dragItem;
+            _playerManager = playerManager;
         }
 
         public string Uid => "InventoryInfoNEW";
@@ -38,6 +42,8 @@ namespace Survival.Windows.Panels
             _view.Attach(parent);
             _view.SetEquipment(_backpack, new Storage(new Storage.Settings()));
             _view.SetBelt(_belt);
+            var player = _playerManager.GetPlayerJson();
+            _view.Set(player.Name, player.Health.Value, player.Health.Max);
         }
 
         public void Detach()
