@@ -312,9 +312,10 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void AMainBoxClosedHalfwayKeepsItsPrizesAndStepForTheNextTapOnItsChest()
+        public void AMainBoxClosedHalfwayKeepsItsPrizesAndStepForTheNextTapOnItsChestAfterTheNextLanding()
         {
             using var game = TestGame.Start();
+            game.Resolve<Quests.TutorialManager>().GetJson().IsTutorialDone = true;
             Land(game);
             game.Game.Click("MainChest(Clone)");
             game.Game.Tap("UIMainBoxOpenView._open");
@@ -322,7 +323,11 @@ namespace Raft.Tests
             var box = MainBox(game);
             Assert.Contains("_cost: \"0\"", box);
             game.Game.Tap("UIMainBoxOpenView._close[0]");
+            game.Game.Tap("UIHudMarkerView." + Markers(game).Single(b => b.name.StartsWith("Boat")).name);
+            game.Game.Tap("YesNoPopup._yesButton");
+            Land(game);
 
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(game.Game.Screen(), "MainChest\\(Clone\\)"));
             game.Game.Click("MainChest(Clone)");
 
             Assert.Equal(box, MainBox(game));

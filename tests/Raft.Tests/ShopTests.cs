@@ -138,6 +138,7 @@ namespace Raft.Tests
             var screen = game.Game.Screen();
             Assert.Contains("_heading: \"YOU STARVED\"", screen);
             Assert.Contains("_sharkKills: \"3\"", screen);
+            Assert.Equal((int)game.Resolve<StatusesSettings>().HungerSeconds, game.Resolve<Statistics.StatisticsManager>().Get("player.gameTime"));
 
             game.Game.Tap("StatisticsWindowView._next");
             game.Game.Wait(1);
@@ -493,7 +494,7 @@ namespace Raft.Tests
         }
 
         [Fact]
-        public void AStationChestGrowsForCoinsThenAfterAYesForAVideo()
+        public void AStationChestGrowsForCoinsThenRightAfterTheYesOffersAVideo()
         {
             using var game = TestGame.Start();
             Player(game).Dublon = 30;
@@ -505,9 +506,6 @@ namespace Raft.Tests
             Assert.Equal(12, chest.Cells.Length);
             Assert.Equal(20, Player(game).Dublon);
 
-            game.Resolve<Acme.Gui.Signals.OnBack>().Fire();
-            OpenStation(game, "Chest");
-            game.Game.Frame();
             game.Game.Tap("UIChestPanelExtendable._videoButton");
             game.Game.Tap("YesNoPopup._yesButton");
             Assert.Equal(16, chest.Cells.Length);
