@@ -34,6 +34,10 @@ namespace Acme.Gui.Controllers
         private readonly Dictionary<Type, AbstractWindowManager> _managers = new Dictionary<Type, AbstractWindowManager>();
         private readonly List<Entry> _stack = new List<Entry>();
 
+        // The scene's HUD, the root that windows attach under.
+        [InjectOptional]
+        private UIHudController _hud;
+
         public WindowsController(DiContainer container, OnBack onBack, OnBackFull onBackFull)
         {
             _container = container;
@@ -47,7 +51,7 @@ namespace Acme.Gui.Controllers
         /// The open windows, counting the scene's HUD as the root window beneath them.
         public int OpenWindows()
         {
-            return _stack.Count + (UnityEngine.Object.FindObjectOfType<UIHudController>() != null ? 1 : 0);
+            return _stack.Count + (_hud != null ? 1 : 0);
         }
 
         public OpenSignal<TManager> Window<TManager>() where TManager : AbstractWindowManager
@@ -117,8 +121,7 @@ namespace Acme.Gui.Controllers
             }
 
             _stack.Add(new Entry { Manager = manager, Listening = true });
-            var root = UnityEngine.Object.FindObjectOfType<UIHudController>();
-            manager.Attach(root != null ? root.transform : null);
+            manager.Attach(_hud != null ? _hud.transform : null);
             if (open != null) open();
             manager.Show();
         }
