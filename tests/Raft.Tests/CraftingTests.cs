@@ -289,9 +289,9 @@ namespace Raft.Tests
         }
 
         [Theory]
-        [InlineData(0, "Fish", true)]
-        [InlineData(1, "SaltWater", false)]
-        public void ACookedMealOrDrinkIsCollectedIntoHungerOrThirst(int recipe, string consumed, bool food)
+        [InlineData(0, "Fish", true, "Cooked fish")]
+        [InlineData(1, "SaltWater", false, "Bottle of water")]
+        public void ACookedMealOrDrinkIsCollectedIntoHungerOrThirst(int recipe, string consumed, bool food, string name)
         {
             using var game = TestGame.Start();
             game.Resolve<StackContainer>().Put(new ThingType { Uid = consumed }, 1);
@@ -300,7 +300,9 @@ namespace Raft.Tests
             game.Resolve<PlayerStatus>().Thirst.SetValue(0);
             var bonfire = OpenStation(game, "Bonfire");
 
+            Assert.Contains("_names[" + recipe + "]: \"" + name + "\"", game.Game.Screen());
             game.Game.Tap("UIRecipesUpgradablePanel._slots[" + recipe + "]");
+            Assert.Contains("_selected: \"" + name + "\"", game.Game.Screen());
             game.Game.Tap("UIStationUpgradablePanel._cookButton");
             game.Game.Wait(1);
 
@@ -345,7 +347,7 @@ namespace Raft.Tests
             var player = game.Resolve<PlayerManager>().GetPlayerJson();
             player.Dublon = 2000;
             var radar = OpenStation(game, "Radar");
-            Assert.Contains("_names[0]: \"Region.2\"", game.Game.Screen());
+            Assert.Contains("_names[0]: \"Green shoals\"", game.Game.Screen());
 
             game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
             game.Game.Tap("UIStationUpgradablePanel._cookButton");

@@ -215,6 +215,7 @@ namespace Raft.Tests
             game.Game.Tap("UIHudMarkerView.Tutorialisland");
             game.Game.Tap("SwimToIslandWindow._ok");
             game.Game.Wait(1);
+            Assert.Equal(tutorialDone, game.Game.Screen().Contains("_textCost: \"1\""));
 
             game.Game.Tap("SwimIslandWindow." + button);
             game.Game.Wait(1);
@@ -321,7 +322,7 @@ namespace Raft.Tests
             game.Game.Tap("UIMainBoxOpenView._open");
             game.Game.Tap("UIMainBoxPrizeOpen._againButton");
             var box = MainBox(game);
-            Assert.Contains("_cost: \"0\"", box);
+            Assert.DoesNotContain("_cost", box);
             game.Game.Tap("UIMainBoxOpenView._close[0]");
             game.Game.Tap("UIHudMarkerView." + Markers(game).Single(b => b.name.StartsWith("Boat")).name);
             game.Game.Tap("YesNoPopup._yesButton");

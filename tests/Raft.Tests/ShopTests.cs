@@ -500,18 +500,24 @@ namespace Raft.Tests
             Player(game).Dublon = 30;
             var chest = OpenStation(game, "Chest").StorageInput;
             game.Game.Frame();
+            Assert.Contains("_cost: \"10\"", ChestPanel(game));
 
             game.Game.Tap("UIChestPanelExtendable._buyButton");
             game.Game.Tap("YesNoPopup._yesButton");
             Assert.Equal(12, chest.Cells.Length);
             Assert.Equal(20, Player(game).Dublon);
+            Assert.DoesNotContain("_cost", ChestPanel(game));
 
             game.Game.Tap("UIChestPanelExtendable._videoButton");
             game.Game.Tap("YesNoPopup._yesButton");
             Assert.Equal(16, chest.Cells.Length);
             Assert.Equal(20, Player(game).Dublon);
-            var panel = game.Game.Screen().Split("\n[").First(v => v.StartsWith("UIChestPanelExtendable]"));
-            Assert.DoesNotContain("Button:  [button]", panel);
+            Assert.DoesNotContain("Button:  [button]", ChestPanel(game));
+        }
+
+        private static string ChestPanel(TestGame game)
+        {
+            return game.Game.Screen().Split("\n[").First(v => v.StartsWith("UIChestPanelExtendable]"));
         }
 }
 }

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Acme.Gui.Abstractions;
+using Acme.Localization.Controllers;
 using Survival.Models;
 using UnityEngine;
 using UnityEngine.UI;
+using Zenject;
 
 namespace Survival.Views.Panels
 {
@@ -18,6 +20,7 @@ namespace Survival.Views.Panels
         [SerializeField] private Text _hint;
         [SerializeField] private Button[] _slots;
         [SerializeField] private Text[] _names;
+        [Inject] private LocalizationManager _localization;
 
         private List<StationRecipe> _recipes = new List<StationRecipe>();
         private Action<int> _onSlot;
@@ -44,7 +47,7 @@ namespace Survival.Views.Panels
                 var index = i;
                 _names[i].transform.SetParent(_slots[i].transform, false);
                 _slots[i].gameObject.SetActive(i < recipes.Count);
-                _names[i].text = i < recipes.Count ? recipes[i].Result[0].Thing.Uid : string.Empty;
+                _names[i].text = i < recipes.Count ? NameOf(recipes[i]) : string.Empty;
                 _slots[i].onClick.RemoveAllListeners();
                 _slots[i].onClick.AddListener(() => _onSlot?.Invoke(index));
             }
@@ -52,7 +55,7 @@ namespace Survival.Views.Panels
 
         public void Select(int index)
         {
-            _selected.text = _recipes[index].Result[0].Thing.Uid;
+            _selected.text = NameOf(_recipes[index]);
             _hint.text = string.Empty;
         }
 
@@ -68,7 +71,12 @@ namespace Survival.Views.Panels
 
         public void ShowText(int index)
         {
-            _hint.text = _recipes[index].Result[0].Thing.Uid;
+            _hint.text = NameOf(_recipes[index]);
+        }
+
+        private string NameOf(StationRecipe recipe)
+        {
+            return _localization.Get(recipe.Result[0].Thing.Uid, "Name");
         }
     }
 }
