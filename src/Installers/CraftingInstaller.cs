@@ -22,10 +22,10 @@ namespace Installers
     {
         public override void InstallBindings()
         {
-            Panel<CraftRecipesStudiedManager, UICraftRecipesStudiedPanel>();
-            Panel<CraftStudiedInfoManager, UICraftStudiedInfoPanel>();
-            Panel<RecipesUpgradableManager, UIRecipesUpgradablePanel>();
-            Panel<StationUpgradableManager, UIStationUpgradablePanel>();
+            Panel<CraftRecipesStudiedManager, UICraftRecipesStudiedPanel>(Container);
+            Panel<CraftStudiedInfoManager, UICraftStudiedInfoPanel>(Container);
+            Panel<RecipesUpgradableManager, UIRecipesUpgradablePanel>(Container);
+            Panel<StationUpgradableManager, UIStationUpgradablePanel>(Container);
             Container.Bind<ProcessesManager>().AsSingle();
             Container.Bind<RadarManager>().AsSingle();
 
@@ -50,12 +50,12 @@ namespace Installers
         }
 
         /// <summary>
-        /// A panel and its view; the view starts hidden, as a detached panel is, until it is attached.
+        /// A panel (or a window) and its view; the view starts hidden, as a detached panel is, until it is attached.
         /// </summary>
-        private void Panel<TManager, TView>() where TView : Component
+        internal static void Panel<TManager, TView>(DiContainer container) where TView : Component
         {
-            Container.BindInterfacesAndSelfTo<TManager>().AsSingle();
-            Container.Bind<TView>().FromMethod(c =>
+            container.BindInterfacesAndSelfTo<TManager>().AsSingle();
+            container.Bind<TView>().FromMethod(c =>
             {
                 var view = new GameObject(typeof(TView).Name);
                 view.SetActive(false);

@@ -23,15 +23,7 @@ namespace Installers
             Container.Bind<UIChestPanelExtendable>().FromNewComponentOnNewGameObject().AsSingle();
 
             // The lottery window the window stack opens is the one the stepper steps; its view starts hidden.
-            Container.BindInterfacesAndSelfTo<LotteryBoxWindowManager>().AsSingle();
-            Container.Bind<UILotteryBoxWindow>().FromMethod(c =>
-            {
-                var view = new GameObject(nameof(UILotteryBoxWindow));
-                view.SetActive(false);
-                view.AddComponent<UILotteryBoxWindow>();
-                c.Container.InjectGameObject(view);
-                return view.GetComponent<UILotteryBoxWindow>();
-            }).AsSingle();
+            CraftingInstaller.Panel<LotteryBoxWindowManager, UILotteryBoxWindow>(Container);
 
             Container.BindInterfacesTo<ShopStart>().AsSingle();
         }
