@@ -31,9 +31,9 @@ namespace DefaultNamespace
                 0f);
             var rect = GetComponent<RectTransform>();
             var size = _parent.sizeDelta;
-            // Offsets by half the parent size against the direction, e.g. Right with width 200
-            // puts it 100 units to the right of the parent's position.
-            rect.position = _parent.position - new Vector3(size.x * 0.5f * direction.x, size.y * 0.5f * direction.y, 0f);
+            // Offsets by half the parent size against the direction, in the parent's own units, e.g.
+            // Right with width 200 puts it 100 of those units to the right of the parent's position.
+            rect.position = _parent.TransformPoint(-new Vector3(size.x * 0.5f * direction.x, size.y * 0.5f * direction.y, 0f));
         }
     }
 }

@@ -3,8 +3,7 @@ using UnityEngine;
 namespace Push.Local
 {
     /// <summary>
-    /// Every method is empty except one; the int overload maps every id to a single fixed enum
-    /// value.
+    /// Every method is empty except one; the int overload passes its id on as the enum value.
     /// </summary>
     public class LocalPushIOSPovider : ILocalPush
     {
@@ -19,8 +18,7 @@ namespace Push.Local
 
         public void SendPush(int id, string title, string message, long delay)
         {
-            // All int ids collapse to LocalPushIDs.YellowVsPlant.
-            SendPush(LocalPushIDs.YellowVsPlant, title, message, delay);
+            SendPush((LocalPushIDs)id, title, message, delay);
         }
 
         public void SendRepeatPush(LocalPushIDs id, string title, string message, long startDelay, long repeatDelay)
