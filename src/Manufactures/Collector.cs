@@ -94,12 +94,14 @@ namespace Manufactures
         }
 
         /// <summary>
-        /// Returns -1 when any result has no cell or would overflow its stack. Otherwise it returns
-        /// the smallest per-result amount, capped at the recipe amount.
+        /// Returns -1 when any result has no cell of its own or would overflow its stack. Otherwise
+        /// it returns how many draws fit whichever results they pick: the fewest batches that any
+        /// result has room for.
         /// </summary>
         public int CalculateSteps()
         {
             var amounts = new int[Recipe.Result.Length];
+            var empty = 0;
 
             for (int i = 0; i < Recipe.Result.Length; i++)
             {
@@ -107,13 +109,15 @@ namespace Manufactures
                 var output = GetOutputOrEmpty(ingredient.Thing.Uid);
 
                 if (output == null) return -1;
+                // Each result without a stack of its own needs an empty cell of its own.
+                if (output.IsEmpty() && ++empty > Output.Count(f => f.IsEmpty())) return -1;
 
                 var newAmount = output.Quantity + ingredient.Amount;
                 
                 if (newAmount > ingredient.Item.StackSize) return -1;
                 
                 var stopRight = ingredient.Item.StackSize - output.Quantity;
-                var iOut = Mathf.Min(ingredient.Amount , stopRight);
+                var iOut = stopRight / ingredient.Amount;
                 amounts[i] = iOut;
             }
 
@@ -150,7 +154,8 @@ namespace Manufactures
                 var delta = ingredient.Amount;
                 
                 // Assumes a cell exists; CalculateSteps returned at least 1, which means a
-                // matching or empty cell was found for every result.
+                // matching or empty cell of its own was found for every result, with room for
+                // count draws of it.
                 if(output.IsEmpty()) output.Set(ingredient.Item, delta, 0);
                 else output.Add(delta);
                 analitics.Add("item" + i, ingredient.Item.Uid.Uid);

@@ -70,12 +70,13 @@ namespace Manufactures
         }
 
         /// <summary>
-        /// Returns -1 when any result has no cell or would exceed its stack after one more batch.
-        /// Otherwise it returns the minimum room, capped at each recipe amount.
+        /// Returns -1 when any result has no cell of its own or would exceed its stack after one
+        /// more batch. Otherwise it returns how many batches fit, the fewest over the results.
         /// </summary>
         public int CalculateSteps()
         {
             var amounts = new int[Recipe.Result.Length];
+            var empty = 0;
 
             for (int i = 0; i < Recipe.Result.Length; i++)
             {
@@ -83,13 +84,15 @@ namespace Manufactures
                 var output = GetOutputOrEmpty(ingredient.Thing.Uid);
 
                 if (output == null) return -1;
+                // Each result without a stack of its own needs an empty cell of its own.
+                if (output.IsEmpty() && ++empty > Output.Count(f => f.IsEmpty())) return -1;
 
                 var newAmount = output.Quantity + ingredient.Amount;
                 
                 if (newAmount > ingredient.Item.StackSize) return -1;
                 
                 var stopRight = ingredient.Item.StackSize - output.Quantity;
-                var iOut = Mathf.Min(ingredient.Amount , stopRight);
+                var iOut = stopRight / ingredient.Amount;
                 amounts[i] = iOut;
             }
 

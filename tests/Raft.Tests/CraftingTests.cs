@@ -234,6 +234,57 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void AFabricWaitsForACellForEachNewResultAndMakesEveryCycleOfALongStep()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Rope" }, 1);
+            Place(game, "WoodenFoundation", 0.5f);
+            var catcher = Place(game, "RainCatcher", 0.5f);
+            var output = Output(game, catcher);
+            game.Game.Click("RainCatcher(Clone)");
+            game.Game.Drag("UIInventoryInfoPanelNEW._belt", 0, "UIChestPanelExtendable._chest", 0);
+
+            game.Game.Wait(10.5f);
+            Assert.Equal(new[] { 1, 0 }, output.Select(c => c.Quantity));
+
+            output[0].Reset(); // the rope is taken back out
+            ((Fabric) game.Resolve<StationManager>().FindInstance(catcher.GetComponent<UIStationComponent>().Uid).Manufacture).Execute(35);
+            Assert.Equal(6, Count(output, "SaltWater"));
+            Assert.Equal(3, Count(output, "Plastic"));
+        }
+
+        [Fact]
+        public void ACollectorFillsNoCellPastItsStackNorACellItHasNot()
+        {
+            using var game = TestGame.Start();
+            Place(game, "WoodenFoundation", 0.5f);
+            var net = Place(game, "FishNet", 0.5f);
+            var output = Output(game, net);
+            var collector = (Collector) game.Resolve<StationManager>().FindInstance(net.GetComponent<UIStationComponent>().Uid).Manufacture;
+            var items = game.Resolve<Items>();
+            game.Game.Wait(1.5f);
+
+            // Each round's draws pick their results at random.
+            for (var i = 0; i < 20; i++)
+            {
+                output[0].Put(items.Get("Fish"), 18);
+                output[1].Put(items.Get("Plastic"), 18);
+                output[2].Put(items.Get("Wood"), 18);
+                collector.Execute(20);
+                Assert.All(output, c => Assert.InRange(c.Quantity, 18, 20));
+            }
+
+            output[0].Put(items.Get("Rope"), 1);
+            output[1].Put(items.Get("Hammer"), 1);
+            for (var i = 0; i < 10; i++)
+            {
+                output[2].Reset();
+                collector.Execute(20);
+            }
+            Assert.True(output[2].IsEmpty());
+        }
+
+        [Fact]
         public void ATappedFishNetShowsItsCatchWhichIsTakenIntoTheBackpack()
         {
             using var game = TestGame.Start();
