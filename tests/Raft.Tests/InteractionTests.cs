@@ -92,6 +92,20 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void OneItemKindInEverySlotAsksForWhatIsShort()
+        {
+            using var game = TestGame.Start();
+            Put(game, "Wood", 25);
+
+            Meet(game, "Stranger");
+            HandOver(game, 0, 0);
+            HandOver(game, 1, 1);
+
+            Assert.Equal("NoHaveItemView", Top(game));
+            Assert.Contains("_slotForNames[1]: \"Rope\"", game.Game.Screen());
+        }
+
+        [Fact]
         public void UnderRuleTakeShortItemsShowRedAndThePurchaseCoversThem()
         {
             using var game = TestGame.Start();

@@ -173,9 +173,9 @@ namespace InteractionObjects.Windows.InteractionWithItems
             {
                 if (storage.Cells[i] == null || storage.Cells[i].Thing == null)
                     return false;
-                // Add throws on a duplicate key, so two slots holding the same item kind stop the
-                // check with an exception.
-                storageContainsDictionary.Add(storage.Cells[i].Thing.Uid.Uid, storage.Cells[i].Quantity);
+                // One slot per requested kind, so two slots of the same kind leave a kind missing
+                // and the check fails.
+                storageContainsDictionary[storage.Cells[i].Thing.Uid.Uid] = storage.Cells[i].Quantity;
             }
 
             foreach (var item in _needItems)
