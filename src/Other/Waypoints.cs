@@ -24,13 +24,13 @@ namespace Other
         {
             get
             {
-                // Built lazily. With _radius at zero, SetSizeArea leaves _points unset.
+                // Built lazily. With _radius at zero, SetSizeArea leaves _points unset: no points.
                 if (_points == null)
                 {
                     SetSizeArea(_radius);
                 }
 
-                return _points.Length;
+                return _points == null ? 0 : _points.Length;
             }
         }
 
@@ -125,7 +125,7 @@ namespace Other
                 Gizmos.color = Color.green;
                 // The last point joins back to the first, so the ring is closed.
                 var b = i == _points.Length - 1 ? _points[0] : _points[i + 1];
-                Gizmos.DrawLine(_points[i], b);
+                Gizmos.DrawLine(_points[i] + transform.position, b + transform.position);
             }
         }
     }

@@ -178,8 +178,8 @@ namespace Construct.Controllers
             }
 
             _instances.Add(instance.Uid, instance);
-            // Shark radius and raft extents are recomputed on every placement; the radius is the
-            // farthest piece from the origin plus 6, e.g. 4.2 gives 10.2.
+            // Shark radius and raft extents are recomputed on every placement and removal; the
+            // radius is the farthest piece from the origin plus 6, e.g. 4.2 gives 10.2.
             _recommendedRadiusForShark = MostDistantConstruction() + 6f;
             _raftSizeByCoordX = MostDistantCoord("x");
             _raftSizeByCoordZ = MostDistantCoord("z");
@@ -348,17 +348,16 @@ namespace Construct.Controllers
         }
 
         /// <summary>
-        /// Removes seasonal and retired pieces by looking them up as uids; a piece whose uid
-        /// differs from these names is left in place.
+        /// Removes every placed piece of these seasonal and retired elements.
         /// </summary>
         private void RemoveUnnecessaryBuilding()
         {
             string[] elements = {"HalloweenPumpkin", "HalloweenStation", "ChristmasTreeStation", "LobsterTrap", "NetForCatching"};
             foreach (var element in elements)
             {
-                if (_instances.ContainsKey(element))
+                foreach (var uid in _instances.Where(i => i.Value.Element == element).Select(i => i.Key).ToList())
                 {
-                    RemoveObject(element);
+                    RemoveObject(uid);
                 }
             }
         }
@@ -426,6 +425,9 @@ namespace Construct.Controllers
                 instance.Destory();
 
                 RemoveChilds(instance);
+                _recommendedRadiusForShark = MostDistantConstruction() + 6f;
+                _raftSizeByCoordX = MostDistantCoord("x");
+                _raftSizeByCoordZ = MostDistantCoord("z");
 			
                 return true;
             }
