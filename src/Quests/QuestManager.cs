@@ -614,8 +614,7 @@ namespace Quests
 
                 instance = _quests.Find(f => f.Uid == uid);
 
-                _quests.Clear();
-                _quests.Add(instance);
+                _quests.RemoveAll(f => f.Uid == uid && f != instance);
             }
 
             return instance == null ? new QuestProgress() : GetProgress(instance);

@@ -39,7 +39,7 @@ namespace Quests
         {
             _onClose = onClose;
 
-            var lines = _quests.Started
+            var lines = _quests.Started.ToList()
                 .Select(entry => _quests.GetQuestProgress(entry.Uid))
                 .Select(progress => _localization.Get(progress.Uid, "Name") + ": " + string.Join(", ",
                     progress.Steps.Select(s => string.Format("{0} {1}/{2}", _localization.Get(s.Key, "Name"), s.Now, s.Need))));
