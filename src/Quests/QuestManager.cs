@@ -185,7 +185,7 @@ namespace Quests
 
             foreach (var i in _quests)
             {
-                if (!IsComplete(i))
+                if (i.State == QuestState.Finished || !IsComplete(i))
                 {
                     continue;
                 }
