@@ -232,6 +232,7 @@ namespace Quests
 
             var delay = quiet ? 0.1f : 4.0f;
 
+            _delayCall?.Kill(false);
             _delayCall = DG.Tweening.DOVirtual.DelayedCall(delay, () =>
             {
                 // A delayed call from an older Start is dropped once the player has moved past

@@ -313,6 +313,51 @@ namespace Raft.Tests
             Assert.Contains("fourth_region.start", QuestEvents(game)); // each with its own name
         }
 
+        [Fact]
+        public void AFinishedQuestNotYetDoneIsFinishedOnceWhateverChangesAfter()
+        {
+            using var game = TestGame.Start();
+            foreach (var uid in new[] { "Quest1", "Quest2", "Quest5", "Quest00" })
+            {
+                Awake(game, uid);
+            }
+
+            Stat(game, "player.swimDistance", 3); // the fourth quest, which the HUD does not track yet
+            game.Resolve<StackContainer>().Put(new ThingType("Wood"), 1);
+            game.Game.Frame();
+
+            Assert.Equal(1, game.Resolve<StatisticsManager>().Get("quest.end.Quest00"));
+        }
+
+        [Fact]
+        public void AQuestSavedTwiceIsKeptOnceWithTheOtherQuestsWhenTheJournalOpens()
+        {
+            using var game = TestGame.Start();
+            Awake(game, "Quest2");
+            Awake(game, "Quest5");
+            var started = game.Resolve<QuestManager>().Started;
+            game.Resolve<LoadLevelManager.Signals.UnloadLevel>().Listen(() =>
+                Save(game).SetObject("Quests.Progress", new QuestsJson(started.Append(started[0]).ToList())));
+
+            game.Restart();
+            game.Game.Wait(Delay); // Quest00 wakes and opens the journal
+
+            Assert.Equal(new[] { "Quest2", "Quest5", "Quest00" }, game.Resolve<QuestManager>().Started.Select(q => q.Uid));
+            Assert.Contains("First swim: Swim 0/3", game.Game.Screen());
+        }
+
+        [Fact]
+        public void ATutorialQuestStartedAgainBeforeItWakesDoesNotWakeInTheUnloadedGame()
+        {
+            using var game = TestGame.Start();
+            game.Game.Wait(1);
+            game.Resolve<TutorialStepDone>().Fire("Look");
+            game.Resolve<LoadLevelManager.LevelManager>().LoadScene("GameOver");
+            game.Game.Wait(Delay);
+
+            Assert.False(Save(game).Has("Quests.Progress"));
+        }
+
         [Theory]
         [InlineData(3, "_craftingButton")]
         [InlineData(7, "_mapButton")]
