@@ -463,7 +463,7 @@ namespace Quests
 
             var template = _db.Get(instance.Uid);
 
-            if (!template.Quiet)
+            if (template != null && !template.Quiet)
             {
                 _questStarter.DoneQuest(instance);
             }
@@ -472,7 +472,7 @@ namespace Quests
 
             Save();
 
-            if (!template.Quiet)
+            if (template != null && !template.Quiet)
             {
                 _analyticsRaft.FinishQuest(template.Uid);
             }
