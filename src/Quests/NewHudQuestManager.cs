@@ -102,6 +102,7 @@ namespace Quests
             {
                 _transitions.Quests.Fire(action);
             }
+            _new = false;
         }
 
         /// <summary>
@@ -135,6 +136,10 @@ namespace Quests
         private void SetCounter(QuestEntry questEntry)
         {
             var quest = _quests.Get(questEntry.Uid);
+            if (quest == null)
+            {
+                return;
+            }
             int needValue = 0;
             for (int i = 0; i < quest.Conditions.Count; i++)
             {
