@@ -26,6 +26,7 @@ namespace Quests.Conditions
 
         public override void Destroy()
         {
+            _consume.Unlisten(OnComplete);
         }
 
         public override bool IsActual()
