@@ -185,7 +185,7 @@ namespace Quests
 
             foreach (var i in _quests)
             {
-                if (!IsComplete(i))
+                if (i.State == QuestState.Finished || !IsComplete(i))
                 {
                     continue;
                 }
@@ -463,7 +463,7 @@ namespace Quests
 
             var template = _db.Get(instance.Uid);
 
-            if (!template.Quiet)
+            if (template != null && !template.Quiet)
             {
                 _questStarter.DoneQuest(instance);
             }
@@ -472,7 +472,7 @@ namespace Quests
 
             Save();
 
-            if (!template.Quiet)
+            if (template != null && !template.Quiet)
             {
                 _analyticsRaft.FinishQuest(template.Uid);
             }
@@ -614,8 +614,7 @@ namespace Quests
 
                 instance = _quests.Find(f => f.Uid == uid);
 
-                _quests.Clear();
-                _quests.Add(instance);
+                _quests.RemoveAll(f => f.Uid == uid && f != instance);
             }
 
             return instance == null ? new QuestProgress() : GetProgress(instance);
