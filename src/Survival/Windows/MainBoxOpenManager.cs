@@ -41,6 +41,7 @@ namespace Survival.Windows
         private int _stepOpenPrize = 0;
         private List<PrizeItem> _prizeItems;
         private Container _container;
+        private Container _prizesContainer;
         private bool _isListen;
 
         public MainBoxOpenManager(UIMainBoxOpenView view, AdvertiseShow advertise, Transitions transitions,
@@ -87,17 +88,24 @@ namespace Survival.Windows
 
         private void CreateWindow()
         {
-            // Prizes are rebuilt for a first show or for a container whose cells are all still
-            // filled; a container with any opened cell keeps its progress.
-            if (_prizeItems == null || IsNewContainer())
+            // Prizes are rebuilt for a first show, another container or a container whose cells
+            // are all still filled; the container shown last keeps its progress.
+            if (_prizeItems == null || _prizesContainer != _container || IsNewContainer())
             {
+                _prizesContainer = _container;
                 _stepOpenPrize = 0;
                 _prizeItems = new List<PrizeItem>();
                 _view.ClearPrizes();
 
-                // Assumes ItemsToDrop has at least as many cells as there are cost steps.
+                // Assumes ItemsToDrop has at least as many cells as there are cost steps; each
+                // opened (null) cell is a step already taken.
                 for (int i = 0; i < _setting.Costs.Length; i++)
                 {
+                    if (_container.ItemsToDrop.Cells[i] == null)
+                    {
+                        _stepOpenPrize++;
+                        continue;
+                    }
                     _prizeItems.Add(CreateItem(i));
                 }
 
