@@ -99,6 +99,26 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void ARecipeBoughtAboveTheLevelIsStudiedOnceThePlayerReachesItsLevel()
+        {
+            using var game = TestGame.Start();
+            var player = game.Resolve<PlayerManager>().GetPlayerJson();
+            player.Dublon = 20;
+            game.Resolve<Items>().Recipes.First(r => r.Uid == "Axe").Time = 60; // an axe that takes study
+            OpenCrafting(game);
+            Select(game, Axe);
+            game.Game.Tap("UICraftStudiedInfoPanel._unlockButton");
+            Assert.Equal(long.MaxValue, player.RecipeTimers[player.RecipeUids.IndexOf("Axe")]);
+            player.Level = 2;
+
+            Select(game, Rope);
+            Select(game, Axe);
+            game.Game.Tap("UICraftStudiedInfoPanel._studyButton");
+
+            Assert.True(player.RecipeTimers[player.RecipeUids.IndexOf("Axe")] > DateTime.Now.Ticks);
+        }
+
+        [Fact]
         public void TheHiddenCraftButtonOfALockedRecipeCannotBePressed()
         {
             using var game = TestGame.Start();

@@ -234,7 +234,7 @@ namespace Survival.Windows.Panels
                     }
                 }
             }
-            else if (_recipeIndex > -1)
+            else if (_recipeIndex > -1 && _player.RecipeTimers[_recipeIndex] != long.MaxValue)
             {
                 var isCompletedReceipe = _player.RecipeTimers[_recipeIndex] <= DateTime.Now.Ticks;
                 if (!isCompletedReceipe)
