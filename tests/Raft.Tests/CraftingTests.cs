@@ -391,6 +391,24 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void AVideoTakesAnHourOffARadarsLongCook()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Plastic" }, 2);
+            OpenStation(game, "Radar");
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            game.Game.Wait(1);
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._speedUpButton");
+
+            Assert.Contains("_videoSpeedUp: \"- 01:00:00\"", game.Game.Screen());
+            game.Game.Tap("SpeedUpPopup._videoButton");
+            game.Game.Wait(1);
+
+            Assert.Contains("_slots[0]: \"02:46:", game.Game.Screen());
+        }
+
+        [Fact]
         public void TheFirstSlotIsBoughtForAVideoAndTheNextForCoins()
         {
             using var game = TestGame.Start();

@@ -27,7 +27,7 @@ namespace Survival.Windows
         private Data _data;
                 
         /// <summary>
-        /// Declared here but not read by the code shown.
+        /// The video button is offered only while at least this many seconds remain.
         /// </summary>
         private const int MIN_SECONDS_FOR_VIDEO_BUTTON = 20;
 
@@ -46,9 +46,8 @@ namespace Survival.Windows
 
             var description = _localization.Get("Popups.SpeedUp", "Description2");
 
-            // The video button is hidden on every open, whatever the data holds.
             _view.Set(data.VideoSpeedUp, data.DublonsCost, description);
-            _view.ShowVideoButton(false);
+            _view.ShowVideoButton(data.RemainingTime >= MIN_SECONDS_FOR_VIDEO_BUTTON);
         }
         
         /// <summary>
