@@ -67,9 +67,7 @@ namespace Survival.Views
 
         public void Shade(string uid)
         {
-            // First throws when no button has this uid, unlike the FirstOrDefault lookups in the
-            // other methods.
-            var button = _buttons.First(x => x.Uid == uid);
+            var button = _buttons.FirstOrDefault(x => x.Uid == uid);
 
             if (button != null)
             {

@@ -27,6 +27,7 @@ namespace Survival.Widgets
         {
             Uid = uid;
             _description.SetName(Uid);
+            _iconSprite.sprite = icon;
 
             Active();
         }

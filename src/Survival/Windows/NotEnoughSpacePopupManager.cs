@@ -74,8 +74,7 @@ namespace Survival.Windows
 
         private void OnClose()
         {
-            // Every path out of the popup runs the "not extended" callback, including a successful
-            // extend through OnEnoughDublons.
+            // Every path out of the popup but a successful extend runs the "not extended" callback.
             _onNotExtend();
             _onBack.Fire();
         }
@@ -121,10 +120,10 @@ namespace Survival.Windows
                 _inventoryNext.Fire();
             }
 
-            // The caller's extend callback runs before the close, so it comes before the "not
-            // extended" one.
+            // The caller's extend callback runs before the close, and the "not extended" one
+            // does not run.
             _onExtend();
-            OnClose();
+            _onBack.Fire();
         }
 
         /// <summary>
