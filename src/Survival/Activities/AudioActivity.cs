@@ -87,15 +87,12 @@ namespace Survival.Activities
             }
         }
 
-        /// <summary>
-        /// The attack set is not cleared here, so a tool with no entry keeps the previous attack
-        /// sound.
-        /// </summary>
         private void CleanAudio()
         {
             _toolsInAudio = null;
             _toolsActionAudio = null;
             _toolsOutAudio = null;
+            _toolsAttack = null;
         }
 
         protected void PlayRandomInAudio()

@@ -91,8 +91,8 @@ namespace Survival.Drawers
                 _position += _velocity * Time.deltaTime;
                 var rayDir = _position - _previous;
                 var dist = rayDir.magnitude;
-                // When dist is zero this divides by zero; the dist > 0 check below keeps that
-                // result from reaching the raycast.
+                // When dist is zero this divides by zero; the dist > 0 checks below keep that
+                // result from reaching the raycast and the rotation.
                 rayDir /= dist;
                 if (dist > 0 && Physics.Raycast(_previous, rayDir, out _hit, dist, _maskHit))
                 {
@@ -120,7 +120,7 @@ namespace Survival.Drawers
                 transform.position = _position;
                 // Gravity is applied after the move, so it first affects the next frame's step.
                 _velocity.y -= _gravity * Time.deltaTime;
-                transform.rotation = Quaternion.LookRotation(rayDir);
+                if (dist > 0) transform.rotation = Quaternion.LookRotation(rayDir);
             }
             else
             {

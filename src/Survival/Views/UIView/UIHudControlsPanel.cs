@@ -316,7 +316,7 @@ namespace Survival.Views.UIView
             if (_actionButton == null || _actionButton.gameObject == null)
                 return;
             // SetActive is called only when the state actually differs from the wanted one.
-            if (_actionButton.gameObject.activeInHierarchy != cond)
+            if (_actionButton.gameObject.activeSelf != cond)
             {
                 _actionButton.gameObject.SetActive(cond);
             }
@@ -333,17 +333,17 @@ namespace Survival.Views.UIView
 
         public void ShowButtons(bool showMap, bool showHome, bool showReplace)
         {
-            if (_mapButton.gameObject.activeInHierarchy != showMap)
+            if (_mapButton.gameObject.activeSelf != showMap)
             {
                 _mapButton.gameObject.SetActive(showMap);
             }
 
-            if (_homeButton.gameObject.activeInHierarchy != showHome)
+            if (_homeButton.gameObject.activeSelf != showHome)
             {
                 _homeButton.gameObject.SetActive(showHome);
             }
             
-            if (_replaceButton.gameObject.activeInHierarchy != showReplace)
+            if (_replaceButton.gameObject.activeSelf != showReplace)
             {
                 _replaceButton.gameObject.SetActive(showReplace);
             }

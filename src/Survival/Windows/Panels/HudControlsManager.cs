@@ -504,9 +504,9 @@ namespace Survival.Windows.Panels
         private void OnPlayerLookAt(float time)
         {
             // Input is cut while the camera looks at something and comes back after the given
-            // seconds; EnableMovement passes every handler again.
+            // seconds, if the HUD still listens; EnableMovement passes every handler again.
             _view.Unlisten();
-            DOVirtual.DelayedCall(time, EnableMovement);
+            DOVirtual.DelayedCall(time, () => { if (_listen) EnableMovement(); });
         }
 
         private void EnableMovement()

@@ -192,6 +192,8 @@ namespace Survival.GlobalMap.MapView.MapGenerator
             }
             
             _currentPoint = fromPoint;
+            // A move still running is stopped, so its completion cannot advance the new path.
+            _player.transform.DOKill();
             MoveToPoint();
         }
         

@@ -212,6 +212,7 @@ namespace Survival.Islands.View.Windows.View
 
             if (_videoAcc != null) _videoAcc.Unlisten();
             if (_coinsAcc != null) _coinsAcc.Unlisten();
+            if (_freeAcc != null) _freeAcc.Unlisten();
             if (_goIsland != null) _goIsland.Unlisten();
         }
     }
