@@ -99,6 +99,26 @@ namespace Raft.Tests
         }
 
         [Fact]
+        public void ARecipeBoughtAboveTheLevelIsStudiedOnceThePlayerReachesItsLevel()
+        {
+            using var game = TestGame.Start();
+            var player = game.Resolve<PlayerManager>().GetPlayerJson();
+            player.Dublon = 20;
+            game.Resolve<Items>().Recipes.First(r => r.Uid == "Axe").Time = 60; // an axe that takes study
+            OpenCrafting(game);
+            Select(game, Axe);
+            game.Game.Tap("UICraftStudiedInfoPanel._unlockButton");
+            Assert.Equal(long.MaxValue, player.RecipeTimers[player.RecipeUids.IndexOf("Axe")]);
+            player.Level = 2;
+
+            Select(game, Rope);
+            Select(game, Axe);
+            game.Game.Tap("UICraftStudiedInfoPanel._studyButton");
+
+            Assert.True(player.RecipeTimers[player.RecipeUids.IndexOf("Axe")] > DateTime.Now.Ticks);
+        }
+
+        [Fact]
         public void TheHiddenCraftButtonOfALockedRecipeCannotBePressed()
         {
             using var game = TestGame.Start();
@@ -419,6 +439,24 @@ namespace Raft.Tests
 
             Assert.DoesNotContain("UIStationWindow", game.Game.Screen());
             Assert.True(game.Resolve<AvailablePlacesManager>().Places.Regions.Find(r => r.Index == 2).Open);
+        }
+
+        [Fact]
+        public void AVideoTakesAnHourOffARadarsLongCook()
+        {
+            using var game = TestGame.Start();
+            game.Resolve<StackContainer>().Put(new ThingType { Uid = "Plastic" }, 2);
+            OpenStation(game, "Radar");
+            game.Game.Tap("UIRecipesUpgradablePanel._slots[0]");
+            game.Game.Tap("UIStationUpgradablePanel._cookButton");
+            game.Game.Wait(1);
+            game.Game.Tap("UIStationUpgradablePanel._slots[0]._speedUpButton");
+
+            Assert.Contains("_videoSpeedUp: \"- 01:00:00\"", game.Game.Screen());
+            game.Game.Tap("SpeedUpPopup._videoButton");
+            game.Game.Wait(1);
+
+            Assert.Contains("_slots[0]: \"02:46:", game.Game.Screen());
         }
 
         [Fact]
