@@ -248,7 +248,7 @@ namespace Raft.Tests
             game.Game.Wait(30.5f);
             Assert.Equal(6, output.Sum(c => c.Quantity));
 
-            var collector = (Collector) game.Resolve<StationManager>().FindInstance(net.GetComponent<UIStationComponent>().Uid).Manufacture;
+            var collector = Manufacture<Collector>(game, net);
             collector.Execute(20);
             Assert.Equal(10, output.Sum(c => c.Quantity));
         }
@@ -268,7 +268,7 @@ namespace Raft.Tests
             Assert.Equal(new[] { 1, 0 }, output.Select(c => c.Quantity));
 
             output[0].Reset(); // the rope is taken back out
-            ((Fabric) game.Resolve<StationManager>().FindInstance(catcher.GetComponent<UIStationComponent>().Uid).Manufacture).Execute(35);
+            Manufacture<Fabric>(game, catcher).Execute(35);
             Assert.Equal(6, Count(output, "SaltWater"));
             Assert.Equal(3, Count(output, "Plastic"));
         }
@@ -280,7 +280,7 @@ namespace Raft.Tests
             Place(game, "WoodenFoundation", 0.5f);
             var net = Place(game, "FishNet", 0.5f);
             var output = Output(game, net);
-            var collector = (Collector) game.Resolve<StationManager>().FindInstance(net.GetComponent<UIStationComponent>().Uid).Manufacture;
+            var collector = Manufacture<Collector>(game, net);
             var items = game.Resolve<Items>();
             game.Game.Wait(1.5f);
 
@@ -544,6 +544,12 @@ namespace Raft.Tests
         {
             var uid = station.GetComponent<UIStationComponent>().Uid;
             return game.Resolve<StationManager>().FindInstance(uid).StorageOutput.Cells;
+        }
+
+        private static T Manufacture<T>(TestGame game, ConstructionInstance station)
+        {
+            var uid = station.GetComponent<UIStationComponent>().Uid;
+            return (T) game.Resolve<StationManager>().FindInstance(uid).Manufacture;
         }
 
         private static int Count(Containers.Models.Cell[] cells, string uid)
