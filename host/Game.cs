@@ -336,13 +336,13 @@ namespace Host
                     var texts = component.GetComponentsInChildren<Graphic>(false)
                         .Select(g => g is Text t ? Describe(t) : g is Image i && Shown(i) ? "<" + i.sprite.name + ">" : null)
                         .Where(t => t != null).ToArray();
-                    var button2 = component.GetComponentInChildren<Button>(false);
-                    if (texts.Length == 0 && button2 == null)
+                    var childButton = component.GetComponentInChildren<Button>(false);
+                    if (texts.Length == 0 && childButton == null)
                     {
                         return null;
                     }
 
-                    return string.Join(" ", texts) + (button2 != null ? " [button]" : string.Empty);
+                    return string.Join(" ", texts) + (childButton != null ? " [button]" : string.Empty);
                 default:
                     return null;
             }
