@@ -381,8 +381,7 @@ namespace UnityEngine
                 _owner = go ?? owner;
                 try
                 {
-                    var target = asset is Component c && !(c is Transform) ? (object)c : asset;
-                    if (!(asset is GameObject)) Populate(serializer, json, target);
+                    if (!(asset is GameObject)) Populate(serializer, json, asset);
                     foreach (var extra in Take(json, "$components"))
                     {
                         Populate(serializer, extra, go.AddComponent(FindType((string)extra["$type"])));
