@@ -114,7 +114,7 @@ namespace Zenject
                 {
                     var go = Owner.InstantiatePrefab(Prefab, Owner.DefaultParent);
                     object component = Concrete == typeof(GameObject)
-                        ? (object)go
+                        ? go
                         : go.GetComponentsInChildren<Component>(true).FirstOrDefault(c => Concrete.IsInstanceOfType(c));
                     created?.Invoke(component);
                     return component;

@@ -26,7 +26,7 @@ namespace Acme.Gui
             {
                 var roots = _interface != null ? new[] { transform, _interface.transform } : new[] { transform };
                 return roots.SelectMany(r => r.Cast<Transform>())
-                    .Select(child => (MonoBehaviour)child.GetComponent<AbstractPanel>() ?? child.GetComponents<MonoBehaviour>()
+                    .Select(child => child.GetComponent<AbstractPanel>() ?? child.GetComponents<MonoBehaviour>()
                         .FirstOrDefault(b => !(b is AbstractWindowPrefab) && !(b is UIHudInterface)))
                     .Where(panel => panel != null && panel.gameObject.activeInHierarchy)
                     .ToList();
