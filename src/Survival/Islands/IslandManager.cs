@@ -226,10 +226,9 @@ namespace Survival.Islands
         {
             if(_marker== null) return;
  
-            string newRomb = "island_marker";
-            _marker.NewRomb = newRomb;
-            var tempIndex= _journeyManager.GetAvailableIsland(_model.Index);
-            if (tempIndex==null || !tempIndex.Open)
+            _marker.NewRomb = "island_marker";
+            var availableIsland= _journeyManager.GetAvailableIsland(_model.Index);
+            if (availableIsland==null || !availableIsland.Open)
                 _marker.Hide = true;
             else
                 _marker.Hide = false;
@@ -301,8 +300,8 @@ namespace Survival.Islands
                 return;
 
             //пытаюсь найти этот остров на карте, есть ли он там, и не закрыт ли он
-            var tempIndex= _journeyManager.GetAvailableIsland(_model.Index);
-            if (tempIndex==null || !tempIndex.Open)
+            var availableIsland= _journeyManager.GetAvailableIsland(_model.Index);
+            if (availableIsland==null || !availableIsland.Open)
                 return;
             _swimToIslandWindow.SetIslandManager(this);
             _swimToIslandWindow.SetParameters(_checkConditions.GetCost(_model.Index));
@@ -519,16 +518,16 @@ namespace Survival.Islands
         /// While crossing, a switch to the pause screen hides the window and freezes the boat and
         /// timer; returning to the game restores them.
         /// </summary>
-        private void OnScreenStateChange(ScreenState obj)
+        private void OnScreenStateChange(ScreenState state)
         {
-            if (_swimWindow.gameObject.activeSelf && obj == ScreenState.Pause)
+            if (_swimWindow.gameObject.activeSelf && state == ScreenState.Pause)
             {
                 _swimWindow.Pause();
                 _boat.Pause();
                 _swimWindow.gameObject.SetActive(false);
             }
 
-            if (!_swimWindow.gameObject.activeSelf && obj == ScreenState.Game)
+            if (!_swimWindow.gameObject.activeSelf && state == ScreenState.Game)
             {
                 _swimWindow.gameObject.SetActive(true);
                 _boat.Resume();
