@@ -138,19 +138,19 @@ namespace Survival.Islands
                 for (int i = 0; i < count; i++)
                 {
                     int index = UnityEngine.Random.Range(0, prefabs.Length);
-                    GameObject g = prefabs[index];
-                    DropContainerComponent c = g == null ? null : g.GetComponent<DropContainerComponent>();
-                    if (c == null)
+                    GameObject prefab = prefabs[index];
+                    DropContainerComponent container = prefab == null ? null : prefab.GetComponent<DropContainerComponent>();
+                    if (container == null)
                         Debug.LogErrorFormat("[IslandsFabric] Can't CreateContainers(..) cause " +
                                              "can't find in prefab {0} (prefabs[{1}]) " +
-                                             "script DropContainerComponent", g, index);
+                                             "script DropContainerComponent", prefab, index);
                     else
                     {
                         // This writes Type onto the shared prefab component, not onto a copy.
-                        c.Type = type;
+                        container.Type = type;
                         DropContainersForIsland item = new DropContainersForIsland
                         {
-                            Container = c,
+                            Container = container,
                         };
                         containers.Add(item);
                     }
@@ -176,7 +176,6 @@ namespace Survival.Islands
         private int CheckMax(int max, Range range, int archipelago,IslandTypes island)
         {
             int count = range.Random();
-            int maxMin = range.Max;
             if (max < count)
                 count = max;
 
@@ -295,12 +294,11 @@ namespace Survival.Islands
             int maxTrash)
         {
           
-            List<string> place = new List<string>();
-            int notCreatedTrash = 0;
+            List<string> weightedUids = new List<string>();
             foreach (var trash in trashes)
             {
                 for (int i = 0; i < trash.Probability; i++)
-                    place.Add(trash.Uid);
+                    weightedUids.Add(trash.Uid);
             }
             List<TrashForIsland> list = new List<TrashForIsland>();
             // Places are unique. Attempts stop at maxTrash*3, so fewer than maxTrash items may be
@@ -308,12 +306,12 @@ namespace Survival.Islands
             for (int i = 0, j=0; i < maxTrash && j < maxTrash*3; j++)
             {
                 // Throws if the weighted pool is empty while maxTrash is above zero.
-                int index = UnityEngine.Random.Range(0, place.Count);
+                int index = UnityEngine.Random.Range(0, weightedUids.Count);
 
                 int randomPlace = UnityEngine.Random.Range(0, maxTrash);
                 if (list.FindIndex(x => x.Place == randomPlace) == -1)
                 {
-                    var trashForIsland = new TrashForIsland(place[index], randomPlace);
+                    var trashForIsland = new TrashForIsland(weightedUids[index], randomPlace);
                     list.Add(trashForIsland);
                     i++;
                 }
@@ -331,11 +329,11 @@ namespace Survival.Islands
         {
             var prefabs = _dropPrefabs.GetOpenChests();
             List<DropContainersForIsland> containers = new List<DropContainersForIsland>();
-            int[] std = new int[] {0,1,3};
+            int[] prefabSlots = new int[] {0,1,3};
             for (int i = 0; i < 3; i++)
             {
                 DropContainersForIsland model = new DropContainersForIsland();
-                model.Container = prefabs[std[i]].GetComponent<DropContainerComponent>();
+                model.Container = prefabs[prefabSlots[i]].GetComponent<DropContainerComponent>();
                 containers.Add(model);
             }
 
