@@ -97,13 +97,12 @@ namespace Survival.Islands.View.Windows.Managers
         public void SetDescription(string desc)
         {
             var island = _island.GetModel();
-            var h = _localizationManager.Get("Islands", desc);
-            _view.SetHeader(h);
+            _view.SetHeader(_localizationManager.Get("Islands", desc));
             _view.SetIcon(_islands.GetPicture(island.IslandType));
             var cells = GetTrophiesFromContainers(island.Containers);
             var items = _islands.GetItems(cells);
-            GetIcons(items, out var getIcons, out var backgrounds);
-            _view.SetTrophies(getIcons, backgrounds, items);
+            GetIcons(items, out var icons, out var backgrounds);
+            _view.SetTrophies(icons, backgrounds, items);
         }
 
         /// <summary>
@@ -179,30 +178,30 @@ namespace Survival.Islands.View.Windows.Managers
             var trophies = new string[4];
             Dictionary<string, int> itemList = new Dictionary<string, int>();
 
-            foreach (var dropContainers in dropContainersForIsland)
+            foreach (var dropContainer in dropContainersForIsland)
             {
-                if (dropContainers != null)
+                if (dropContainer != null)
                 {
                     try
                     {
-                        if (dropContainers.Container == null || dropContainers.Container.Uid == null) continue;
+                        if (dropContainer.Container == null || dropContainer.Container.Uid == null) continue;
                         // A "DublonStatic" container counts as "Coins" with weight 25 and is not
                         // looked up.
-                        if (dropContainers.Container.Uid == "DublonStatic")
+                        if (dropContainer.Container.Uid == "DublonStatic")
                         {
                             AddItem(itemList, "Coins", 25);
                             continue;
                         }
-                        var dc = _dropContainers.Get(dropContainers.Container);
-                        if (dc == null)
+                        var containerModel = _dropContainers.Get(dropContainer.Container);
+                        if (containerModel == null)
                         {
                             continue;
                         }
-                        foreach (var items in dc.Content.Items)
+                        foreach (var item in containerModel.Content.Items)
                         {
                             // Chances are rounded to ints before summing. For example, 12.6 and
                             // 7.4 for the same uid give 13 + 7 = 20.
-                            AddItem(itemList, items.Uid, Mathf.RoundToInt(items.Chance));
+                            AddItem(itemList, item.Uid, Mathf.RoundToInt(item.Chance));
                         }
                     }
                     catch (Exception e)

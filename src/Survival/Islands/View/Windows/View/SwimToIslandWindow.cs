@@ -66,7 +66,7 @@ namespace Survival.Islands.View.Windows.View
        {
            if (_trophies.Length == 0) return;
            bool battery = false;
-           var counnt = 0;
+           var unknownCount = 0;
            for (int i = 0; i <_trophies.Length; i++)
            {
                _trophies[i].Set(items[i], 0, true, false);
@@ -78,11 +78,11 @@ namespace Survival.Islands.View.Windows.View
 
                if (icons[i].Equals("unknown_cell_02"))
                {
-                   counnt++;
+                   unknownCount++;
                }
            }
 
-           if (battery || counnt== _trophies.Length)
+           if (battery || unknownCount== _trophies.Length)
            {
                 _alwaysBattery.gameObject.SetActive(false);
            }
