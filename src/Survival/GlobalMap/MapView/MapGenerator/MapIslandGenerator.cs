@@ -92,8 +92,7 @@ namespace Survival.GlobalMap.MapView.MapGenerator
 
         public Vector3 GetAnchor(int anchor)
         {
-            var markers = _path.GetAnchor(anchor);
-            return markers.transform.position;
+            return _path.GetAnchor(anchor).transform.position;
         }
 
         public void MoveTo(int place)
@@ -124,11 +123,11 @@ namespace Survival.GlobalMap.MapView.MapGenerator
 
             if (active)
             {
-                _islandButtons[index].Listen(Index =>
+                _islandButtons[index].Listen(island =>
                 {
                     // Clicking an available island stops its pulse before the handler runs.
                     HideIslandAnimator();
-                    onIslandClick(Index);
+                    onIslandClick(island);
                 }, uid);
             }
             else

@@ -26,9 +26,8 @@ namespace Survival.GlobalMap.MapView.MapGenerator
         public GameObject GetAnchor(int anchor)
         {
             var place = _placesOnPath[FindPlace(anchor)].transform;
-            var childs = place.childCount;
             // The anchor view is taken as the place's last child.
-            return place.GetChild(childs - 1).gameObject;
+            return place.GetChild(place.childCount - 1).gameObject;
         }
         public void Listen(Action<int> clickOnRegionPlace, List<int> anchorForDiscover)
         {
@@ -90,9 +89,9 @@ namespace Survival.GlobalMap.MapView.MapGenerator
                 _endPoints[i].gameObject.SetActive(true);
             }
             var openPlaces = new List<int>();
-            foreach (var va in visibleAnchors)
+            foreach (var anchor in visibleAnchors)
             {
-                openPlaces.Add(FindPlace(va));
+                openPlaces.Add(FindPlace(anchor));
             }
             for (var i = 0; i < _points.Count; i++)
             {
@@ -132,8 +131,8 @@ namespace Survival.GlobalMap.MapView.MapGenerator
 
             for (var i = 0; i < _points.Count; i++)
             {
-                var place = _endPoints[i];
-                if (place != null && place.Anchor == anchor)
+                var endPoint = _endPoints[i];
+                if (endPoint != null && endPoint.Anchor == anchor)
                 {
                     return i;
                 }
@@ -152,7 +151,7 @@ namespace Survival.GlobalMap.MapView.MapGenerator
             }
             // A shift of 0 puts the player on the end point; otherwise it is a fraction of the
             // path, e.g. 10 points with shift 0.35 gives point 4 (3.5 rounds to even).
-            var cp = shift == 0.0f ? _points[place].Points.Length - 1 : Mathf.RoundToInt(_points[place].Points.Length * shift);
+            var targetPoint = shift == 0.0f ? _points[place].Points.Length - 1 : Mathf.RoundToInt(_points[place].Points.Length * shift);
             for (var i = 0; i < _points.Count; i++)
             {
                 // The end marker is hidden only for the target place, and only when standing
@@ -160,16 +159,16 @@ namespace Survival.GlobalMap.MapView.MapGenerator
                 _points[i].Points[_points[i].Points.Length - 1].gameObject.SetActive(!(i == place && shift == 0.0f));
             }
             // A shift above about 1 overshoots the path; the player is then left where it was.
-            if (cp > _points[place].Points.Length - 1)
+            if (targetPoint > _points[place].Points.Length - 1)
             {
                 return;
             }
-            if (cp == 0)
+            if (targetPoint == 0)
             {
                 // Point 0 is skipped, matching MoveToPlace, which also starts from point 1.
-                cp = 1;
+                targetPoint = 1;
             }
-            _player.transform.position = _points[place].Points[cp].position;
+            _player.transform.position = _points[place].Points[targetPoint].position;
         }
 
         public Vector3 GetPlayerPosition() => _player.transform.position;
