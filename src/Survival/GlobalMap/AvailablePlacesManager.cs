@@ -55,8 +55,7 @@ namespace Survival.GlobalMap{
             } else {
                 Clear();
             }
-            var text = string.Format("[{0}] Load {1}", GetType(), Places);
-            Debug.Log(text);
+            Debug.Log(string.Format("[{0}] Load {1}", GetType(), Places));
         }
 
         public void Clear() {
@@ -86,14 +85,14 @@ namespace Survival.GlobalMap{
                 return;
             }
 
-            var tmp = "Open island ";
+            var opened = "Open island ";
             foreach (var model in models) {
                 var index = model.Island;
                 Places.SetIslandOpen(index);
                 // Saves once per island so every island opened before a failure stays stored.
                 Save();
                 _islandsGenerator.UpdateMarker(index);
-                tmp = tmp + index + " ";
+                opened = opened + index + " ";
             }
         }
 
