@@ -28,9 +28,9 @@ namespace Survival.Map
         public ILocation Create(string uid)
         {
             // Each call resolves and adds an entry, so repeated ids appear repeatedly.
-            var model = _container.ResolveId<ILocation>(uid);
-            _locations.Add(model);
-            return model;
+            var location = _container.ResolveId<ILocation>(uid);
+            _locations.Add(location);
+            return location;
         }
     }
 }
