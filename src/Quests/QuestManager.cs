@@ -135,7 +135,7 @@ namespace Quests
             _playerOnIsland.Listen(OnPlayerOnIsland);
 
 
-            _observableQuestStartUid = (Observable<string>)observerManager.GetObserver<string>("QuestStartUid");
+            _observableQuestStartUid = observerManager.GetObserver<string>("QuestStartUid");
 
             _onLanguageChanged.Listen(SetQuestTxt);
 
@@ -221,9 +221,7 @@ namespace Quests
             if (!condition.InInventory)
             {
                 var entry = _statistic.GetLocalEntry(condition.Key);
-                var value = entry[condition.ValueKey] - actual;
-
-                return value;
+                return entry[condition.ValueKey] - actual;
             }
 
             var amount = 0;
