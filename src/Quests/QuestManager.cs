@@ -183,24 +183,24 @@ namespace Quests
         {
             var ready = new List<string>();
 
-            foreach (var i in _quests)
+            foreach (var quest in _quests)
             {
-                if (i.State == QuestState.Finished || !IsComplete(i))
+                if (quest.State == QuestState.Finished || !IsComplete(quest))
                 {
                     continue;
                 }
 
-                foreach (var item in i.Conditions)
+                foreach (var condition in quest.Conditions)
                 {
-                    _statistic.Unlisten(item.Key);
+                    _statistic.Unlisten(condition.Key);
                 }
 
-                ready.Add(i.Uid);
+                ready.Add(quest.Uid);
             }
 
-            foreach (var i in ready)
+            foreach (var uid in ready)
             {
-                Finish(i);
+                Finish(uid);
             }
         }
 
@@ -262,22 +262,22 @@ namespace Quests
 
             foreach (var condition in template.Conditions)
             {
-                var entr = instance.Conditions.Find(f => f.Key == condition.Key);
+                var entry = instance.Conditions.Find(f => f.Key == condition.Key);
 
-                if (entr == null)
+                if (entry == null)
                 {
                     continue;
                 }
 
-                var value = instance.Conditions.FindIndex(f => f.Key == condition.Key);
-                var result = IsComplete(condition, entr.Value);
+                var index = instance.Conditions.FindIndex(f => f.Key == condition.Key);
+                var result = IsComplete(condition, entry.Value);
 
                 if (result)
                 {
                     if (!template.Quiet)
                     {
-                        _analyticsRaft.FinishStep(instance.Uid, value + 1);
-                        SendQuestStep(template, value + 1);
+                        _analyticsRaft.FinishStep(instance.Uid, index + 1);
+                        SendQuestStep(template, index + 1);
                     }
 
                     if (condition.IsBaseStep)
@@ -290,7 +290,7 @@ namespace Quests
                     complete = false;
                 }
 
-                entr.Count = ConditionValue(condition, entr.Value);
+                entry.Count = ConditionValue(condition, entry.Value);
             }
 
             _questStarter.RefreshQuest(instance);
@@ -323,11 +323,11 @@ namespace Quests
 
             if (!IsEventQuest(uid) && Has(uid))
             {
-                var find = _quests.Find(x => x.Uid == uid);
+                var started = _quests.Find(x => x.Uid == uid);
 
                 if (!template.Quiet)
                 {
-                    _questStarter.AddQuestToWindow(find);
+                    _questStarter.AddQuestToWindow(started);
                 }
 
                 return;
@@ -338,12 +338,12 @@ namespace Quests
 
             for (var i = 0; i < template.Conditions.Count; i++)
             {
-                var f = template.Conditions[i];
+                var condition = template.Conditions[i];
                 stepsToSave.Add(template.InteractableSelect[i]);
 
-                if (f.InInventory)
+                if (condition.InInventory)
                 {
-                    if (IsComplete(f, 0D))
+                    if (IsComplete(condition, 0D))
                     {
                         stepsToSave.RemoveAt(stepsToSave.Count - 1);
                     }
@@ -351,14 +351,14 @@ namespace Quests
                     continue;
                 }
 
-                var entry = _statistic.GetLocalEntry(f.Key);
+                var entry = _statistic.GetLocalEntry(condition.Key);
 
-                if (f.ValueKey != ValueKeyEnum.Last)
+                if (condition.ValueKey != ValueKeyEnum.Last)
                 {
-                    instance.Conditions[i].Value = entry != null ? entry[f.ValueKey] : 0D;
+                    instance.Conditions[i].Value = entry != null ? entry[condition.ValueKey] : 0D;
                 }
 
-                _statistic.Listen(f.Key);
+                _statistic.Listen(condition.Key);
             }
 
             _registerInteractable.Fire(template.Uid, stepsToSave);
@@ -483,11 +483,11 @@ namespace Quests
             if (!quest.Quiet)
             {
                 var rewards = new List<SplashSub>();
-                foreach (var i in quest.Rewards)
+                foreach (var reward in quest.Rewards)
                 {
-                    var ithem = _itemsDb.Get(i.Thing);
+                    var item = _itemsDb.Get(reward.Thing);
 
-                    rewards.Add(new SplashSub(ithem.Icon, string.Format("+{0} {1}", i.Amount, _localization.Get(i.Thing.Uid, "Name")), ithem.BackgroundIcon));
+                    rewards.Add(new SplashSub(item.Icon, string.Format("+{0} {1}", reward.Amount, _localization.Get(reward.Thing.Uid, "Name")), item.BackgroundIcon));
                 }
 
                 _screenMessage.Fire(new ItemAdd(quest.Icon, _questDoneTxt, rewards.ToArray()));
@@ -561,9 +561,9 @@ namespace Quests
         {
             var list = new List<ConditionEntry>();
 
-            foreach (var i in questDB.Conditions)
+            foreach (var condition in questDB.Conditions)
             {
-                list.Add(new ConditionEntry(i.Key, i.KeyIcon));
+                list.Add(new ConditionEntry(condition.Key, condition.KeyIcon));
             }
 
             var items = questLoaded.I.ToList();
@@ -571,23 +571,23 @@ namespace Quests
             var j = 0;
             foreach (var cond in list)
             {
-                var quesetDb = questDB.Conditions[j];
+                var dbCondition = questDB.Conditions[j];
 
-                var p = items.FindIndex(f => f.K == cond.Key);
+                var saved = items.FindIndex(f => f.K == cond.Key);
 
-                if (p != -1)
+                if (saved != -1)
                 {
-                    cond.Icon = items[p].I;
-                    cond.Value = items[p].V;
-                    cond.IsAnalized = items[p].A;
+                    cond.Icon = items[saved].I;
+                    cond.Value = items[saved].V;
+                    cond.IsAnalized = items[saved].A;
                 }
                 else
                 {
                     var entry = _statistic.GetLocalEntry(cond.Key);
 
-                    if (quesetDb.ValueKey != ValueKeyEnum.Last)
+                    if (dbCondition.ValueKey != ValueKeyEnum.Last)
                     {
-                        cond.Value = entry != null ? entry[quesetDb.ValueKey] : 0D;
+                        cond.Value = entry != null ? entry[dbCondition.ValueKey] : 0D;
                     }
                 }
 
@@ -620,14 +620,14 @@ namespace Quests
 
         private QuestProgress GetProgress(QuestEntry entry)
         {
-            var database = _db.Get(entry.Uid);
+            var template = _db.Get(entry.Uid);
 
-            if (database == null)
+            if (template == null)
             {
                 return new QuestProgress();
             }
 
-            var conditions = database.Conditions.Where(q => q.Visible);
+            var conditions = template.Conditions.Where(q => q.Visible);
             var steps = new StepProgress[conditions.Count()];
 
             var i = 0;
@@ -652,10 +652,10 @@ namespace Quests
                     steps[i] = new StepProgress(condition.Key, 0, (int)condition.Value, false);
                 }
 
-                var summa = ConditionValue(condition, tracking.Value);
-                var comp = summa >= condition.Value;
+                var current = ConditionValue(condition, tracking.Value);
+                var complete = current >= condition.Value;
 
-                steps[i] = new StepProgress(condition.Key, (int)summa, (int)condition.Value, comp);
+                steps[i] = new StepProgress(condition.Key, (int)current, (int)condition.Value, complete);
 
                 i++;
             }
