@@ -201,10 +201,10 @@ namespace Quests
             _service.SetObject("Tutorial.Data", _tutorialJson);
         }
 
-        private void OnStepDone(string obj)
+        private void OnStepDone(string step)
         {
             // Only the first quest waits for the "Look" step; later quests start from OnDone.
-            if (obj == "Look" && _currentQuest == 0)
+            if (step == "Look" && _currentQuest == 0)
             {
                 Debug.Log("Start quest from OnStepDone " + _currentQuest);
                 Start(_currentQuest);
@@ -415,9 +415,7 @@ namespace Quests
 
         public bool TutorDone()
         {
-            var tutorDone = _tutorialJson != null && _tutorialJson.IsTutorialDone;
-            
-            return tutorDone;
+            return _tutorialJson != null && _tutorialJson.IsTutorialDone;
         }
         
         
