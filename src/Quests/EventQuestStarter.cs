@@ -91,10 +91,10 @@ namespace Quests
         {
             for (int q = 0; q < _eventQuest.Count; q++)
             {
-                var eventName = _eventQuest[q].EventStart.Split('.');
+                var eventParts = _eventQuest[q].EventStart.Split('.');
                 int count;
                 string statisticName;
-                if (!int.TryParse(eventName[eventName.Length - 1], out count))
+                if (!int.TryParse(eventParts[eventParts.Length - 1], out count))
                 {
                     count = 1;
                     statisticName = _eventQuest[q].EventStart;
@@ -116,15 +116,15 @@ namespace Quests
         /// <summary>
         /// Compared against quest uids.
         /// </summary>
-        private bool IsAlreadyStart(string eventName)
+        private bool IsAlreadyStart(string uid)
         {
-            return _lastStartedQuests.FindIndex(x => x.Equals(eventName)) != -1;
+            return _lastStartedQuests.FindIndex(x => x.Equals(uid)) != -1;
         }
 
-        private void SaveQuest(string name)
+        private void SaveQuest(string uid)
         {
             // The whole list is written and saved immediately on every start.
-            _lastStartedQuests.Add(name);
+            _lastStartedQuests.Add(uid);
             var lastQuests = new LastQuests(_lastStartedQuests);
             _dataService.SetObject(SAVE_EVENTS, lastQuests);
             _dataService.Save();
