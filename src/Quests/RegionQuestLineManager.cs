@@ -92,7 +92,7 @@ namespace Quests
 
             // A quest of the line starts the next one; any other quest starts the line until it
             // has begun.
-            var index = GetTutorialNumber(quest);
+            var index = GetQuestIndex(quest);
             if (index != -1 || !_service.Has(AWAIT_INDEX))
             {
                 _currentQuest = index + 1;
@@ -109,7 +109,7 @@ namespace Quests
             Start(_currentQuest);
         }
         
-        private int GetTutorialNumber(string uid)
+        private int GetQuestIndex(string uid)
         {
             return _quests.FindIndex(u => u.Equals(uid));
         }
