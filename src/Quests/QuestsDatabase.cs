@@ -34,11 +34,11 @@ namespace Quests
 
         public void Inject(Things.Models.Items itemDb)
         {
-            foreach(var i in _quests)
+            foreach(var quest in _quests)
             {
-                foreach(var r in i.Rewards)
+                foreach(var reward in quest.Rewards)
                 {
-                    r.Item = itemDb.Get(r.Thing);
+                    reward.Item = itemDb.Get(reward.Thing);
                 }
             }
         }
