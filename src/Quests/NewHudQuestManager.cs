@@ -109,9 +109,9 @@ namespace Quests
         /// A quiet quest hides the button and leaves _currentQuest and the counter unchanged. A
         /// null entry only shows or hides the button.
         /// </summary>
-        public void ShowButton(bool cond, QuestEntry questEntry)
+        public void ShowButton(bool visible, QuestEntry questEntry)
         {
-            if (cond && questEntry != null)
+            if (visible && questEntry != null)
             {
                 var quest = _quests.Get(questEntry.Uid);
                 if (quest != null && quest.Quiet)
@@ -121,7 +121,7 @@ namespace Quests
                 }
             }
             _currentQuest = questEntry;
-            _view.Show(cond);
+            _view.Show(visible);
             if (questEntry != null)
             {
                 SetCounter(questEntry);

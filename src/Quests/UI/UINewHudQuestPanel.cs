@@ -42,7 +42,7 @@ namespace Quests.UI
             _doneQuestController.SetTrigger(SHOW);
         }
 
-        public void Show(bool cond)
+        public void Show(bool visible)
         {
             // A destroyed Unity object compares equal to null, so calls after teardown are
             // skipped.
@@ -51,7 +51,7 @@ namespace Quests.UI
                 return;
             }
 
-            gameObject.SetActive(cond);
+            gameObject.SetActive(visible);
         }
 
         public void SetQuestIcon(string icon)
