@@ -766,12 +766,12 @@ namespace Survival.Windows.Panels
         private void DublonTick()
         {
             if (!_dublonActive) return;
-            var val = _dublonTimeOut - DateTime.Now;
+            var timeLeft = _dublonTimeOut - DateTime.Now;
             // The cast truncates, so the bonus ends once under a second is left; for example 90.4
             // s left shows "01:30".
-            if ((int) val.TotalSeconds > 0)
+            if ((int) timeLeft.TotalSeconds > 0)
             {
-                _view.SetDublonTime(string.Format("{0:00}:{1:00}", (int) val.TotalMinutes, val.Seconds));
+                _view.SetDublonTime(string.Format("{0:00}:{1:00}", (int) timeLeft.TotalMinutes, timeLeft.Seconds));
                 return;
             }
 
