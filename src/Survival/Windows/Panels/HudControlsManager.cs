@@ -119,8 +119,8 @@ namespace Survival.Windows.Panels
 
         public HudControlsManager(Survival.Views.UIView.UIHudControlsPanel view, JoysPlayerSettings playerSettings,
             AnalyticsManager analytics, List<IActivity> activities, Swimming onSwimming,
-            Transitions transitions, ScreenStateChange screenState, SaveGameManager saveGame, AddSpecialItem getSpecial,
-            RemoveSpecialItem useSpecial, AdvertiseShow advertise, Acme.Localization.Controllers.LocalizationManager localization, StatisticsAdd statisticsAdd, StatisticsManager statisticsManager, ObserverManager observerManager, Survival.Signals.ScreenMessage addItemToScreen, LockInput lockInput, TutorialManager tutorialManager, MovementController movement, UnloadLevel unloadLevel, Pause pauseInGame, SharkAttacked sharkAttacked, EventMessage eventMessage, ReplaceSignals replaceSignals, PlayerOnIsland playerOnIsland, QuestSignals questStart, QuestDone questDone, QuestsDatabase quests,UIHudMarkerView markerView,StopTrainingManager stopTrainingManager,RedMarkManager redMarkManager ,ItemGenerator itemGenerator)
+            Transitions transitions, ScreenStateChange screenState, SaveGameManager saveGame, AddSpecialItem addSpecial,
+            RemoveSpecialItem removeSpecial, AdvertiseShow advertise, Acme.Localization.Controllers.LocalizationManager localization, StatisticsAdd statisticsAdd, StatisticsManager statisticsManager, ObserverManager observerManager, Survival.Signals.ScreenMessage addItemToScreen, LockInput lockInput, TutorialManager tutorialManager, MovementController movement, UnloadLevel unloadLevel, Pause pauseInGame, SharkAttacked sharkAttacked, EventMessage eventMessage, ReplaceSignals replaceSignals, PlayerOnIsland playerOnIsland, QuestSignals questStart, QuestDone questDone, QuestsDatabase quests,UIHudMarkerView markerView,StopTrainingManager stopTrainingManager,RedMarkManager redMarkManager ,ItemGenerator itemGenerator)
         {
             _view = view;
             _player = playerSettings.Joys;
@@ -132,8 +132,8 @@ namespace Survival.Windows.Panels
             _screenState = screenState;
             _saveGame = saveGame;
 
-            _addSpecial = getSpecial;
-            _removeSpecial = useSpecial;
+            _addSpecial = addSpecial;
+            _removeSpecial = removeSpecial;
 
             _advertise = advertise;
             _localization = localization;
@@ -511,7 +511,7 @@ namespace Survival.Windows.Panels
 
         private void EnableMovement()
         {
-            _view.Listen(_player, OnPause, OnMap, OnBackpack, OnCrafting, OnAction, OnPress, OnDubli, OnHome,
+            _view.Listen(_player, OnPause, OnMap, OnBackpack, OnCrafting, OnAction, OnPress, OnDublon, OnHome,
                 OnReplace, OnExitGame);
         }
         
@@ -550,9 +550,9 @@ namespace Survival.Windows.Panels
             _view.ShowActionButton(true);
         }
 
-        private void OnAddSpecial(string obj)
+        private void OnAddSpecial(string item)
         {
-            if (obj != "Dublon") return;
+            if (item != "Dublon") return;
             var stat = _statisticsManager.GetEntry("player.collected.dublon");
             // A missing statistic or a zero total counts as the first chest, which shows the
             // description once.
@@ -565,7 +565,7 @@ namespace Survival.Windows.Panels
                 _view.ShowDublonDescription();
         }
 
-        private void OnDubli()
+        private void OnDublon()
         {
             if (_isSharkAttacked)
             {
@@ -782,7 +782,7 @@ namespace Survival.Windows.Panels
             _view.SetDublonButton(false);
         }
 
-        private void OnSwimming(bool obj)
+        private void OnSwimming(bool isSwim)
         {
             if (_currentLerp != null)
             {
@@ -790,7 +790,7 @@ namespace Survival.Windows.Panels
                 _currentLerp = null;
             }
 
-            _isSwim = obj;
+            _isSwim = isSwim;
             // Resets hold tracking so no Release fires on stale input after swimming changes.
             _lastPressed = false;
             _view.SetPower(0);
