@@ -48,10 +48,10 @@ namespace Survival.Windows
 
         public override void Listen()
         {
-            var top = _localization.Get("Popups.Alert.Attention");
-            var peremenend = _localization.Get("Popups.NewGame");
+            var header = _localization.Get("Popups.Alert.Attention");
+            var description = _localization.Get("Popups.NewGame");
             _view.Listen(OnNewGame, OnClose);
-            _view.Refresh(peremenend, top);
+            _view.Refresh(description, header);
             _view.SetGrayButtons(true);
             _view.SetNoGreen(true);
         }
