@@ -60,12 +60,12 @@ namespace Survival.Windows.Panels
         /// <summary>
         /// The damage source name is ignored; only the amount is shown.
         /// </summary>
-        private void OnDamage(string damage, int amount)
+        private void OnDamage(string cause, int amount)
         {
             _view.OnDamage(amount);
         }
         
-        private void OnDamageZone(string damage, int amount, Vector3 position)
+        private void OnDamageZone(string cause, int amount, Vector3 position)
         {
             _view.OnDamageZone(amount,position);
         }
