@@ -99,9 +99,9 @@ namespace Survival.Windows.Panels
             _unloadLevel.Unlisten(OnUnloadLevel);
         }
 
-        private void OnStudyInProgress(bool cond)
+        private void OnStudyInProgress(bool inProgress)
         {
-            _isStudyInProgress = cond;
+            _isStudyInProgress = inProgress;
         }
 
         /// <summary>

@@ -434,11 +434,11 @@ namespace Survival.Windows.Panels
             }
         }
 
-        private void SetStudyInProgress(bool cond)
+        private void SetStudyInProgress(bool inProgress)
         {
-            _isStudyInProgress = cond;
-            _studyInProgress.Fire(cond);
-            if (!cond)
+            _isStudyInProgress = inProgress;
+            _studyInProgress.Fire(inProgress);
+            if (!inProgress)
             {
                 _recipeIndexInProgress = -1;
             }
