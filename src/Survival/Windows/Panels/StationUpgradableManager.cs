@@ -598,8 +598,8 @@ namespace Survival.Windows.Panels
             // The slot index is kept in a field because the ingredient check completes
             // asynchronously through OnEnoughIngredients.
             _index = index;
-            var m_data = new ItemsPurchase.ItemsPurchaseManager.IngredientData {Ingredients = _instance.Manufacture.Recipe.Consume, OnEnough = OnEnoughIngredients, Placement = "buy.ingridients.station"};
-            _removeItems.Fire(m_data);
+            var data = new ItemsPurchase.ItemsPurchaseManager.IngredientData {Ingredients = _instance.Manufacture.Recipe.Consume, OnEnough = OnEnoughIngredients, Placement = "buy.ingridients.station"};
+            _removeItems.Fire(data);
         }
 
         private void OnEnoughIngredients()
@@ -1165,8 +1165,8 @@ namespace Survival.Windows.Panels
                 _flashing = false;
                 return;
             }
-            string[] str = quest.QuestTypes[step].Parameter.Split(new[] {','});
-            if (str.Length < 2)
+            string[] parameters = quest.QuestTypes[step].Parameter.Split(new[] {','});
+            if (parameters.Length < 2)
             {
                 _flashing = false;
                 return;
