@@ -238,7 +238,7 @@ namespace Survival.Windows
             {
                 // Ticks are 100 ns, so dividing by 10,000,000 gives seconds; for example, a
                 // duration of 600,000,000 ticks started 20 s ago leaves 40 s.
-                return (int) ((_duration.Value + _timestamp.Value - DateTime.Now.Ticks) / 10000000);
+                return (int) ((_duration.Value + _timestamp.Value - DateTime.Now.Ticks) / TimeSpan.TicksPerSecond);
             }
 
             public bool IsTimer()

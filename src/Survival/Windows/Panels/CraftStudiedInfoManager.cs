@@ -182,7 +182,7 @@ namespace Survival.Windows.Panels
 
             var time = TimeUtil.GetHDSFromSecons(_recipe.SpeedUpTime);
             time = $"- {time}";
-            var secsLeft = (int) (ticks / 10000000);
+            var secsLeft = (int) (ticks / TimeSpan.TicksPerSecond);
             _view.SetStudyInProgress(secsLeft, Cost.GetInt(secsLeft), time);
         }
 
@@ -270,7 +270,7 @@ namespace Survival.Windows.Panels
             }
 
             // Pulls the end time earlier by SpeedUpTime seconds, in ticks.
-            _player.RecipeTimers[_recipeIndex] -= (long) _recipe.SpeedUpTime * 10000000;
+            _player.RecipeTimers[_recipeIndex] -= _recipe.SpeedUpTime * TimeSpan.TicksPerSecond;
             if (_player.RecipeTimers[_recipeIndex] <= DateTime.Now.Ticks)
             {
                 SetStudyInProgress(false);
@@ -288,7 +288,7 @@ namespace Survival.Windows.Panels
             SendRecipeCraftAnalytics();
             // Cost is from the whole seconds left; UnlockRecipe runs only after the currency is
             // taken.
-            _signals.DublonSubtract.Fire(Cost.GetInt(ticks / 10000000), UnlockRecipe, placement: "recipe_study_speedup");
+            _signals.DublonSubtract.Fire(Cost.GetInt(ticks / TimeSpan.TicksPerSecond), UnlockRecipe, placement: "recipe_study_speedup");
         }
 
         private void OnCraft()
@@ -415,7 +415,7 @@ namespace Survival.Windows.Panels
             }
 
             var ticks = _player.RecipeTimers[_recipeIndexInProgress] - DateTime.Now.Ticks;
-            var secsLeft = (int) (ticks / 10000000);
+            var secsLeft = (int) (ticks / TimeSpan.TicksPerSecond);
             if (secsLeft <= 0)
             {
                 return null;
