@@ -422,8 +422,7 @@ namespace Survival.Windows.Panels
             }
 
             var recipe = _player.RecipeUids[_recipeIndexInProgress];
-            var timer = new StudyTimers(recipe, secsLeft);
-            return timer;
+            return new StudyTimers(recipe, secsLeft);
         }
 
         private void Refresh()
