@@ -143,7 +143,7 @@ namespace Survival.Windows.Panels {
         /// check accepts the cells.
         /// </summary>
         private void OnTake(int index) {
-            void OnSpaceEnough() => OnExtend(index);
+            void OnSpaceEnough() => OnRewardTaken(index);
             
             var cells = _quests.Quests[index].Rewards.Select(x => x.Cell).ToArray();
             
@@ -156,7 +156,7 @@ namespace Survival.Windows.Panels {
             _addItems.Fire(inventoryObserverData);
         }
 
-        private void OnExtend(int index) {
+        private void OnRewardTaken(int index) {
             // The back signal fires before validation, so the window closes even if the index is
             // bad.
             _onBack.Fire();
