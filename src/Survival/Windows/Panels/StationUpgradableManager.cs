@@ -524,8 +524,8 @@ namespace Survival.Windows.Panels
         /// </summary>
         private void OnExtendBase(Containers.Models.Cell cell, int index, int consume = 1)
         {
-            var type = cell.Thing.Uid;
-            _analyticsRaft.OnCraftResources(type.ToString());
+            var itemUid = cell.Thing.Uid;
+            _analyticsRaft.OnCraftResources(itemUid.ToString());
 
             string statisticsEvent = _instance.Name + ".Take.";
             // For these two stations the statistics key uses the first ingredient of the recipe
@@ -537,7 +537,7 @@ namespace Survival.Windows.Panels
             }
             else
             {
-                statisticsEvent += type;
+                statisticsEvent += itemUid;
             }
             
             _statisticsInc.Fire(statisticsEvent);
