@@ -151,7 +151,7 @@ namespace Survival.Windows
                 return;
             }
 
-            _view.ListenWindow(OnClose, OnVideo);
+            _view.ListenWindow(OnClose, OnOpenClick);
             ShowButtons();
             _isListen = true;
         }
@@ -167,7 +167,7 @@ namespace Survival.Windows
             _isListen = false;
         }
 
-        private void OnVideo()
+        private void OnOpenClick()
         {
             // Needs one free backpack cell before any payment, so coins or an ad are not spent for
             // a prize that cannot be stored.
