@@ -137,13 +137,13 @@ namespace InteractionObjects.Windows.Managers
             _interfaceTree.Fire();
             
             var name = _localization.Get(_interactionManager.CurrentObject.Uid, "Name");
-            var result = _interactionManager.GetCurrentEvent();
-            var button = result.ButtonKey;
+            var currentEvent = _interactionManager.GetCurrentEvent();
+            var button = currentEvent.ButtonKey;
             // Give is the default: the button adds every listed item to the player with a
             // multiplier of 1.
             var action=(System.Action) (() => OnGiveAll(1));
             var description = "ContainerOpened.Description3";
-            switch (result.Rule)
+            switch (currentEvent.Rule)
             {
                 case InteractionRules.Give:
                     break;
@@ -152,7 +152,7 @@ namespace InteractionObjects.Windows.Managers
                     action = ()=>OnTakeAll();
                     break;
             }
-            var sprite = UISupport.GetSprite(result.Picture);
+            var sprite = UISupport.GetSprite(currentEvent.Picture);
             _view.Listen(name, sprite, action, null, button, description);
         }
 

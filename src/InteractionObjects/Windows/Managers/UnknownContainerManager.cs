@@ -124,8 +124,8 @@ namespace InteractionObjects.Windows.Managers
             _interfaceTree.Fire();
             
             var name = _localization.Get(_interactionManager.CurrentObject.Uid, "Name");
-            var result = _interactionManager.GetCurrentEvent();
-            var button = result.ButtonKey;
+            var currentEvent = _interactionManager.GetCurrentEvent();
+            var button = currentEvent.ButtonKey;
             
             var uid = _interactionManager.CurrentObject.Uid;
             _view.Listen(name,uid, OnTakeAll,button);
