@@ -163,8 +163,8 @@ namespace Construct.Controllers
                 if (collectorController != null)
                     collectorController.Uid = stationUid;
 
-                ChristmasTreeView _christmasTreeView = instance.GetComponent<ChristmasTreeView>();
-                if(_christmasTreeView != null)
+                ChristmasTreeView christmasTreeView = instance.GetComponent<ChristmasTreeView>();
+                if(christmasTreeView != null)
                 {
                     var stationInstance = _stationManager.FindInstance(stationComponent.Uid);
                     // Assumes the station has at least one recipe and that input cells line up
@@ -172,7 +172,7 @@ namespace Construct.Controllers
                     for (var index = 0; index < stationInstance.Recipes[0].Consume.Length; index++)
                     {
                         if (stationInstance.StorageInput.Cells[index].Quantity >= stationInstance.Recipes[0].Consume[index].Amount)
-                            _christmasTreeView.Show(index);
+                            christmasTreeView.Show(index);
                     }
                 }
             }
