@@ -116,9 +116,8 @@ namespace Manufactures
                 
                 if (newAmount > ingredient.Item.StackSize) return -1;
                 
-                var stopRight = ingredient.Item.StackSize - output.Quantity;
-                var iOut = stopRight / ingredient.Amount;
-                amounts[i] = iOut;
+                var room = ingredient.Item.StackSize - output.Quantity;
+                amounts[i] = room / ingredient.Amount;
             }
 
             return amounts.Min();
@@ -148,8 +147,8 @@ namespace Manufactures
             {
                 // Each draw puts the drawn result's amount into the output, so count draws add
                 // count amounts in all.
-                var r = _random.Next(0, Recipe.Result.Length);
-                var ingredient = Recipe.Result[r];
+                var drawn = _random.Next(0, Recipe.Result.Length);
+                var ingredient = Recipe.Result[drawn];
                 var output = GetOutputOrEmpty(ingredient.Thing.Uid);
                 var delta = ingredient.Amount;
                 

@@ -91,9 +91,8 @@ namespace Manufactures
                 
                 if (newAmount > ingredient.Item.StackSize) return -1;
                 
-                var stopRight = ingredient.Item.StackSize - output.Quantity;
-                var iOut = stopRight / ingredient.Amount;
-                amounts[i] = iOut;
+                var room = ingredient.Item.StackSize - output.Quantity;
+                amounts[i] = room / ingredient.Amount;
             }
 
             return amounts.Min();
