@@ -94,26 +94,26 @@ namespace Other.UISupport
         /// A null or empty name hides the image. Otherwise the image is shown again if it was
         /// disabled.
         /// </summary>
-        public static void SetSprite(this Image sprite, string spriteName)
+        public static void SetSprite(this Image image, string spriteName)
         {
             if (!string.IsNullOrEmpty(spriteName))
             {
                 if (UIAtlases.GetSprite(spriteName) != null)
                 {
-                    sprite.sprite = UIAtlases.GetSprite(spriteName);
-                    if (!sprite.enabled)
+                    image.sprite = UIAtlases.GetSprite(spriteName);
+                    if (!image.enabled)
                     {
-                        sprite.enabled = true;
+                        image.enabled = true;
                     }
                 }
                 else
                 {
-                    sprite.enabled = false;
+                    image.enabled = false;
                 }
             }
             else
             {
-                sprite.enabled = false;
+                image.enabled = false;
             }
         }
 
