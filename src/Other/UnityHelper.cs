@@ -10,25 +10,25 @@ namespace Other
     /// </summary>
     public class UnityHelper : MonoBehaviour
     {
-        private List<Coroutine> _list = new List<Coroutine>();
+        private List<Coroutine> _routines = new List<Coroutine>();
 
         public Coroutine StartRoutine(IEnumerator routine)
         {
-            var r = StartCoroutine(routine);
-            _list.Add(r);
-            return r;
+            var coroutine = StartCoroutine(routine);
+            _routines.Add(coroutine);
+            return coroutine;
         }
 
         public void StopRoutine(Coroutine routine)
         {
             StopCoroutine(routine);
             // Drops the handle so StopAllRoutine does not stop it again.
-            _list.Remove(routine);
+            _routines.Remove(routine);
         }
 
         public void StopAllRoutine()
         {
-            foreach (var routine in _list)
+            foreach (var routine in _routines)
             {
                 if (routine != null)
                 {
@@ -36,7 +36,7 @@ namespace Other
                 }
             }
 
-            _list.Clear();
+            _routines.Clear();
         }
 
         public IEnumerator Do()

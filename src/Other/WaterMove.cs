@@ -15,13 +15,13 @@ namespace Other
         {
             // true pauses the water sound and false resumes it. The handler does nothing until
             // both references are assigned.
-            _onPause.Listen(b =>
+            _onPause.Listen(paused =>
             {
                 if (_waterAudioSource == null || _water == null)
                 {
                     return;
                 }
-                if (b)
+                if (paused)
                 {
                     _waterAudioSource.Pause();
                 }

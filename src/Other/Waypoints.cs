@@ -124,8 +124,8 @@ namespace Other
 
                 Gizmos.color = Color.green;
                 // The last point joins back to the first, so the ring is closed.
-                var b = i == _points.Length - 1 ? _points[0] : _points[i + 1];
-                Gizmos.DrawLine(_points[i] + transform.position, b + transform.position);
+                var next = i == _points.Length - 1 ? _points[0] : _points[i + 1];
+                Gizmos.DrawLine(_points[i] + transform.position, next + transform.position);
             }
         }
     }
