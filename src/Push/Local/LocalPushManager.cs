@@ -56,9 +56,9 @@ namespace Push.Local
         {
             var random = new System.Random();
             // Gives an index in 0..PushCount-1; a PushCount of 0 always gives 0.
-            var randomInt = random.Next(_settings.PushCount);
+            var pushIndex = random.Next(_settings.PushCount);
             
-            CreatePushByIndex(id, randomInt, delay);
+            CreatePushByIndex(id, pushIndex, delay);
         }
 
         public void CreateRandomPushInHour(LocalPushIDs id, int hour)
@@ -66,10 +66,10 @@ namespace Push.Local
             if (CheckPrimeTimeInHour())
             {
                 var random = new System.Random();
-                var randomInt = random.Next(_settings.PushCount);
+                var pushIndex = random.Next(_settings.PushCount);
                 
                 _controller.SendPushInHour(id, Application.productName,
-                    _localizationManager.Get("LocalPush", randomInt.ToString()), hour);
+                    _localizationManager.Get("LocalPush", pushIndex.ToString()), hour);
             }
         }
 
@@ -80,10 +80,10 @@ namespace Push.Local
                 return;
             }
             var random = new System.Random();
-            var randomInt = random.Next(_settings.PushCount);
-            Debug.Log($"[Raft] create push {randomInt}");
+            var pushIndex = random.Next(_settings.PushCount);
+            Debug.Log($"[Raft] create push {pushIndex}");
             // Sends with id 500 and a delay of 86400, one day counted in seconds.
-            CreatePushByIndex(500, randomInt, 24 * 60 * 60);
+            CreatePushByIndex(500, pushIndex, 24 * 60 * 60);
         }
 
         public void CancelPush(LocalPushIDs id)
