@@ -42,12 +42,12 @@ namespace DefaultNamespace.InteractionObjects.Windows.WindowNoHaveItem
         /// Keys are resolved through the item database in dictionary order; the view hides slots
         /// beyond the count.
         /// </summary>
-        public void Open(Dictionary<string, int> value)
+        public void Open(Dictionary<string, int> needItems)
         {
-            var items = new Item[value.Count];
-            var quantity = new int[value.Count];
+            var items = new Item[needItems.Count];
+            var quantity = new int[needItems.Count];
             var i = 0;
-            foreach (var item in value)
+            foreach (var item in needItems)
             {
                 items[i] = _items.Get(item.Key);
                 quantity[i] = item.Value;
