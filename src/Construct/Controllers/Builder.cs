@@ -493,8 +493,8 @@ namespace Construct.Controllers
 
         private void TryRemoveChild(SectionChild child)
         {
-            if (!_building.IsEmpty(child, out Section element) && !HasSupport(element))
-                RemoveObject(element.Uid);
+            if (!_building.IsEmpty(child, out Section neighbour) && !HasSupport(neighbour))
+                RemoveObject(neighbour.Uid);
         }
 
         /// <summary>
@@ -514,9 +514,9 @@ namespace Construct.Controllers
             {
                 foreach (SectionChild child in children)
                 {
-                    if (!_building.IsEmpty(child, out Section element))
+                    if (!_building.IsEmpty(child, out Section neighbour))
                     {
-                        SectionChild[] reflectionChildren = GetChilds(element, GetElement(element.Element).SupprotType);
+                        SectionChild[] reflectionChildren = GetChilds(neighbour, GetElement(neighbour.Element).SupprotType);
                         if (reflectionChildren != null)
                         {
                             foreach (var reflectionChild in reflectionChildren)
