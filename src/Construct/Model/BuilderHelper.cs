@@ -127,7 +127,7 @@ namespace Construct.Model
             return empties.Count() < wallChilds.Length; 
         }
 
-        private SectionChild[] GetChilds(Location location, SectionType section)
+        private SectionChild[] GetChilds(Location location, SectionType type)
         {
             // Even/even coordinates are joints, odd/odd are cell centres, mixed ones are edge
             // midpoints; each has its own neighbour pattern.
@@ -137,17 +137,17 @@ namespace Construct.Model
             if (x == 0
             &&  y == 0)
             {
-                return GetJointChilds(location, section);
+                return GetJointChilds(location, type);
             }
             else 
             if (x == 1
             &&  y == 1)
             {
-                return GetCenterChilds(location, section );
+                return GetCenterChilds(location, type );
             }
             else
             {
-                return GetJointCenterChilds(location, section);
+                return GetJointCenterChilds(location, type);
             }
         }
 
