@@ -267,9 +267,9 @@ namespace Adrvertise
 
             if(IsAlreadySend(nameEvent)) return true;
             
-            var time = DateTime.Now.Ticks - _dataService.GetLong(SAVE_TIME_IN_GAME);
+            var elapsedTicks = DateTime.Now.Ticks - _dataService.GetLong(SAVE_TIME_IN_GAME);
             // Whole hours since the first call, e.g. 50 hours meets the 2-day milestone of 48.
-            var hours = (time / TimeSpan.TicksPerSecond / 60 / 60);
+            var hours = (elapsedTicks / TimeSpan.TicksPerSecond / 60 / 60);
             if (hours >= 24 * days)
             {
                 _analyticsManager.Event(nameEvent);
