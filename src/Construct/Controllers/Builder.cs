@@ -163,8 +163,8 @@ namespace Construct.Controllers
                 if (collectorController != null)
                     collectorController.Uid = stationUid;
 
-                ChristmasTreeView _christmasTreeView = instance.GetComponent<ChristmasTreeView>();
-                if(_christmasTreeView != null)
+                ChristmasTreeView christmasTreeView = instance.GetComponent<ChristmasTreeView>();
+                if(christmasTreeView != null)
                 {
                     var stationInstance = _stationManager.FindInstance(stationComponent.Uid);
                     // Assumes the station has at least one recipe and that input cells line up
@@ -172,7 +172,7 @@ namespace Construct.Controllers
                     for (var index = 0; index < stationInstance.Recipes[0].Consume.Length; index++)
                     {
                         if (stationInstance.StorageInput.Cells[index].Quantity >= stationInstance.Recipes[0].Consume[index].Amount)
-                            _christmasTreeView.Show(index);
+                            christmasTreeView.Show(index);
                     }
                 }
             }
@@ -493,8 +493,8 @@ namespace Construct.Controllers
 
         private void TryRemoveChild(SectionChild child)
         {
-            if (!_building.IsEmpty(child, out Section element) && !HasSupport(element))
-                RemoveObject(element.Uid);
+            if (!_building.IsEmpty(child, out Section neighbour) && !HasSupport(neighbour))
+                RemoveObject(neighbour.Uid);
         }
 
         /// <summary>
@@ -514,9 +514,9 @@ namespace Construct.Controllers
             {
                 foreach (SectionChild child in children)
                 {
-                    if (!_building.IsEmpty(child, out Section element))
+                    if (!_building.IsEmpty(child, out Section neighbour))
                     {
-                        SectionChild[] reflectionChildren = GetChilds(element, GetElement(element.Element).SupprotType);
+                        SectionChild[] reflectionChildren = GetChilds(neighbour, GetElement(neighbour.Element).SupprotType);
                         if (reflectionChildren != null)
                         {
                             foreach (var reflectionChild in reflectionChildren)
