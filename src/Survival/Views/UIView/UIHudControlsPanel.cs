@@ -193,10 +193,10 @@ namespace Survival.Views.UIView
             }
         }
 
-        private void OnLookDone(string obj)
+        private void OnLookDone(string step)
         {
             // Only the "Look" step ends the subscription; other step names are ignored.
-            if (obj == "Look")
+            if (step == "Look")
             {
                 if (_listenStep)
                 {
@@ -239,12 +239,12 @@ namespace Survival.Views.UIView
             _actionImage.sprite = UISupport.GetSprite(icon);
         }
 
-        public void OnScreenStateChange(ScreenState obj)
+        public void OnScreenStateChange(ScreenState state)
         {
             // Any damage number left on screen is cleared whenever the screen state changes.
             if (_damageText)
                 _damageText.text = string.Empty;
-            _opened = obj;
+            _opened = state;
             // Leaving the world screen stops the move stick, so the player does not keep walking
             // behind menus.
             if (_opened != ScreenState.World)
