@@ -61,17 +61,17 @@ namespace Survival.Widgets
             SetMarked(false);
         }
 
-        private void SetClosed(bool b)
+        private void SetClosed(bool closed)
         {
-            _animator.SetBool("Close", b);
-            _close = b;
+            _animator.SetBool("Close", closed);
+            _close = closed;
             SaveState();
         }
 
-        private void SetMarked(bool b)
+        private void SetMarked(bool marked)
         {
-            _animator.SetBool("Marked", b);
-            _marked = b;
+            _animator.SetBool("Marked", marked);
+            _marked = marked;
             SaveState();
         }
 
