@@ -42,8 +42,8 @@ namespace Survival.Drawers
         private float _pressTime;
         private float _force;
         private float _hookStartPullDist;
-        private Vector2 _vector2Temp1;
-        private Vector2 _vector2Temp2;
+        private Vector2 _hookXZ;
+        private Vector2 _cameraXZ;
         private readonly List<PickableComponent> _pickable = new List<PickableComponent>();
         private float _actionTime = .1f;
         private Transform _camera;
@@ -180,9 +180,9 @@ namespace Survival.Drawers
         /// </summary>
         private float HookDistanceAtCamInV2()
         {
-            _vector2Temp1.Set(transform.position.x, transform.position.z);
-            _vector2Temp2.Set(_camera.position.x, _camera.position.z);
-            return Mathf.Clamp(Vector2.Distance(_vector2Temp1, _vector2Temp2), 0, int.MaxValue);
+            _hookXZ.Set(transform.position.x, transform.position.z);
+            _cameraXZ.Set(_camera.position.x, _camera.position.z);
+            return Mathf.Clamp(Vector2.Distance(_hookXZ, _cameraXZ), 0, int.MaxValue);
         }
 
         public void Drop()
