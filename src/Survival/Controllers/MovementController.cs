@@ -71,7 +71,7 @@ namespace Survival.Controllers
         private readonly ReplaceSignals _replaceSignals;
 
         private Vector3 _velocity;
-        private float _last;
+        private float _nextFootstepTime;
         private bool _swimming, _jump;
         private bool _isPause;
         private float _swimDistance;
@@ -143,9 +143,8 @@ namespace Survival.Controllers
 
         public bool IsOnIsland()
         {
-            // Returns false at or beyond the threshold radius... more precisely, this returns true
-            // at or beyond the radius, and it returns false until Initialize has run only when the
-            // player is at the origin.
+            // Returns true at or beyond the threshold radius. Until Initialize has run, it returns
+            // false only when the player is at the origin.
             return GetPosition().sqrMagnitude >= _sqrIslandDistance;
         }
 
@@ -232,17 +231,17 @@ namespace Survival.Controllers
                             {
                                 foreach (var col in colliders)
                                 {
-                                    var offset = new Vector2(_view.Position.x, _view.Position.z);
+                                    var playerPos = new Vector2(_view.Position.x, _view.Position.z);
                                     var colPos = new Vector2(col.transform.position.x, col.transform.position.z);
 
-                                    var finished = colPos - offset;
+                                    var toCollider = colPos - playerPos;
 
                                     var velocity = new Vector2(_velocity.x, _velocity.z);
 
                                     // Vector2.Angle gives 0 to 180 degrees. Angles of 0–30, 60–120
                                     // or 150–180 to a nearby collider trigger a hop. Only the
                                     // bands 30–60 and 120–150 do not.
-                                    var angle = Vector2.Angle(finished, velocity);
+                                    var angle = Vector2.Angle(toCollider, velocity);
 
                                     if (velocity.sqrMagnitude > 0 &&
                                             (angle <= 30 ||
@@ -319,15 +318,15 @@ namespace Survival.Controllers
 
         private void Footstep()
         {
-            if (_view.Grounded && (Time.realtimeSinceStartup - _last > 0f))
+            if (_view.Grounded && (Time.realtimeSinceStartup - _nextFootstepTime > 0f))
             {
                 if (_view.Velocity.sqrMagnitude > 0f)
                 {
                     var clip = _swimming ? _settings.GetSwimming() : _settings.GetGround();
 
-                    // _last holds the next allowed play time, not the last played time. The
-                    // interval is Splash while swimming and Footstep otherwise.
-                    _last = Time.realtimeSinceStartup + (_swimming ? _settings.Splash : _settings.Footstep);
+                    // The next step may sound once this time has passed. The interval is Splash
+                    // while swimming and Footstep otherwise.
+                    _nextFootstepTime = Time.realtimeSinceStartup + (_swimming ? _settings.Splash : _settings.Footstep);
                     _view.Play(clip);
                 }
             }
