@@ -89,9 +89,9 @@ namespace Survival.Activities
             _transform = Camera.main.transform;
 
             // Entering water hides the placement preview.
-            onSwimming.Listen(b =>
+            onSwimming.Listen(swimming =>
             {
-                if (b)
+                if (swimming)
                     _preview.Hide();
             });
 
