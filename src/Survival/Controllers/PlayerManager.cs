@@ -134,9 +134,9 @@ namespace Survival.Controllers
 
         private void AddRecipes(params string[] uids)
         {
-            foreach (var t in uids)
+            foreach (var uid in uids)
             {
-                _player.RecipeUids.Add(t);
+                _player.RecipeUids.Add(uid);
                 // Every recipe added together shares roughly the same local-time tick stamp.
                 _player.RecipeTimers.Add(DateTime.Now.Ticks);
             }
