@@ -89,11 +89,11 @@ namespace Survival.Views
 
         public override void Unlisten()
         {
-            foreach (var t in _buttons)
+            foreach (var button in _buttons)
             {
-                if (t)
+                if (button)
                 {
-                    t.Unlisten();
+                    button.Unlisten();
                 }
             }
         }
