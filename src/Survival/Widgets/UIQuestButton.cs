@@ -106,9 +106,9 @@ namespace Survival.Widgets
         private void SaveState()
         {
             _saved = true;
-            var s = _animator.GetCurrentAnimatorStateInfo(0);
-            _nameHash = s.shortNameHash;
-            _normTime = s.normalizedTime;
+            var state = _animator.GetCurrentAnimatorStateInfo(0);
+            _nameHash = state.shortNameHash;
+            _normTime = state.normalizedTime;
         }
 
         /// <summary>
