@@ -40,7 +40,7 @@ namespace Survival.Activities
                 if (tools.Count() > 0)
                 {
                     var tool = tools.First();
-                    var inActionTools = tool.Clips.Where((ToolsAudio clips) => { return clips.AudioState == ToolsAudioState.InAction; });
+                    var inActionTools = tool.Clips.Where((ToolsAudio audio) => { return audio.AudioState == ToolsAudioState.InAction; });
                     if (inActionTools.Count() > 0)
                     {
                         _toolsInAudio = inActionTools.FirstOrDefault();
@@ -50,7 +50,7 @@ namespace Survival.Activities
                         _toolsInAudio = null;
                     }
 
-                    var actionTools = tool.Clips.Where((ToolsAudio clips) => { return clips.AudioState == ToolsAudioState.Action; });
+                    var actionTools = tool.Clips.Where((ToolsAudio audio) => { return audio.AudioState == ToolsAudioState.Action; });
                     if (actionTools.Count() > 0)
                     {
                         _toolsActionAudio = actionTools.FirstOrDefault();
@@ -60,7 +60,7 @@ namespace Survival.Activities
                         _toolsActionAudio = null;
                     }
 
-                    var doneActionTools = tool.Clips.Where((ToolsAudio clips) => { return clips.AudioState == ToolsAudioState.DoneOutAction; });
+                    var doneActionTools = tool.Clips.Where((ToolsAudio audio) => { return audio.AudioState == ToolsAudioState.DoneOutAction; });
                     if (doneActionTools.Count() > 0)
                     {
                         _toolsOutAudio = doneActionTools.FirstOrDefault();
@@ -70,7 +70,7 @@ namespace Survival.Activities
                         _toolsOutAudio = null;
                     }
 
-                    var attackTools = tool.Clips.Where((ToolsAudio clips) => { return clips.AudioState == ToolsAudioState.Attack; });
+                    var attackTools = tool.Clips.Where((ToolsAudio audio) => { return audio.AudioState == ToolsAudioState.Attack; });
                     if (attackTools.Count() > 0)
                     {
                         _toolsAttack = attackTools.FirstOrDefault();
