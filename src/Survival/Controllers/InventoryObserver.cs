@@ -233,7 +233,7 @@ namespace Survival.Controllers
         private void OnAddItemGroup(Data data)
         {
             var enough = true;
-            var list = new List<Cell>();
+            var placed = new List<Cell>();
             var container = data.ContainerId
                 switch
                 {
@@ -254,7 +254,7 @@ namespace Survival.Controllers
                 if (container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
                 {
                     container.Put(cell.Thing.Uid, cell.Quantity);
-                    list.Add(cell);
+                    placed.Add(cell);
                 }
                 else
                 {
@@ -264,7 +264,7 @@ namespace Survival.Controllers
             }
 
             // Undoes the trial puts, whether the whole group fit or not.
-            foreach (var cell in list)
+            foreach (var cell in placed)
             {
                 container.Remove(cell.Thing.Uid, cell.Quantity);
             }
@@ -282,7 +282,7 @@ namespace Survival.Controllers
                 return;
             }
 
-            foreach (var cell in list)
+            foreach (var cell in placed)
             {
                 container.Put(cell.Thing.Uid, cell.Quantity);
                 _addMessage.Fire(cell.Thing.Uid, cell.Quantity);
