@@ -223,13 +223,13 @@ namespace Survival.Drawers
             _line.SetPosition(0, Vector3.zero);
             _line.SetPosition(1, Vector3.zero);
 
-            var list = new List<string>();
+            var uids = new List<string>();
             var special = false;
             for (var i = 0; i < _pickable.Count; i++)
             {
                 if (!_pickable[i].Special)
                 {
-                    list.Add(_pickable[i].Uid);
+                    uids.Add(_pickable[i].Uid);
                 }
                 else
                 {
@@ -242,7 +242,7 @@ namespace Survival.Drawers
 
             _pickable.Clear();
             _state = HookState.None;
-            return list.ToArray();
+            return uids.ToArray();
         }
 
         public void Listen(Action<double> onCollide, Action onMiss)
