@@ -42,8 +42,7 @@ namespace Survival.Controllers
         
         public void TakeWithAnalytics(string uid, bool isExp)
         {
-            var pickable = Get(uid);
-            _analyticsRaft.GetFloatingItem(pickable);
+            _analyticsRaft.GetFloatingItem(Get(uid));
             
             Take(uid, isExp);
         }
@@ -79,8 +78,7 @@ namespace Survival.Controllers
                 var random = (PickableRandom) pickable;
                 if (random.IsAvailable)
                 {
-                    int exp = 5;
-                    _addExpirience.Fire(exp);
+                    _addExpirience.Fire(5);
                 }
             }
 
