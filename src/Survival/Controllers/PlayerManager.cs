@@ -75,8 +75,7 @@ namespace Survival.Controllers
 
         public PlayerJson LoadData()
         {
-            var data = _dataService.GetObject<PlayerJson>(SAVE_KEY);
-            return data;
+            return _dataService.GetObject<PlayerJson>(SAVE_KEY);
         }
 
         public void Save()
