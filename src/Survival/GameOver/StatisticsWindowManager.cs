@@ -69,13 +69,11 @@ namespace Survival.GameOver
             if (cause == "Zombie" || cause == "Crab" || cause == "Spider" ||
                 cause == "SpittingSpider" || cause == "SpiderTutorial")
             {
-                var hint = _localization.Get("GameOver.WeaponHint");
-                _view.SetSubheader(hint);
+                _view.SetSubheader(_localization.Get("GameOver.WeaponHint"));
             }
             else if (cause == "Hunger" || cause == "Thirst")
             {
-                var hint = _localization.Get("GameOver.Exhausted");
-                _view.SetSubheader(hint);
+                _view.SetSubheader(_localization.Get("GameOver.Exhausted"));
             }
 
             if (cause == "SpiderTutorial")
