@@ -61,17 +61,17 @@ namespace Survival.Widgets
             SetMarked(false);
         }
 
-        private void SetClosed(bool b)
+        private void SetClosed(bool closed)
         {
-            _animator.SetBool("Close", b);
-            _close = b;
+            _animator.SetBool("Close", closed);
+            _close = closed;
             SaveState();
         }
 
-        private void SetMarked(bool b)
+        private void SetMarked(bool marked)
         {
-            _animator.SetBool("Marked", b);
-            _marked = b;
+            _animator.SetBool("Marked", marked);
+            _marked = marked;
             SaveState();
         }
 
@@ -106,9 +106,9 @@ namespace Survival.Widgets
         private void SaveState()
         {
             _saved = true;
-            var s = _animator.GetCurrentAnimatorStateInfo(0);
-            _nameHash = s.shortNameHash;
-            _normTime = s.normalizedTime;
+            var state = _animator.GetCurrentAnimatorStateInfo(0);
+            _nameHash = state.shortNameHash;
+            _normTime = state.normalizedTime;
         }
 
         /// <summary>
