@@ -178,12 +178,19 @@ namespace Construct.Controllers
             }
 
             _instances.Add(instance.Uid, instance);
-            // Shark radius and raft extents are recomputed on every placement and removal; the
-            // radius is the farthest piece from the origin plus 6, e.g. 4.2 gives 10.2.
+            RecalculateRaftSize();
+            return instance;
+        }
+
+        /// <summary>
+        /// Shark radius and raft extents are recomputed on every placement and removal; the
+        /// radius is the farthest piece from the origin plus 6, e.g. 4.2 gives 10.2.
+        /// </summary>
+        private void RecalculateRaftSize()
+        {
             _recommendedRadiusForShark = MostDistantConstruction() + 6f;
             _raftSizeByCoordX = MostDistantCoord("x");
             _raftSizeByCoordZ = MostDistantCoord("z");
-            return instance;
         }
 
         public bool IsItemAlreadyBuilded(string element)
@@ -425,9 +432,7 @@ namespace Construct.Controllers
                 instance.Destory();
 
                 RemoveChilds(instance);
-                _recommendedRadiusForShark = MostDistantConstruction() + 6f;
-                _raftSizeByCoordX = MostDistantCoord("x");
-                _raftSizeByCoordZ = MostDistantCoord("z");
+                RecalculateRaftSize();
 			
                 return true;
             }
